@@ -1,0 +1,23 @@
+using UnityEngine;
+
+[AddComponentMenu("Menu/Basics/Switch Button")]
+public class MenuButtonSwitch : MenuButton
+{
+    void Start()
+    {
+
+    }
+
+    public override void OnTouch()
+    {
+        if (!Marked)
+        {
+            Mark();
+        }
+        else
+        {
+            Unmark();
+        }
+    }
+
+}

@@ -1,0 +1,6 @@
+using System;
+
+[Serializable]
+public class MovementTimers {
+	public float RollTime=0.3f;
+}

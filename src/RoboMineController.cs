@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RoboMineController : TouchableObject {
+	public override void Touched ()
+	{
+
+  	}
+
+}

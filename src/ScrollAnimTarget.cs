@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ScrollAnimTarget : MonoBehaviour
+{
+	public string currentAnimationName;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TouchableObject : MonoBehaviour {
+	public virtual void Touched(){
+
+	}
+}
