@@ -111,7 +111,7 @@ public class CharacterController : SingletonBehaviour<CharacterController>
     public float touchTime = 0;
     public void TouchLength(TouchManager.SwipeDirection direction = TouchManager.SwipeDirection.Up)
     {
-        if (GameManager.Instance.State == GameManager.EGameState.Idle)
+        if (GameManager.Instance.State == GameManager.EGameState.MainMenu)
             return;
 
         if (direction == TouchManager.SwipeDirection.Up)

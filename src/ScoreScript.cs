@@ -44,6 +44,17 @@ public class ScoreScript : SingletonBehaviour<ScoreScript>
 
 public	void OnAchivment(Achievement.EAchivmentType type, bool ShowText = true, int value=1)
 	{
+		AddScore(type.ToString(), value);
+		AchievementSet set = AchievementLibrary.dict[(int)type];
+		set.GlobalValue += value;
+		foreach (Achievement achievement in set.Elements) {
+			if (!achievement.Done && (achievement.Global ? set.GlobalValue : dict[type.ToString()]) >= achievement.MaxValue) {
+				achievement.Done = true;
+				if (ShowText)
+					ShowInfo(achievement);
+			}
+		}
+		UpdateMissions();
 	}
 
 	void ShowInfo(Achievement achievement)

@@ -283,6 +283,7 @@ public class WorldManager : SingletonBehaviour<WorldManager>
                     isMenuSegment = false;
                 }
                 _clearList.Add(n);
+                SplineManager.I.Remove(n);
             }
         }
 
@@ -896,6 +897,7 @@ public class WorldManager : SingletonBehaviour<WorldManager>
             }
         }
         ToDelete.Clear();
+        SplineManager.I.Clear();
         CreatedDepth = 0;
         if (BonusLevelEnabled)
         {

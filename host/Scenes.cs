@@ -1,0 +1,29 @@
+// The scenes of the game as the Unity player would load them: each builder creates the objects,
+// components and inspector references that the scripts look up.
+using UnityEngine;
+
+namespace Host
+{
+	public static class Scenes
+	{
+		// Registers every scene; hour, when given, is LoadingGame's debug clock (isDebugNight/_hour).
+		public static void Register(int? hour)
+		{
+			Engine.RegisterScene(0, "Loader", () => Loader(hour));
+			Engine.RegisterScene(1, "Day", () => Game(false));
+			Engine.RegisterScene(2, "Night", () => Game(true));
+		}
+
+		static void Loader(int? hour)
+		{
+			LoadingGame loading = new GameObject("LoadingGame").AddComponent<LoadingGame>();
+			loading.isDebugNight = hour.HasValue;
+			loading._hour = hour ?? 0;
+		}
+
+		static void Game(bool night)
+		{
+			new GameObject(night ? "NightRoot" : "DayRoot");
+		}
+	}
+}

@@ -1,0 +1,6 @@
+public class AchievementSet
+{
+	public string Name;
+	public Achievement[] Elements;
+	public int GlobalValue;
+}

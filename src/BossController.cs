@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BossController : MonoBehaviour {
+
+    public void Kill() {
+        Audio.Instance.BossDeathAudio.Play();
+        SingletonBehaviour<GameManager>.Instance.EndBossBattle();
+    }
+}

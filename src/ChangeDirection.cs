@@ -1,0 +1,5 @@
+public enum ChangeDirection
+{
+	Next,
+	Previous
+}

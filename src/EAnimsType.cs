@@ -1,0 +1,5 @@
+public enum EAnimsType
+{
+	AT_INCREMENT,
+	AT_DECREMENT
+}

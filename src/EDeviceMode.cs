@@ -1,0 +1,5 @@
+public enum EDeviceMode
+{
+	EDM_HUD,
+	EDM_SWIPE
+}

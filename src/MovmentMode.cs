@@ -1,0 +1,6 @@
+public enum MovmentMode
+{
+	Run,
+	Fly,
+	Dive
+}

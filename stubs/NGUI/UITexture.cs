@@ -1,0 +1,8 @@
+// Stand-in for NGUI's UITexture: a widget that keeps its texture and UV rectangle.
+using UnityEngine;
+
+public class UITexture : UIWidget
+{
+	public Texture mainTexture;
+	public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
+}

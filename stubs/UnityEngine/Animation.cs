@@ -1,0 +1,163 @@
+// Stand-in for Unity's animation types (UnityEngine.Animation, AnimationState, AnimationClip, WrapMode,
+// Animator, AnimatorStateInfo, RuntimeAnimatorController). Legacy Animation keeps a state per added clip
+// whose time advances each frame (EngineTicks); a clip the scene did not add is missing, as in Unity.
+// Nothing is posed. Animator keeps its parameters and the state last played, with no state machine.
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
+	public class AnimationClip : Object
+	{
+		public float length;
+		public WrapMode wrapMode;
+	}
+
+	public class AnimationState
+	{
+		public string name;
+		public AnimationClip clip;
+		public float time, speed = 1f;
+		public bool enabled;
+		public WrapMode wrapMode;
+
+		public float length { get { return clip.length; } }
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+		public float normalizedSpeed { get { return length > 0f ? speed / length : 0f; } set { speed = value * length; } }
+	}
+
+	public class Animation : Behaviour, IEnumerable
+	{
+		public AnimationClip clip;
+		public WrapMode wrapMode;
+		List<AnimationState> states = new List<AnimationState>();
+		List<string> queued = new List<string>();
+
+		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
+
+		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			states.RemoveAll(s => s.name == newName);
+			states.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrapMode });
+		}
+
+		public bool isPlaying { get { return states.Exists(s => s.enabled); } }
+		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
+
+		// The default clip; like the inspector, it joins the list when it is not there yet.
+		public bool Play()
+		{
+			if (clip == null) return false;
+			if (this[clip.name] == null) AddClip(clip, clip.name);
+			return Play(clip.name);
+		}
+
+		// Starts the state from its current time and stops (rewinds) the others.
+		public bool Play(string animation)
+		{
+			AnimationState state = this[animation];
+			if (state == null) return false;
+			foreach (AnimationState s in states)
+				if (s != state) { s.enabled = false; s.time = 0f; }
+			state.enabled = true;
+			return true;
+		}
+
+		public void CrossFade(string animation, float fadeLength = 0.3f) { Play(animation); }
+
+		// Starts once nothing else plays.
+		public AnimationState CrossFadeQueued(string animation, float fadeLength = 0.3f)
+		{
+			AnimationState state = this[animation];
+			if (state != null && isPlaying) queued.Add(animation);
+			else if (state != null) Play(animation);
+			return state;
+		}
+
+		public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f)
+		{
+			AnimationState state = this[animation];
+			if (state != null) state.enabled = targetWeight > 0f;
+		}
+
+		public void Stop()
+		{
+			foreach (AnimationState s in states) { s.enabled = false; s.time = 0f; }
+			queued.Clear();
+		}
+
+		public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
+		public void Rewind(string animation) { AnimationState s = this[animation]; if (s != null) s.time = 0f; }
+
+		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
+
+		// Once clips stop and rewind at their end (at 0 when played backwards); the others run on.
+		internal void Tick(float dt)
+		{
+			foreach (AnimationState s in states)
+			{
+				if (!s.enabled) continue;
+				s.time += s.speed * dt;
+				bool once = s.wrapMode == WrapMode.Default || s.wrapMode == WrapMode.Once;
+				if (once && (s.speed >= 0f ? s.time >= s.length : s.time <= 0f)) { s.enabled = false; s.time = 0f; }
+			}
+			if (queued.Count > 0 && !isPlaying)
+			{
+				string next = queued[0];
+				queued.RemoveAt(0);
+				Play(next);
+			}
+		}
+	}
+
+	public class RuntimeAnimatorController : Object
+	{
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal string name;
+
+		public bool IsName(string name) { return this.name != null && (name == this.name || name == "Base Layer." + this.name); }
+
+		// No state machine asset, so no state carries a tag.
+		public bool IsTag(string tag) { return false; }
+	}
+
+	public class Animator : Behaviour
+	{
+		public float speed = 1f;
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		string state;
+
+		public Vector3 deltaPosition { get { return Vector3.zero; } }
+
+		public static int StringToHash(string name)
+		{
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in Encoding.UTF8.GetBytes(name))
+			{
+				crc ^= b;
+				for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320u & (uint)-(int)(crc & 1));
+			}
+			return (int)~crc;
+		}
+
+		public void SetBool(string name, bool value) { parameters[name] = value; }
+		public void SetFloat(string name, float value) { parameters[name] = value; }
+		public void SetInteger(string name, int value) { parameters[name] = value; }
+		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
+		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) ? (float)v : 0f; }
+		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) ? (int)v : 0; }
+
+		public void Play(string stateName) { state = stateName; }
+		public bool IsInTransition(int layerIndex) { return false; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { name = state }; }
+		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+	}
+}

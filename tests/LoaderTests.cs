@@ -1,0 +1,17 @@
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class LoaderTests
+{
+	[Theory]
+	[InlineData(12, 1)]
+	[InlineData(22, 2)]
+	public void LoaderPicksDayOrNightScene(int hour, int level)
+	{
+		new Player(null, hour);
+		Assert.Equal(level, Application.loadedLevel);
+	}
+}
