@@ -12,6 +12,7 @@ namespace Host
 			Engine.RegisterScene(0, "Loader", () => Loader(hour));
 			Engine.RegisterScene(1, "Day", () => Game(false));
 			Engine.RegisterScene(2, "Night", () => Game(true));
+			TavernScene.Register();
 		}
 
 		static void Loader(int? hour)
@@ -21,9 +22,13 @@ namespace Host
 			loading._hour = hour ?? 0;
 		}
 
+		// The game scene: the run (world, player, cameras), then the HUD, then the menu, which may
+		// look up the objects of the parts built before it by name.
 		static void Game(bool night)
 		{
-			new GameObject(night ? "NightRoot" : "DayRoot");
+			RunScene.Build(night);
+			HudScene.Build();
+			MenuScene.Build();
 		}
 	}
 }

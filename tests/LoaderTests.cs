@@ -1,4 +1,3 @@
-using Host;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +10,7 @@ public class LoaderTests
 	[InlineData(22, 2)]
 	public void LoaderPicksDayOrNightScene(int hour, int level)
 	{
-		new Player(null, hour);
+		Fresh.Start(hour);
 		Assert.Equal(level, Application.loadedLevel);
 	}
 }

@@ -1,0 +1,33 @@
+using System;
+using System.Reflection;
+using System.Reflection.Emit;
+using Host;
+using UnityEngine;
+
+// Starts the host as a new process would: the game's static fields back at their first values.
+public static class Fresh
+{
+	public static Player Start(int hour = 12, string prefs = null)
+	{
+		foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+		{
+			if (t.IsGenericTypeDefinition) continue;
+			ResetStatics(t);
+			if (t.BaseType != null && t.BaseType.IsConstructedGenericType) ResetStatics(t.BaseType);
+		}
+		return new Player(prefs, hour);
+	}
+
+	static void ResetStatics(Type t)
+	{
+		foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
+		if (t.TypeInitializer == null) return;
+		// Reflection runs a type initializer only once; a call from IL runs it again.
+		var run = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+		ILGenerator il = run.GetILGenerator();
+		il.Emit(OpCodes.Call, t.TypeInitializer);
+		il.Emit(OpCodes.Ret);
+		run.Invoke(null, null);
+	}
+}
