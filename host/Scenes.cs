@@ -22,12 +22,13 @@ namespace Host
 			loading._hour = hour ?? 0;
 		}
 
-		// The game scene: the run (world, player, cameras), then the HUD, then the menu, which may
-		// look up the objects of the parts built before it by name.
+		// The game scene: the run (world, player, cameras), the HUD, the shop panels, then the menu,
+		// which may look up the objects of the parts built before it by name.
 		static void Game(bool night)
 		{
 			RunScene.Build(night);
 			HudScene.Build();
+			ShopScene.Build();
 			MenuScene.Build();
 		}
 	}
