@@ -9,6 +9,8 @@ public static class Fresh
 {
 	public static Player Start(int hour = 12, string prefs = null)
 	{
+		// The last game's objects go first, with the statics they knew.
+		Engine.Reset();
 		foreach (Type t in typeof(GameManager).Assembly.GetTypes())
 		{
 			if (t.IsGenericTypeDefinition) continue;
