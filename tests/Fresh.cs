@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using Host;
@@ -11,7 +12,7 @@ public static class Fresh
 	{
 		// The last game's objects go first, with the statics they knew.
 		Engine.Reset();
-		foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+		foreach (Type t in typeof(GameManager).Assembly.GetTypes().Concat(typeof(Engine).Assembly.GetTypes()))
 		{
 			if (t.IsGenericTypeDefinition) continue;
 			ResetStatics(t);
