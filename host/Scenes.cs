@@ -22,14 +22,15 @@ namespace Host
 			loading._hour = hour ?? 0;
 		}
 
-		// The game scene: the run (world, player, cameras), the HUD, the shop panels, then the menu,
-		// which may look up the objects of the parts built before it by name.
+		// The game scene: the run (world, player, cameras) with its enemies, the shop panels, the menu,
+		// then the HUD, which may look up the objects of the parts built before it by name.
 		static void Game(bool night)
 		{
 			RunScene.Build(night);
-			HudScene.Build();
+			CombatScene.Build();
 			ShopScene.Build();
 			MenuScene.Build();
+			HudScene.Build();
 		}
 	}
 }
