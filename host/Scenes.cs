@@ -31,6 +31,7 @@ namespace Host
 			ShopScene.Build();
 			MenuScene.Build();
 			HudScene.Build();
+			TempParts.Build();
 		}
 	}
 }

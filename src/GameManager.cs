@@ -266,6 +266,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
     }
 
     public void StartRun() {
+        CharacterManager.Instance.OnRunStart();
         State = EGameState.Run;        
         Camera.main.GetComponent<SmoothFollow>().SetStartCamera();
         EnableMenu(false);

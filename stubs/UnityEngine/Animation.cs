@@ -1,7 +1,8 @@
 // Stand-in for Unity's animation types (UnityEngine.Animation, AnimationState, AnimationClip, WrapMode,
 // Animator, AnimatorStateInfo, RuntimeAnimatorController). Legacy Animation keeps a state per added clip
 // whose time advances each frame (EngineTicks); a clip the scene did not add is missing, as in Unity.
-// Nothing is posed. Animator keeps its parameters and the state last played, with no state machine.
+// Nothing is posed. Animator keeps its parameters and plays its controller's states: a state is entered
+// (after a short transition) when its bool parameter is set, and left for the first state at its clip's end.
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
@@ -115,25 +116,60 @@ namespace UnityEngine
 		}
 	}
 
+	// The controller asset: its states, the first being the default one.
 	public class RuntimeAnimatorController : Object
 	{
+		// A state's clip may carry an animation event: a message sent to the animator's object at eventTime.
+		public class State { public string name, tag, parameter, animationEvent; public float length, eventTime; }
+		public List<State> states = new List<State>();
 	}
 
 	public struct AnimatorStateInfo
 	{
-		internal string name;
+		internal string name, tag;
 
 		public bool IsName(string name) { return this.name != null && (name == this.name || name == "Base Layer." + this.name); }
 
-		// No state machine asset, so no state carries a tag.
-		public bool IsTag(string tag) { return false; }
+		public bool IsTag(string tag) { return this.tag != null && this.tag == tag; }
 	}
 
 	public class Animator : Behaviour
 	{
 		public float speed = 1f;
+		public RuntimeAnimatorController runtimeAnimatorController;
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		string state;
+		int current, next = -1;
+		float time;
+		const float TransitionTime = 0.1f;
+
+		List<RuntimeAnimatorController.State> States { get { return runtimeAnimatorController != null ? runtimeAnimatorController.states : new List<RuntimeAnimatorController.State>(); } }
+
+		AnimatorStateInfo Info(int index)
+		{
+			if (index < 0 || index >= States.Count) return new AnimatorStateInfo { name = index == current ? state : null };
+			return new AnimatorStateInfo { name = States[index].name, tag = States[index].tag };
+		}
+
+		// A transition runs TransitionTime; a state's clip runs its length times speed (0: it loops).
+		internal void Tick(float dt)
+		{
+			List<RuntimeAnimatorController.State> states = States;
+			if (states.Count == 0) return;
+			float before = time;
+			time += dt * (next >= 0 ? 1f : speed);
+			RuntimeAnimatorController.State playing = states[current];
+			if (next < 0 && playing.animationEvent != null && before <= playing.eventTime && time > playing.eventTime)
+				gameObject.SendMessage(playing.animationEvent, SendMessageOptions.DontRequireReceiver);
+			if (next >= 0)
+			{
+				if (time >= TransitionTime) { current = next; next = -1; time = 0f; }
+				return;
+			}
+			int to = states.FindIndex(s => s.parameter != null && GetBool(s.parameter));
+			if (to == current || (to < 0 && states[current].length > 0f && time >= states[current].length)) to = to < 0 ? 0 : -1;
+			if (to >= 0 && to != current) { next = to; time = 0f; }
+		}
 
 		public Vector3 deltaPosition { get { return Vector3.zero; } }
 
@@ -155,9 +191,14 @@ namespace UnityEngine
 		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) ? (float)v : 0f; }
 		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) ? (int)v : 0; }
 
-		public void Play(string stateName) { state = stateName; }
-		public bool IsInTransition(int layerIndex) { return false; }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { name = state }; }
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+		public void Play(string stateName)
+		{
+			state = stateName;
+			int i = States.FindIndex(s => s.name == stateName);
+			if (i >= 0) { current = i; next = -1; time = 0f; }
+		}
+		public bool IsInTransition(int layerIndex) { return next >= 0; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return Info(current); }
+		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return next >= 0 ? Info(next) : new AnimatorStateInfo(); }
 	}
 }

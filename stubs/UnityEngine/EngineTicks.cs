@@ -1,4 +1,4 @@
-// Stand-in for the per-frame part of Unity's engine that is not scripts: advances animation, audio and
+// Stand-in for the per-frame part of Unity's engine that is not scripts: advances animation, animators, audio and
 // particles, and sends OnBecameVisible/OnBecameInvisible as renderers enter or leave Camera.main's view.
 namespace UnityEngine
 {
@@ -7,6 +7,7 @@ namespace UnityEngine
 		internal static void Frame(float dt)
 		{
 			foreach (Animation a in Engine.ActiveComponents(typeof(Animation))) if (a.enabled) a.Tick(dt);
+			foreach (Animator a in Engine.ActiveComponents(typeof(Animator))) if (a.enabled) a.Tick(dt);
 			foreach (AudioSource s in Engine.ActiveComponents(typeof(AudioSource))) if (s.enabled) s.Tick(Time.unscaledDeltaTime);
 			foreach (ParticleSystem p in Engine.ActiveComponents(typeof(ParticleSystem))) p.Tick(dt);
 
