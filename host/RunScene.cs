@@ -174,7 +174,7 @@ namespace Host
 			piece.tag = tag;
 			BoxCollider box = Add<BoxCollider>(piece);
 			box.isTrigger = true;
-			box.size = new Vector3(1f, 1.5f, 0.5f);
+			box.size = new Vector3(1f, 1.5f, 2f);
 			return piece;
 		}
 
@@ -362,7 +362,7 @@ namespace Host
 					else if (Array.Exists(placeholderTypes, p => p.IsAssignableFrom(type)) && !type.IsAbstract) f.SetValue(c, Obj(f.Name, c.transform).AddComponent(type));
 					else if (type.IsArray) f.SetValue(c, Array.CreateInstance(type.GetElementType(), 0));
 					else if (type == typeof(string)) f.SetValue(c, "");
-					else if (type.IsClass && type.IsSerializable && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type) && !type.IsGenericType) f.SetValue(c, Activator.CreateInstance(type));
+					else if (type.IsClass && Attribute.IsDefined(type, typeof(SerializableAttribute)) && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type) && !type.IsGenericType) f.SetValue(c, Activator.CreateInstance(type));
 				}
 			return c;
 		}

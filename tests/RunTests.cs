@@ -1,10 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
 
-// The run through the host: start (J03), the generated track (J04).
+// The run through the host: start (J03), the generated track (J04), swipes (J05), obstacles (J09).
 public class RunTests
 {
 	// A fresh game in the menu; the first worlds' tutorial panels already seen.
@@ -24,6 +25,26 @@ public class RunTests
 		p.Execute("wait 2.1");
 		p.Execute("press " + NGuiHud.Instance.name + " OnTutorialClose");
 		return p;
+	}
+
+	// Steps frames until done holds (at most the given game seconds).
+	static void WaitFor(Player p, Func<bool> done, float seconds = 60f)
+	{
+		for (int i = 0; i < seconds * 30 && !done(); i++)
+			p.Execute("wait 0.0333");
+		Assert.True(done());
+	}
+
+	// Off the menu piece, where the moves are not enabled yet.
+	static void OnTrack(Player p)
+	{
+		WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.Standard);
+	}
+
+	// The standard world made of one kind of piece only (1: an obstacle in the left lane).
+	static void OnlyPiece(int segment)
+	{
+		WorldManager.Instance.WorldsList[0].SegmentList = new[] { segment };
 	}
 
 	[Fact]
@@ -80,7 +101,7 @@ public class RunTests
 		Assert.True(nodes.Count > 8);
 		// The menu piece and the passed pieces went back to their pools; a few lie ahead.
 		Assert.False(world.MenuSegment.activeSelf);
-		Assert.InRange(Object.FindObjectsOfType<ImportSpline>().Length, 3, 8);
+		Assert.InRange(UnityEngine.Object.FindObjectsOfType<ImportSpline>().Length, 3, 8);
 		MapNode ahead = world.currentNode;
 		for (int i = 0; i < 2; i++) ahead = ahead.NodeExits.Single();
 		Assert.True(ahead.RelatedNode.activeSelf);
@@ -104,5 +125,125 @@ public class RunTests
 		p.Execute("wait 5");
 
 		Assert.Equal(perSecond * 5f, PlayerMove.Instance.speed - speed, 2);
+	}
+
+	[Fact]
+	public void SwipesChangeLaneJumpRollAndSlam()
+	{
+		Player p = Run();
+		PlayerMove move = PlayerMove.Instance;
+		OnTrack(p);
+		p.Execute("swipe left");
+		p.Execute("wait 0.3");
+		Assert.Equal(0, SplineMove.Instance.currentSpline);
+		Assert.Equal(-RunScene.Lane, move.transform.position.x, 2);
+		p.Execute("swipe right");
+		p.Execute("wait 0.3");
+		Assert.Equal(1, SplineMove.Instance.currentSpline);
+
+		p.Execute("swipe up");
+		Assert.True(move.isJumping && move.transform.position.y > 1f);
+		p.Execute("wait 1.5");
+		Assert.False(move.isJumping);
+		Assert.Equal(0f, move.transform.position.y, 2);
+
+		// A roll lasts its clip.
+		p.Execute("swipe down");
+		Assert.True(move.isRolling);
+		p.Execute("wait 1");
+		Assert.False(move.isRolling);
+
+		// Down at the top of a jump slams into the ground.
+		p.Execute("swipe up");
+		p.Execute("wait 0.3");
+		p.Execute("swipe down");
+		Assert.True(move._animation.IsAttackZone);
+		p.Execute("wait 0.5");
+		Assert.True(move.isGrounded);
+		Assert.True(CharacterManager.Instance.SmashParticle.isPlaying);
+
+		// With the double jump skill a second jump starts in the air.
+		p.Execute("wait 1");
+		CharacterManager.Instance.SetSkill(CharacterSkills.ECharacterSkills.DoubleJump);
+		p.Execute("press Player OnSkillUse");
+		p.Execute("swipe up");
+		Assert.False(move.isDoubleJump);
+		p.Execute("swipe up");
+		Assert.True(move.isDoubleJump);
+	}
+
+	[Fact]
+	public void TiltOffsetsThePlayerInTheBalanceWorldOnly()
+	{
+		Player p = Run();
+		foreach (SegmentWorld w in WorldManager.Instance.WorldsList)
+			w.WorldProbability = w.WorldType == WorldManager.EWorldType.Balance ? 1f : 0f;
+		OnTrack(p);
+		p.Execute("tilt 0.5");
+		p.Execute("wait 0.5");
+		Assert.Equal(0f, PlayerMove.Instance.transform.position.x, 2);
+
+		WaitFor(p, () => CharacterController.Instance.AccelerometrEnabled);
+		p.Execute("wait 0.5");
+		Assert.Equal(0.5f, PlayerMove.Instance.transform.position.x, 2);
+		p.Execute("swipe left");
+		p.Execute("tilt 0");
+		p.Execute("wait 1");
+		Assert.Equal(0f, PlayerMove.Instance.transform.position.x, 2);
+		Assert.Equal(1, SplineMove.Instance.currentSpline);
+	}
+
+	[Fact]
+	public void ObstaclesAheadCostHeartsUntilDeath()
+	{
+		Player p = Run();
+		OnlyPiece(1);
+		OnTrack(p);
+		p.Execute("swipe left");
+		WaitFor(p, () => CharacterManager.Instance.Life == 1);
+		Assert.Equal(1, NGuiHud.Instance.Hearts.Count(h => h.activeSelf));
+		Assert.False(CharacterManager.Instance.IsDead);
+
+		WaitFor(p, () => CharacterManager.Instance.IsDead);
+		p.Execute("wait 0.1");
+		float distance = PlayerMove.Instance.TotalDistance;
+		p.Execute("wait 3");
+		Assert.Equal(distance, PlayerMove.Instance.TotalDistance);
+		Assert.True(NGuiHud.Instance._deathCounter.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ImmortalPlayerRespawnsInsteadOfDying()
+	{
+		Player p = Run();
+		OnlyPiece(1);
+		UserData.upgradeLevel_immortal = 1;
+		CharacterManager.Instance.OnRunStart();
+		CharacterManager.Instance.Life = 1;
+		CharacterManager.Instance.SetSkill(CharacterSkills.ECharacterSkills.Immortal);
+		OnTrack(p);
+		p.Execute("press Player OnSkillUse");
+		Assert.True(CharacterManager.Instance.IsImmortal);
+		p.Execute("swipe left");
+		WaitFor(p, () => CharacterManager.Instance.Life == 0);
+		Assert.False(CharacterManager.Instance.IsDead);
+		Assert.False(CharacterManager.Instance.IsImmortal);
+		p.Execute("wait 3");
+		Assert.True(PlayerMove.Instance.speed > 1f);
+	}
+
+	[Fact]
+	public void ASideHitBouncesBackWithoutCostingAHeart()
+	{
+		Player p = Run();
+		OnlyPiece(1);
+		OnTrack(p);
+		// The obstacle lies 16 to 18 along the piece, in the left lane.
+		WaitFor(p, () => WorldManager.Instance.currentNode.RelatedNode.name == "ObstacleLeft" && PlayerMove.Instance.pos > 16.3f);
+		p.Execute("swipe left");
+		p.Execute("wait 0.5");
+		Assert.Equal(1, SplineMove.Instance.currentSpline);
+		Assert.Equal(0f, PlayerMove.Instance.transform.position.x, 2);
+		Assert.Equal(2, CharacterManager.Instance.Life);
 	}
 }
