@@ -23,7 +23,7 @@ namespace Host
 		}
 
 		// The game scene: the run (world, player, cameras) with its enemies, the shop panels, the menu,
-		// then the HUD, which may look up the objects of the parts built before it by name.
+		// then the HUD, which may look up the objects of the parts built before it by name, and the tavern's side.
 		static void Game(bool night)
 		{
 			RunScene.Build(night);
@@ -31,6 +31,7 @@ namespace Host
 			ShopScene.Build();
 			MenuScene.Build();
 			HudScene.Build();
+			TavernScene.BuildInGame();
 		}
 	}
 }
