@@ -23,7 +23,7 @@ namespace Host
 		}
 
 		// The game scene: the run (world, player, cameras) with its enemies, the shop panels, the menu,
-		// then the HUD, which may look up the objects of the parts built before it by name.
+		// then the HUD, which may look up the objects of the parts built before it by name, and the tavern's side.
 		static void Game(bool night)
 		{
 			RunScene.Build(night);
@@ -32,6 +32,7 @@ namespace Host
 			MenuScene.Build();
 			HudScene.Build();
 			TempParts.Build();
+			TavernScene.BuildInGame();
 		}
 	}
 }
