@@ -14,19 +14,21 @@ namespace Host
 		// The prefabs that other parts' inspector fields point at.
 		public static GameObject AudioPrefab;
 		public static GameObject[] Characters;
+		public static GameObject CoinPrefab;
 		// WorldManager.Segments' prefabs by index: 0-3 standard, 4 shooting, 5 UFO, 6 balance, 7 platform, 8 boss, 9 bonus.
 		public static GameObject[] Segments;
+		// The pooled pickups for ObjectManager's caches of those names: Life, PShield, PGrenade, PRockets.
+		public static GameObject[] PooledPickups;
 
 		static Transform prefabs;
-		static GameObject coin;
 
 		public static void Build(bool night)
 		{
 			prefabs = Obj("Prefabs").transform;
 			prefabs.gameObject.SetActive(false);
 			AudioPrefab = Fill(Add<Audio>(Obj("Audio", prefabs))).gameObject;
-			coin = Coin(prefabs, Vector3.zero);
-			coin.name = "Item";
+			CoinPrefab = Coin(prefabs, Vector3.zero);
+			CoinPrefab.name = "Item";
 
 			GameObject manager = Obj("GameManager");
 			Fill(Add<GameManager>(manager));
@@ -95,6 +97,17 @@ namespace Host
 			p.PrefabChallange = PowerUp("Challenge", CollectableManager.PowerUpType.None, Collectable.ECollectableType.DailyChallenge);
 			p.PrefabMysteryBox = PowerUp("MysteryBox", CollectableManager.PowerUpType.None, Collectable.ECollectableType.MysteryBox);
 			p.PrefabTower = Obj("Tower", prefabs);
+			PooledPickups = new[] { Pooled("Life", CachedCollectable.ECollectableCache.Life), Pooled("PShield", CachedCollectable.ECollectableCache.Shield),
+				Pooled("PGrenade", CachedCollectable.ECollectableCache.Grenade), Pooled("PRockets", CachedCollectable.ECollectableCache.Rockets) };
+		}
+
+		static GameObject Pooled(string name, CachedCollectable.ECollectableCache kind)
+		{
+			GameObject p = Pickup(name, prefabs, Vector3.zero, CollectableManager.PowerUpType.None, Collectable.ECollectableType.Pooled);
+			CachedCollectable cached = Add<CachedCollectable>(p);
+			cached.CacheType = kind;
+			Fill(cached);
+			return p;
 		}
 
 		// A straight piece, height units of unit (WorldManager's SegmentHeight, or BonusSegmentHeight) long,
@@ -114,7 +127,7 @@ namespace Host
 			Add<ImportSpline>(spline);
 			content(root.transform);
 			GameObject collectable = Obj("Collectable", root.transform);
-			Add<CollectableGenerator>(collectable).CoinPrefab = coin;
+			Add<CollectableGenerator>(collectable).CoinPrefab = CoinPrefab;
 			Add<CollectableManager>(collectable);
 			return new PrefabPrototype {
 				name = name, Type = type, Width = 3, Height = height, Prefab = root,
@@ -236,6 +249,7 @@ namespace Host
 			PlayerAttack weapon = Add<PlayerAttack>(attack);
 			weapon.DestructableDetector = targets;
 			Fill(weapon);
+			weapon.Shield.SetActive(false);
 
 			GameObject magnet = Obj("Magnet", player.transform, new Vector3(0, 1f, 0));
 			magnet.layer = 2;

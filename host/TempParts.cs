@@ -32,8 +32,8 @@ namespace Host
 				hud.Hearts[i] = RunScene.Obj("Heart" + i, hudObject.transform);
 			RunScene.Fill(hud);
 
-			if (Object.FindObjectOfType<ObjectManager>() == null)
-				RunScene.Fill(RunScene.Obj("ObjectManager").AddComponent<ObjectManager>());
+			ObjectManager objects = RunScene.Obj("ObjectManager").AddComponent<ObjectManager>();
+			objects.Caches = System.Array.ConvertAll(RunScene.PooledPickups, p => new ObjectCache { NameId = p.name, Prefab = p, InitialSize = 2 });
 		}
 
 		static Transform Medals(GameObject menu, string name)

@@ -180,6 +180,25 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
     public float _addPointTimer;
     public float AddPointTime = 0.1f;
 
+    void Update()
+    {
+        if (MagnetTimer > 0 && (MagnetTimer -= Time.deltaTime) <= 0)
+        {
+            Magnet.SetActive(false);
+        }
+
+        if (_MultiplierTimer > 0 && (_MultiplierTimer -= Time.deltaTime) <= 0)
+        {
+            SingletonBehaviour<GameManager>.Instance.PointMultiplier = 1;
+            SingletonBehaviour<NGuiHud>.Instance.MultiplierLabel.text = "x" + NGuiHud.AchievementsMultiplier;
+        }
+
+        if (_ImmortalTimer > 0 && (_ImmortalTimer -= Time.deltaTime) <= 0)
+        {
+            RemoveImmortal();
+        }
+    }
+
     void LateUpdate()
     {
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 
-//A coin or power-up pickup: touched by the player ("Player") it gives its effect and hides until it is shown again
+//A coin or power-up pickup: touched by the player ("Player") it gives its effect and hides until it is shown again;
+//a pooled pickup gives the effect of its CachedCollectable kind, which hides and releases it
 public class Collectable : MonoBehaviour
 {
 	public enum ECollectableType
@@ -8,7 +9,8 @@ public class Collectable : MonoBehaviour
 		Coin,
 		PowerUp,
 		DailyChallenge,
-		MysteryBox
+		MysteryBox,
+		Pooled
 	}
 
 	public ECollectableType type = ECollectableType.Coin;
@@ -44,6 +46,24 @@ public class Collectable : MonoBehaviour
 		case ECollectableType.MysteryBox:
 			SingletonBehaviour<MysteryBoxManager>.Instance.AddMysteryBox();
 			break;
+		case ECollectableType.Pooled:
+			CharacterManager character = SingletonBehaviour<CharacterManager>.Instance;
+			switch (GetComponent<CachedCollectable>().CacheType)
+			{
+			case CachedCollectable.ECollectableCache.Life:
+				character.UpdateLife(false, transform);
+				break;
+			case CachedCollectable.ECollectableCache.Shield:
+				character.ActivateShield();
+				break;
+			case CachedCollectable.ECollectableCache.Grenade:
+				character.AddGrenade();
+				break;
+			case CachedCollectable.ECollectableCache.Rockets:
+				character.AddRockets();
+				break;
+			}
+			return;
 		}
 		gameObject.SetActive(false);
 	}

@@ -89,6 +89,9 @@ public class CollectableGroup : MonoBehaviour {
 				Vector3 pos = collect.transform.position;
 				collect.gameObject.SetActive(false);
 				if(powerUp == CollectableManager.PowerUpType.BonusLevel){
+					GameObject bonus = SingletonBehaviour<WorldManager>.Instance.PowerUpManager.PrefabPowerUpBonus;
+					if(!bonus.activeInHierarchy)
+						select = bonus;
 				}
 				else if(powerUp == CollectableManager.PowerUpType.Life)
 				{
@@ -108,9 +111,10 @@ public class CollectableGroup : MonoBehaviour {
 					select = Instantiate(SingletonBehaviour<WorldManager>.Instance.PowerUpManager.PrefabTower,pos,Quaternion.identity) 
 						as GameObject;
 				}
-				// The object placed is whatever GetPowerUp returns; it is moved to the hidden
-				// coin's spot under the group's parent while inactive, then activated.
-				select = SingletonBehaviour<WorldManager>.Instance.GetPowerUp();
+				// Other than the bonus pickup, the object placed is whatever GetPowerUp returns; it is
+				// moved to the hidden coin's spot under the group's parent while inactive, then activated.
+				if(powerUp != CollectableManager.PowerUpType.BonusLevel)
+					select = SingletonBehaviour<WorldManager>.Instance.GetPowerUp();
 				if(select != null)
 				{
 					select.SetActive(false);

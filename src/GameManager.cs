@@ -88,6 +88,10 @@ public class GameManager : SingletonBehaviour<GameManager> {
             UpdateDifficulty();
             UpdateSpeed();
         }        
+
+        if (IsBonusLevel && _bonusLevelTimer > 0 && (_bonusLevelTimer -= Time.deltaTime) <= 0) {
+            _world.CloseBonusLevel();
+        }
 	}
 
     void OnDestroy() {

@@ -5,7 +5,8 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// The run through the host: start (J03), the generated track (J04), swipes (J05), obstacles (J09).
+// The run through the host: start (J03), the generated track (J04), swipes (J05), obstacles (J09),
+// pickups (J11), bonus level (J12).
 public class RunTests
 {
 	// A fresh game in the menu; the first worlds' tutorial panels already seen.
@@ -41,9 +42,12 @@ public class RunTests
 		WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.Standard);
 	}
 
-	// The standard world made of one kind of piece only (1: an obstacle in the left lane).
+	// The standard world made of one kind of piece only (1: an obstacle in the left lane; 4: one coin row
+	// in the middle lane), and no other world.
 	static void OnlyPiece(int segment)
 	{
+		foreach (SegmentWorld w in WorldManager.Instance.WorldsList)
+			w.WorldProbability = w.WorldType == WorldManager.EWorldType.Standard ? 1f : 0f;
 		WorldManager.Instance.WorldsList[0].SegmentList = new[] { segment };
 	}
 
@@ -221,7 +225,7 @@ public class RunTests
 		CharacterManager.Instance.OnRunStart();
 		CharacterManager.Instance.Life = 1;
 		CharacterManager.Instance.SetSkill(CharacterSkills.ECharacterSkills.Immortal);
-		OnTrack(p);
+		WaitFor(p, () => WorldManager.Instance.currentNode.RelatedNode.name == "ObstacleLeft" && PlayerMove.Instance.pos < 8f);
 		p.Execute("press Player OnSkillUse");
 		Assert.True(CharacterManager.Instance.IsImmortal);
 		p.Execute("swipe left");
@@ -245,5 +249,94 @@ public class RunTests
 		Assert.Equal(1, SplineMove.Instance.currentSpline);
 		Assert.Equal(0f, PlayerMove.Instance.transform.position.x, 2);
 		Assert.Equal(2, CharacterManager.Instance.Life);
+	}
+
+	[Fact]
+	public void PickupsGiveCoinsAndPowerUpsThatEndInTime()
+	{
+		Player p = Run();
+		OnlyPiece(4);
+		PowerUps powerUps = WorldManager.Instance.PowerUpManager;
+		powerUps.Probability = 1f;
+		powerUps.BonusLevelSpawnProbability = powerUps.LifeSpawnProbability;
+		CharacterManager character = CharacterManager.Instance;
+		character.Life = 1;
+		WaitFor(p, () => NGuiHud.Coins > 0);
+		Assert.Equal(NGuiHud.Coins.ToString(), NGuiHud.Instance.CoinCounter.text);
+
+		// The "collect all" pickup turns the magnet on: a coin two lanes over is pulled in.
+		WaitFor(p, () => character.Magnet.activeSelf);
+		float magnetOn = Time.time;
+		int coins = NGuiHud.Coins;
+		Transform player = PlayerMove.Instance.transform;
+		GameObject coin = (GameObject)UnityEngine.Object.Instantiate(RunScene.CoinPrefab, player.position + player.right * 2.6f + player.forward * 6f + Vector3.up, Quaternion.identity);
+		p.Execute("wait 1");
+		Assert.False(coin.activeSelf);
+		Assert.True(NGuiHud.Coins > coins);
+		WaitFor(p, () => !character.Magnet.activeSelf);
+		Assert.Equal(GameManager.Instance.BonusLevelTime, Time.time - magnetOn, 0);
+
+		WaitFor(p, () => GameManager.Instance.PointMultiplier == 2);
+		Assert.Equal("x3", NGuiHud.Instance.MultiplierLabel.text);
+		WaitFor(p, () => character.Life == 2);
+		powerUps.Probability = 0f;
+		WaitFor(p, () => GameManager.Instance.PointMultiplier == 1);
+		Assert.Equal("x1", NGuiHud.Instance.MultiplierLabel.text);
+	}
+
+	[Theory]
+	[InlineData(CachedCollectable.ECollectableCache.Life)]
+	[InlineData(CachedCollectable.ECollectableCache.Shield)]
+	[InlineData(CachedCollectable.ECollectableCache.Grenade)]
+	[InlineData(CachedCollectable.ECollectableCache.Rockets)]
+	public void PooledPickupsGiveTheirEffect(CachedCollectable.ECollectableCache kind)
+	{
+		Player p = Run();
+		OnTrack(p);
+		CharacterManager character = CharacterManager.Instance;
+		character.Life = 1;
+		UserData.GrenadesCount = UserData.RocketsCount = 0;
+		// What a spawn point does: a pickup from its pool, ahead in the player's lane.
+		GameObject pickup = ObjectManager.Instance.FindCashe(RunScene.PooledPickups[(int)kind].name).GetElement();
+		pickup.transform.position = PlayerMove.Instance.transform.position + PlayerMove.Instance.transform.forward * 3f + Vector3.up;
+		pickup.SetActive(true);
+		p.Execute("wait 1");
+
+		Assert.Equal(kind == CachedCollectable.ECollectableCache.Life ? 2 : 1, character.Life);
+		Assert.Equal(kind == CachedCollectable.ECollectableCache.Shield, character.AttackSystem.Shield.activeSelf);
+		Assert.Equal(kind == CachedCollectable.ECollectableCache.Grenade ? 1 : 0, UserData.GrenadesCount);
+		Assert.Equal(kind == CachedCollectable.ECollectableCache.Rockets ? 1 : 0, UserData.RocketsCount);
+		p.Execute("wait 0.2");
+		Assert.False(pickup.activeSelf);
+	}
+
+	[Fact]
+	public void BonusPickupFliesToTheBonusLevelUntilItsTimeIsUp()
+	{
+		Player p = Run();
+		OnlyPiece(4);
+		PowerUps powerUps = WorldManager.Instance.PowerUpManager;
+		powerUps.Probability = 1f;
+		powerUps.LifeSpawnProbability = 0f;
+		powerUps.BonusLevelSpawnProbability = 1f;
+		WaitFor(p, () => GameManager.IsBonusLevel);
+		powerUps.Probability = 0f;
+		float start = Time.time;
+		Assert.True(WorldManager.Instance.BonusLevelEnabled);
+		Assert.Same(WorldManager.Instance.BonusSegment, WorldManager.Instance.currentNode.NodePrefab);
+		p.Execute("wait 1");
+		float distance = PlayerMove.Instance.TotalDistance;
+		p.Execute("wait 1");
+		Assert.True(PlayerMove.Instance.TotalDistance > distance + 5f);
+
+		WaitFor(p, () => !GameManager.IsBonusLevel);
+		Assert.Equal(GameManager.Instance.BonusLevelTime + 0.6f, Time.time - start, 0);
+		Assert.False(WorldManager.Instance.BonusLevelEnabled);
+		Assert.NotSame(WorldManager.Instance.BonusSegment, WorldManager.Instance.currentNode.NodePrefab);
+		p.Execute("wait 4");
+		distance = PlayerMove.Instance.TotalDistance;
+		p.Execute("wait 1");
+		Assert.True(PlayerMove.Instance.TotalDistance > distance + 2f);
+		Assert.False(CharacterManager.Instance.IsDead);
 	}
 }
