@@ -20,6 +20,7 @@ namespace Host
 		// The pooled pickups for ObjectManager's caches of those names: Life, PShield, PGrenade, PRockets.
 		public static GameObject[] PooledPickups;
 
+		public static Transform Prefabs { get { return prefabs; } }
 		static Transform prefabs;
 
 		public static void Build(bool night)
@@ -31,7 +32,8 @@ namespace Host
 			CoinPrefab.name = "Item";
 
 			GameObject manager = Obj("GameManager");
-			Fill(Add<GameManager>(manager));
+			// The tutorial is on for the first run: while no progress is saved yet.
+			Fill(Add<GameManager>(manager)).Tutorial = PlayerPrefs.GetInt("firstTime", 1) == 1;
 			Add<TimeController>(manager);
 			Add<ScoreScript>(Obj("Score"));
 			Add<CurvatureManager>(Obj("CurvatureManager")).GameCurve = new Vector3(0, -0.002f, 0);

@@ -34,6 +34,8 @@ namespace Host
 
 			ObjectManager objects = RunScene.Obj("ObjectManager").AddComponent<ObjectManager>();
 			objects.Caches = System.Array.ConvertAll(RunScene.PooledPickups, p => new ObjectCache { NameId = p.name, Prefab = p, InitialSize = 2 });
+			System.Array.Resize(ref objects.Caches, objects.Caches.Length + 1);
+			objects.Caches[objects.Caches.Length - 1] = new ObjectCache { NameId = "Swordsman", Prefab = RunScene.Obj("Swordsman", RunScene.Prefabs), InitialSize = 2 };
 		}
 
 		static Transform Medals(GameObject menu, string name)

@@ -6,25 +6,25 @@ using UnityEngine;
 using Xunit;
 
 // The run through the host: start (J03), the generated track (J04), swipes (J05), obstacles (J09),
-// pickups (J11), bonus level (J12).
+// pickups (J11), bonus level (J12), tutorials (J32).
 public class RunTests
 {
-	// A fresh game in the menu; the first worlds' tutorial panels already seen.
+	// A fresh game past its first run (the menu saves that at once; the scene is loaded again), in the
+	// menu, with the first worlds' tutorial panels already seen.
 	static Player Menu()
 	{
 		Player p = Fresh.Start();
-		UserData.UfoTutorialDone = UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 1;
 		p.Execute("wait 0.1");
+		Application.LoadLevel(1);
+		p.Execute("wait 0.1");
+		UserData.UfoTutorialDone = UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 1;
 		return p;
 	}
 
-	// A run started from the menu, with the first run's how-to-play panel (shown after 2 s) closed.
 	static Player Run()
 	{
 		Player p = Menu();
 		p.Execute("press MenuManager StartRun");
-		p.Execute("wait 2.1");
-		p.Execute("press " + NGuiHud.Instance.name + " OnTutorialClose");
 		return p;
 	}
 
@@ -338,5 +338,59 @@ public class RunTests
 		p.Execute("wait 1");
 		Assert.True(PlayerMove.Instance.TotalDistance > distance + 2f);
 		Assert.False(CharacterManager.Instance.IsDead);
+	}
+
+	[Fact]
+	public void FirstRunTutorialPausesUntilTheRightMove()
+	{
+		Player p = Fresh.Start();
+		p.Execute("wait 0.1");
+		Assert.True(GameManager.Instance.Tutorial);
+		p.Execute("press MenuManager StartRun");
+		p.Execute("wait 2.1");
+		Assert.True(NGuiHud.Instance.TutorialInfo.activeSelf && NGuiHud.Instance.IsPaused);
+		p.Execute("press " + NGuiHud.Instance.name + " OnTutorialClose");
+
+		// A mob spawned ahead for each part; near it the game waits for the part's move.
+		string[] moves = { "swipe left", "swipe right", "swipe down", "swipe up", "swipe down", "tap", "tap", "swipe down" };
+		WaitFor(p, () => Time.timeScale == 0f);
+		Assert.Equal(0, TutorialController.Instance.ActivePart);
+		p.Execute("swipe right");
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(1, SplineMove.Instance.currentSpline);
+		for (int pauses = 0; !TutorialController.IsDone && pauses < 20; pauses++)
+		{
+			int part = TutorialController.Instance.ActivePart;
+			// A tap ends an explanation pause; otherwise the part's move does.
+			p.Execute("tap");
+			if (Time.timeScale == 0f)
+			{
+				p.Execute(moves[part]);
+				Assert.Equal(1f, Time.timeScale);
+			}
+			WaitFor(p, () => Time.timeScale == 0f || TutorialController.IsDone);
+		}
+		Assert.True(TutorialController.IsDone);
+		Assert.Equal(7, TutorialController.Instance.ActivePart);
+	}
+
+	[Theory]
+	[InlineData(WorldManager.EWorldType.Balance)]
+	[InlineData(WorldManager.EWorldType.ShootingField)]
+	public void FirstVisitOfAWorldShowsItsTutorialPanelOnce(WorldManager.EWorldType type)
+	{
+		Player p = Run();
+		UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 0;
+		foreach (SegmentWorld w in WorldManager.Instance.WorldsList)
+			w.WorldProbability = w.WorldType == type ? 1f : 0f;
+		NGuiHud hud = NGuiHud.Instance;
+		GameObject panel = type == WorldManager.EWorldType.Balance ? hud.TutorialBalance : hud.TutorialShooting;
+		WaitFor(p, () => hud.PauseTutorial.activeSelf);
+		Assert.True(panel.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(1, type == WorldManager.EWorldType.Balance ? UserData.BalanceTutorialDone : UserData.ShootingTutorialDone);
+		p.Execute("press " + hud.name + " OnTutorialEnd");
+		Assert.False(panel.activeSelf);
+		Assert.Equal(1f, Time.timeScale);
 	}
 }
