@@ -2,6 +2,7 @@
 // game scene's side of it (the loader that keeps the tavern and the menu's tavern button).
 using CardJackPot;
 using UnityEngine;
+using static Host.RunScene;
 
 namespace Host
 {
@@ -18,51 +19,35 @@ namespace Host
 		// Called at the end of the game scene's builder.
 		public static void BuildInGame()
 		{
-			Child("TavernLoader", null).AddComponent<LevelLoader>()._levelToLoad = Level;
-			// The run's main camera and the menu camera that the tavern swaps, until the run and menu parts create them.
-			if (GameObject.FindWithTag("MainCamera") == null) NewCamera("Main Camera", null, "MainCamera");
-			if (GameObject.FindWithTag("MenuCamera") == null) NewCamera("MenuCamera", null, "MenuCamera");
-			Child("TavernMenu", null).AddComponent<TavernMenu>();
+			Obj("TavernLoader").AddComponent<LevelLoader>()._levelToLoad = Level;
+			Obj("TavernMenu").AddComponent<TavernMenu>();
 		}
 
 		// The tavern: everything under SceneRoot, which LevelLoader looks up and keeps under itself.
 		static void Build()
 		{
-			Transform root = Child("SceneRoot", null).transform;
-			NewCamera("TavernCamera", root, "MainCamera");
-			Child("DynamicSceneController", root).AddComponent<DynamicSceneController>();
+			Transform root = Obj("SceneRoot").transform;
+			Obj("TavernCamera", root).AddComponent<Camera>().tag = "MainCamera";
+			Obj("DynamicSceneController", root).AddComponent<DynamicSceneController>();
 
-			GameRoomView view = Child("GameRoomView", root).AddComponent<GameRoomView>();
-			view.InfoText = Child("InfoText", view.transform).AddComponent<UILabel>();
-			view.PileCountText = Child("PileCountText", view.transform).AddComponent<UILabel>();
-			view.HigherLowerPanel = Child("HigherLowerPanel", view.transform);
+			GameRoomView view = Obj("GameRoomView", root).AddComponent<GameRoomView>();
+			view.InfoText = Obj("InfoText", view.transform).AddComponent<UILabel>();
+			view.PileCountText = Obj("PileCountText", view.transform).AddComponent<UILabel>();
+			view.HigherLowerPanel = Obj("HigherLowerPanel", view.transform);
 			view.HigherLowerPanel.SetActive(false);
 
-			Table table = Child("Table", root).AddComponent<Table>();
+			Table table = Obj("Table", root).AddComponent<Table>();
 			table.FaceUpCardPlace = new Transform[3];
 			table.CardShowParticle = new ParticleSystem[3];
 			for (int i = 0; i < 3; i++)
 			{
-				table.FaceUpCardPlace[i] = Child("FaceUpCardPlace" + i, table.transform).transform;
-				table.FaceUpCardPlace[i].localPosition = new Vector3(i - 1, 0f, 0f);
+				table.FaceUpCardPlace[i] = Obj("FaceUpCardPlace" + i, table.transform, new Vector3(i - 1, 0f, 0f)).transform;
 				table.CardShowParticle[i] = table.FaceUpCardPlace[i].gameObject.AddComponent<ParticleSystem>();
 			}
 			// The card prefab: an asset, outside the scene.
 			GameObject card = new GameObject("Card", typeof(Card));
 			card.SetActive(false);
-			Child("Deck", table.transform).AddComponent<Deck>().CardPrefab = card;
-		}
-
-		static GameObject Child(string name, Transform parent)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent;
-			return go;
-		}
-
-		static void NewCamera(string name, Transform parent, string tag)
-		{
-			Child(name, parent).AddComponent<Camera>().tag = tag;
+			Obj("Deck", table.transform).AddComponent<Deck>().CardPrefab = card;
 		}
 	}
 }
