@@ -1,4 +1,7 @@
-// Builds the menu: MenuManager and its panels, shop, hero, missions, daily, settings, store, social.
+// Builds the menu: MenuManager and its panels, InfoBoard, the menu hero and skill, missions, daily challenge,
+// weekly hunt, mystery box, settings, ads and social controllers, the more-games panel and the 3D touch menu.
+using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -7,6 +10,344 @@ namespace Host
 	{
 		public static void Build()
 		{
+			// The menu's NGUI root sits under the menu camera, which GameManager hides during a run.
+			GameObject menuCamera = GameObject.FindWithTag("MenuCamera");
+			Transform ui = Go("MenuRoot", menuCamera != null ? menuCamera.transform : null).transform;
+			Transform prefabs = Go("MenuPrefabs", null).transform;
+			prefabs.gameObject.SetActive(false);
+
+			var menu = Go("MenuManager", null).AddComponent<MenuManager>();
+			FillPanels(menu, ui);
+			menu.AudioPrefab = AudioPrefab(prefabs);
+			menu.TextObject = Go("TextObject", ui);
+			menu.InfoLabel = Label("InfoLabel", menu.TextObject.transform);
+			menu.DynamiTexts = Go("DynamiTexts", ui);
+			menu.MedalRoot = Medals("Medals", menu.StaticMenuPanel.transform);
+			menu.SummaryMedalRoot = Medals("SummaryMedals", menu.SummaryPanel.transform);
+			menu.ChargeAmount = Label("ChargeAmount", menu.StaticMenuPanel.transform);
+			menu.SummaryScrMoreGamesButton = Go("SummaryScrMoreGamesButton", menu.SummaryPanel.transform);
+			menu.SummaryScrMoreGamesButton.SetActive(false);
+			Transform free = menu.FreeCoinsPanel.transform;
+			menu.DailyVideoButton = Add<UISprite>("DailyVideoButton", free);
+			menu.SponsoredVideoButton = Add<UISprite>("SponsoredVideoButton", free);
+			menu.MoreGamesVideoButton = Add<UISprite>("MoreGamesVideoButton", free);
+			menu.FacebookShareButton = Add<UISprite>("FacebookShareButton", free);
+
+			InfoBoard(menu.StaticMenuPanel.transform, menu.HeroPanel.transform);
+			Hero(menu.HeroPanel.transform, prefabs);
+			Missions(menu.MissionsPanel.transform);
+			Daily(menu.DailyPanel.transform);
+			Weekly(menu.DailyPanel.transform);
+			MysteryBox(menu.MysteryBoxPanel.transform, menu.StaticMenuPanel.transform);
+			Settings(menu.SettingsPanel.transform);
+			foreach (Type t in new[] { typeof(AdsController), typeof(RoboSocial), typeof(NextPeerController), typeof(TapJoyController), typeof(KleszczInputManager) })
+				Go(t.Name, null).AddComponent(t);
+			if (UnityEngine.Object.FindObjectOfType<ScoreScript>() == null) Go("ScoreScript", null).AddComponent<ScoreScript>();
+			Leaderboards(menu.LeaderBoardsPanel.transform);
+			MoreGames(menu.MoreGamesPanel.transform, prefabs);
+			TouchMenu(prefabs);
+		}
+
+		// The main camera of the run part; a bare one when that part has not built it.
+		static Transform MainCamera()
+		{
+			if (Camera.main != null) return Camera.main.transform;
+			GameObject cam = Go("Main Camera", null);
+			cam.tag = "MainCamera";
+			return cam.AddComponent<Camera>().transform;
+		}
+
+		static GameObject Go(string name, Transform parent)
+		{
+			var go = new GameObject(name);
+			if (parent != null) go.transform.parent = parent;
+			return go;
+		}
+
+		static T Add<T>(string name, Transform parent) where T : Component { return Go(name, parent).AddComponent<T>(); }
+
+		static UILabel Label(string name, Transform parent) { return Add<UILabel>(name, parent); }
+
+		static GameObject[] Children(string prefix, int count, Transform parent)
+		{
+			var list = new GameObject[count];
+			for (int i = 0; i < count; i++) list[i] = Go(prefix + i, parent);
+			return list;
+		}
+
+		static T[] Many<T>(string prefix, int count, Transform parent) where T : Component
+		{
+			return Array.ConvertAll(Children(prefix, count, parent), go => go.AddComponent<T>());
+		}
+
+		// Blank placeholder clips of a set length under the names the code plays.
+		static Animation Clips(GameObject go, float length, params string[] names)
+		{
+			Animation anim = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
+			foreach (string n in names) anim.AddClip(new AnimationClip { name = n, length = length }, n);
+			return anim;
+		}
+
+		// Every GameObject field of MenuManager named *Panel: the shop's panels when the shop part built them,
+		// else an empty panel. The panels that MenuManager.OnNoPanel leaves alone start hidden.
+		static void FillPanels(MenuManager menu, Transform ui)
+		{
+			foreach (FieldInfo f in typeof(MenuManager).GetFields())
+			{
+				if (f.FieldType != typeof(GameObject) || !f.Name.EndsWith("Panel")) continue;
+				GameObject panel = GameObject.Find(f.Name) ?? Go(f.Name, ui);
+				f.SetValue(menu, panel);
+				if (Array.IndexOf(new[] { "DailyPanel", "MysteryBoxPanel", "MorePanel", "MapPanel", "FBDebugPanel", "MoreGamesPanel" }, f.Name) >= 0) panel.SetActive(false);
+			}
+		}
+
+		// The sound prefab MenuManager instantiates once: a source for each of Audio's fields.
+		static GameObject AudioPrefab(Transform prefabs)
+		{
+			GameObject go = Go("Audio", prefabs);
+			var audio = go.AddComponent<Audio>();
+			foreach (FieldInfo f in typeof(Audio).GetFields())
+				if (f.FieldType == typeof(AudioSource)) f.SetValue(audio, Add<AudioSource>(f.Name, go.transform));
+			audio.WeaponsSfx = Many<AudioSource>("Weapon", 12, go.transform);
+			return go;
+		}
+
+		// A root with one group of medals (coin levels 0..4).
+		static Transform Medals(string name, Transform parent)
+		{
+			Transform root = Go(name, parent).transform;
+			Many<UISprite>("Medal", 5, Go("Group", root).transform);
+			return root;
+		}
+
+		static void InfoBoard(Transform staticPanel, Transform heroPanel)
+		{
+			var board = Go("InfoBoard", MainCamera()).AddComponent<InfoBoard>();
+			board.transform.localPosition = new Vector3(0f, 0f, 5f);
+			foreach (FieldInfo f in typeof(InfoBoard).GetFields())
+				if (f.FieldType == typeof(UILabel)) f.SetValue(board, Label(f.Name, f.Name.StartsWith("CharPanel") || f.Name.StartsWith("Robo") ? heroPanel : staticPanel));
+			board.LevelProgress = Add<UISprite>("LevelProgress", staticPanel);
+		}
+
+		// The menu's hero: the character prefabs, weapon and skin tables and labels, and the skill switch.
+		static void Hero(Transform panel, Transform prefabs)
+		{
+			var hero = Go("MenuCharacters", null).AddComponent<MenuCharacters>();
+			hero.Characters = new GameObject[6];
+			for (int i = 0; i < 6; i++) hero.Characters[i] = Character(i == 1 ? "Female" : "Male", prefabs);
+			hero.CharactersPrice = new[] { 0, 5000, 10000, 15000, 20000, -1 };
+			hero.MaleMaterial = new Material(Shader.Find("Diffuse"));
+			hero.FemaleMaterial = new Material(Shader.Find("Diffuse"));
+			hero.MaleSkins = new Texture[] { new Texture(), new Texture(), new Texture() };
+			hero.FemaleSkins = new Texture[] { new Texture(), new Texture(), new Texture() };
+			hero.SkinName = new[] { "Classic", "Desert", "Arctic" };
+			hero.SkinPrice = new[] { 0, 2000, 5000 };
+			hero.WeaponsName = new string[12];
+			hero.WeaponsPrice = new int[12];
+			for (int i = 0; i < 12; i++) { hero.WeaponsName[i] = "Weapon " + (i + 1); hero.WeaponsPrice[i] = i * 1000; }
+			foreach (FieldInfo f in typeof(MenuCharacters).GetFields())
+			{
+				if (f.FieldType == typeof(UILabel)) f.SetValue(hero, Label(f.Name, panel));
+				else if (f.FieldType == typeof(UISprite)) f.SetValue(hero, Add<UISprite>(f.Name, panel));
+				else if (f.FieldType == typeof(UIScrollBar)) f.SetValue(hero, Add<UIScrollBar>(f.Name, panel));
+			}
+			var skill = Go("SwitchSkill", panel).AddComponent<SwitchSkill>();
+			skill.SkillText = Label("SkillText", skill.transform);
+		}
+
+		// A character placeholder with the parts CharacterManager.SetCharacter looks up by name.
+		static GameObject Character(string name, Transform prefabs)
+		{
+			GameObject go = Go(name, prefabs);
+			go.AddComponent<AnimatorEvents>();
+			Add<SkinnedMeshRenderer>("Body", go.transform);
+			Go("Grenade", go.transform);
+			Children("Weapon", 12, Go("weapons", Go("WeaponHandler", go.transform).transform).transform);
+			Children("Shot", 12, Go("ShootParticles", go.transform).transform);
+			return go;
+		}
+
+		// The missions panel: MenuAchivments' list item (cloned to 30 rows), its labels, and the titles.
+		static void Missions(Transform panel)
+		{
+			var missions = Go("MenuAchivments", panel).AddComponent<MenuAchivments>();
+			missions.MissionsEnabled = true;
+			missions.GridController = Add<UIGrid>("Grid", panel);
+			missions.ItemObject = Go("Mission", missions.GridController.transform);
+			Label("Label-Description", missions.ItemObject.transform);
+			Label("Label-Percent", missions.ItemObject.transform);
+			Add<UISprite>("Mission - ProgressBar", missions.ItemObject.transform);
+			Go("Mission - Complete", missions.ItemObject.transform);
+			missions.Titles = Many<UILabel>("Title", 3, panel);
+			missions.CountInfo = Label("CountInfo", panel);
+			missions.MultiplierInfo = Label("MultiplierInfo", panel);
+			missions.MissionSetInfo = Label("MissionSetInfo", panel);
+		}
+
+		// The daily challenge (kept active for the run's pickups), its HUD preview, and the menu's calendar.
+		static void Daily(Transform panel)
+		{
+			var daily = Go("DailyChallenge", null).AddComponent<DailyChallenge>();
+			daily.DailyInfo = Go("DailyInfo", daily.transform);
+			daily.PreviewTexture = Many<UITexture>("Part", 4, daily.DailyInfo.transform);
+			daily.CollectableMaterial = new Material(Shader.Find("Diffuse"));
+			var calendar = Go("MenuDailyChallange", null).AddComponent<MenuDailyChallange>();
+			calendar.TimerText = Label("DailyTimer", panel);
+			calendar.DaysTextures = Many<UITexture>("Day", 7, panel);
+			calendar.PreviewTexture = Many<UITexture>("DailyPart", 4, panel);
+			calendar.DayMark = Go("DayMark", panel).transform;
+			calendar.PrizeText = Many<UILabel>("Prize", 7, panel);
+			calendar.Prizes = new[] { 500, 1000, 1500, 2000, 2500, 3000, 5000 };
+		}
+
+		static void Weekly(Transform panel)
+		{
+			var hunt = Go("WeeklyHunt", panel).AddComponent<WeeklyHunt>();
+			hunt.TimerText = Label("HuntTimer", panel);
+			hunt.TimerDescription = Label("HuntTimerDescription", panel);
+			hunt.TimerDescription.gameObject.AddComponent<MeshRenderer>();
+			hunt.CountText = Many<UILabel>("HuntCount", 4, panel);
+			hunt.HuntBackground = Many<UISprite>("HuntBackground", 4, panel);
+			hunt.Value = new[] { 10, 25, 50, 100 };
+		}
+
+		static ItemController Item(string name, Transform parent, EItemType type, int cost)
+		{
+			var item = Go(name, parent).AddComponent<ItemController>();
+			item.itemType = type;
+			item.Cost = cost;
+			item.Markers = new GameObject[0];
+			item.CounterText = new[] { Label("Count", item.transform) };
+			item.PriceText = Label("InfoPrice", item.transform);
+			return item;
+		}
+
+		// The mystery box manager stays active (pickups in the run add boxes); its window is the panel.
+		static void MysteryBox(Transform panel, Transform staticPanel)
+		{
+			var box = Go("MysteryBoxManager", null).AddComponent<MysteryBoxManager>();
+			box.ImmortalController = Item("ImmortalPrizeItem", panel, EItemType.EIT_IMMORTAL, 0);
+			box.ReviveController = Item("RevivePrizeItem", panel, EItemType.EIT_DIAMONDS, 0);
+			box.MysteryBoxController = Item("MysteryBoxItem", panel, EItemType.EIT_MYSTERYBOX, 0);
+			box.ImmortalPrize = Go("ImmortalPrize", panel);
+			box.RevivePrize = Go("RevivePrize", panel);
+			box.CoinPrize = Go("CoinPrize", panel);
+			box.BoxAnimation = Clips(Go("Box", panel), 0.3f, "idle", "MysteryBox_open");
+			box.WindowCountingText = Label("BoxesLeft", panel);
+			box.MenuCountingText = Label("BoxesCount", Go("BoxesBadge", staticPanel).transform);
+			box.BoxEffect = Add<ParticleSystem>("BoxEffect", panel);
+		}
+
+		static void Settings(Transform panel)
+		{
+			foreach (MuteSound.EMuteType type in Enum.GetValues(typeof(MuteSound.EMuteType)))
+			{
+				var mute = Go(type + "Button", panel).AddComponent<MuteSound>();
+				mute.MuteType = type;
+				mute.SoundOnInfo = Go("On", mute.transform);
+				mute.SoundOffInfo = Go("Off", mute.transform);
+			}
+			var difficulty = Go("DifficultyButton", panel).AddComponent<DifficultySwitch>();
+			difficulty.HardInfoObject = Go("Hard", difficulty.transform);
+			difficulty.EasyInfoObject = Go("Easy", difficulty.transform);
+		}
+
+		static void Leaderboards(Transform panel)
+		{
+			var fb = panel.gameObject.AddComponent<FacebookController>();
+			Transform table = Add<UITable>("Table", panel).transform;
+			fb.ListEntries = new[] { Go("Entry0", table), Go("Entry1", table), Go("Entry2", table) };
+		}
+
+		// The more-games list: a button prefab (icon, description) cloned into a table per entry read.
+		static void MoreGames(Transform panel, Transform prefabs)
+		{
+			var button = Go("MoreGamesButton", prefabs).AddComponent<MoreGamesButton>();
+			button.texture = Add<UITexture>("Icon", button.transform);
+			button.description = Label("Description", button.transform);
+			var more = panel.gameObject.AddComponent<MoreGamesPanel>();
+			more.moreGamesButtonPrefab = button.gameObject;
+			more.moreGamesContainer = Add<UITable>("Container", panel).transform;
+		}
+
+		// The 3D touch menu: InfoBoard's "Buttons" in front of the main camera, each at its own spot of the
+		// screen (the centre left to the swipeable content), read by KleszczInputManager's raycasts.
+		static void TouchMenu(Transform prefabs)
+		{
+			Transform board = Go("Buttons", UnityEngine.Object.FindObjectOfType<InfoBoard>().transform).transform;
+			int slot = 0;
+			Func<string, Type, MenuButton> button = (name, type) =>
+			{
+				GameObject go = Go(name, board);
+				go.transform.localPosition = new Vector3(-4f + 1.6f * (slot % 6), slot / 6 == 0 ? 2f : slot / 6 == 1 ? -2f : -1f, 0f);
+				slot++;
+				go.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.6f, 0.1f);
+				return (MenuButton)go.AddComponent(type);
+			};
+
+			var play = (Play)button("Play", typeof(Play));
+			play.LevelIndex = 2;
+			var run = (runLevel)button("runLevel", typeof(runLevel));
+			run.levelName = "Day";
+			run.levelNumber = 1;
+			run.unlockingParamName = "Level1unLocked";
+			run.lockElem = Go("Lock", run.transform);
+			GameObject loadingElem = Go("Loading", board);
+			loadingElem.AddComponent<MenuShowHide>();
+			run.loadingElem = loadingElem.AddComponent<MenuElement>();
+			loadingElem.AddComponent<loading>();
+			loadingElem.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, Vector3.one) };
+			loadingElem.AddComponent<MeshRenderer>();
+			loadingElem.SetActive(false);
+			button("reset", typeof(reset));
+			button("SaveNewPlayer", typeof(SaveNewPlayer));
+			GameObject marker = Go("DeviceMarker", board);
+			foreach (EDeviceMode mode in Enum.GetValues(typeof(EDeviceMode)))
+			{
+				var selector = (deviceSelector)button("deviceSelector" + mode, typeof(deviceSelector));
+				selector.deviceType = mode;
+				selector.marker = marker;
+			}
+			button("TweeterShare", typeof(TweeterShare));
+			button("twitterShare", typeof(twitterShare));
+			button("fbShare", typeof(fbShare));
+
+			var scroll = (ItemShopScrollButton)button("ItemShopScrollButton", typeof(ItemShopScrollButton));
+			scroll.animNames = new[] { "Shop0", "Shop1", "Shop2" };
+			scroll.target = Clips(Go("ShopShelf", board), 0.5f, scroll.animNames);
+			scroll.animDataHolder = scroll.target.gameObject.AddComponent<ScrollAnimTarget>();
+			scroll.animDataHolder.currentAnimationName = "Shop0";
+
+			// A side bar shown by its button; while shown, a swipe right opens its drawer and a swipe left closes it.
+			MenuShowHide side = Bar("SideBar", board, true), drawer = Bar("Drawer", board, false);
+			((MenuButtonHideBar)button("MenuButtonHideBar", typeof(MenuButtonHideBar))).bar = side;
+			side.gameObject.AddComponent<MenuElement>();
+			side.gameObject.AddComponent<MenuSwipeBar>().bar = drawer;
+
+			GameObject content = Go("MenuSwipeContent", board);
+			content.AddComponent<BoxCollider>().size = new Vector3(0.6f, 4f, 0.1f);
+			var swipe = content.AddComponent<MenuSwipeContent>();
+			swipe.SwipeTransform = Go("ContentItems", content.transform).transform;
+			swipe.BarTransform = Go("ContentBar", content.transform).transform;
+
+			// The player-name field drawn by OnGUI over the board, with its camera, labels and fonts.
+			var input = Go("NameInput", board).AddComponent<playMenuTextInput>();
+			input.gameObject.AddComponent<Camera>().enabled = false;
+			input.newGameTextField = Go("NameField", board);
+			input.PlayerNameLabel = Add<TextMesh>("PlayerName", board);
+			input.PlayerPointsLabel = Add<TextMesh>("PlayerPoints", board);
+			input.CoinsInfoLabel = new[] { Add<TextMesh>("PlayerCoins", board) };
+			input.inputStyle.font = input.smallFontInput = input.largeFontInput = new Font { material = new Material(Shader.Find("Font")) };
+		}
+
+		static MenuShowHide Bar(string name, Transform parent, bool mainPanel)
+		{
+			GameObject go = Go(name, parent);
+			Clips(go, 0.3f, name + "Show");
+			var bar = go.AddComponent<MenuShowHide>();
+			bar.animationName = name + "Show";
+			bar.mainPanel = mainPanel;
+			return bar;
 		}
 	}
 }
