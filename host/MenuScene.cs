@@ -18,7 +18,7 @@ namespace Host
 
 			var menu = Go("MenuManager", null).AddComponent<MenuManager>();
 			FillPanels(menu, ui);
-			menu.AudioPrefab = AudioPrefab(prefabs);
+			menu.AudioPrefab = RunScene.AudioPrefab;
 			menu.TextObject = Go("TextObject", ui);
 			menu.InfoLabel = Label("InfoLabel", menu.TextObject.transform);
 			menu.DynamiTexts = Go("DynamiTexts", ui);
@@ -34,7 +34,7 @@ namespace Host
 			menu.FacebookShareButton = Add<UISprite>("FacebookShareButton", free);
 
 			InfoBoard(menu.StaticMenuPanel.transform, menu.HeroPanel.transform);
-			Hero(menu.HeroPanel.transform, prefabs);
+			Hero(menu.HeroPanel.transform);
 			Missions(menu.MissionsPanel.transform);
 			Daily(menu.DailyPanel.transform);
 			Weekly(menu.DailyPanel.transform);
@@ -42,19 +42,9 @@ namespace Host
 			Settings(menu.SettingsPanel.transform);
 			foreach (Type t in new[] { typeof(AdsController), typeof(RoboSocial), typeof(NextPeerController), typeof(TapJoyController), typeof(KleszczInputManager) })
 				Go(t.Name, null).AddComponent(t);
-			if (UnityEngine.Object.FindObjectOfType<ScoreScript>() == null) Go("ScoreScript", null).AddComponent<ScoreScript>();
 			Leaderboards(menu.LeaderBoardsPanel.transform);
 			MoreGames(menu.MoreGamesPanel.transform, prefabs);
-			TouchMenu(prefabs);
-		}
-
-		// The main camera of the run part; a bare one when that part has not built it.
-		static Transform MainCamera()
-		{
-			if (Camera.main != null) return Camera.main.transform;
-			GameObject cam = Go("Main Camera", null);
-			cam.tag = "MainCamera";
-			return cam.AddComponent<Camera>().transform;
+			TouchMenu();
 		}
 
 		static GameObject Go(string name, Transform parent)
@@ -101,17 +91,6 @@ namespace Host
 			}
 		}
 
-		// The sound prefab MenuManager instantiates once: a source for each of Audio's fields.
-		static GameObject AudioPrefab(Transform prefabs)
-		{
-			GameObject go = Go("Audio", prefabs);
-			var audio = go.AddComponent<Audio>();
-			foreach (FieldInfo f in typeof(Audio).GetFields())
-				if (f.FieldType == typeof(AudioSource)) f.SetValue(audio, Add<AudioSource>(f.Name, go.transform));
-			audio.WeaponsSfx = Many<AudioSource>("Weapon", 12, go.transform);
-			return go;
-		}
-
 		// A root with one group of medals (coin levels 0..4).
 		static Transform Medals(string name, Transform parent)
 		{
@@ -122,19 +101,20 @@ namespace Host
 
 		static void InfoBoard(Transform staticPanel, Transform heroPanel)
 		{
-			var board = Go("InfoBoard", MainCamera()).AddComponent<InfoBoard>();
-			board.transform.localPosition = new Vector3(0f, 0f, 5f);
+			var board = Go("InfoBoard", Camera.main.transform).AddComponent<InfoBoard>();
+			// Close in front of the lens, well short of the player the camera follows.
+			board.transform.localPosition = new Vector3(0f, 0f, 1f);
+			board.transform.localScale = Vector3.one * 0.2f;
 			foreach (FieldInfo f in typeof(InfoBoard).GetFields())
 				if (f.FieldType == typeof(UILabel)) f.SetValue(board, Label(f.Name, f.Name.StartsWith("CharPanel") || f.Name.StartsWith("Robo") ? heroPanel : staticPanel));
 			board.LevelProgress = Add<UISprite>("LevelProgress", staticPanel);
 		}
 
 		// The menu's hero: the character prefabs, weapon and skin tables and labels, and the skill switch.
-		static void Hero(Transform panel, Transform prefabs)
+		static void Hero(Transform panel)
 		{
 			var hero = Go("MenuCharacters", null).AddComponent<MenuCharacters>();
-			hero.Characters = new GameObject[6];
-			for (int i = 0; i < 6; i++) hero.Characters[i] = Character(i == 1 ? "Female" : "Male", prefabs);
+			hero.Characters = RunScene.Characters;
 			hero.CharactersPrice = new[] { 0, 5000, 10000, 15000, 20000, -1 };
 			hero.MaleMaterial = new Material(Shader.Find("Diffuse"));
 			hero.FemaleMaterial = new Material(Shader.Find("Diffuse"));
@@ -153,18 +133,6 @@ namespace Host
 			}
 			var skill = Go("SwitchSkill", panel).AddComponent<SwitchSkill>();
 			skill.SkillText = Label("SkillText", skill.transform);
-		}
-
-		// A character placeholder with the parts CharacterManager.SetCharacter looks up by name.
-		static GameObject Character(string name, Transform prefabs)
-		{
-			GameObject go = Go(name, prefabs);
-			go.AddComponent<AnimatorEvents>();
-			Add<SkinnedMeshRenderer>("Body", go.transform);
-			Go("Grenade", go.transform);
-			Children("Weapon", 12, Go("weapons", Go("WeaponHandler", go.transform).transform).transform);
-			Children("Shot", 12, Go("ShootParticles", go.transform).transform);
-			return go;
 		}
 
 		// The missions panel: MenuAchivments' list item (cloned to 30 rows), its labels, and the titles.
@@ -272,7 +240,7 @@ namespace Host
 
 		// The 3D touch menu: InfoBoard's "Buttons" in front of the main camera, each at its own spot of the
 		// screen (the centre left to the swipeable content), read by KleszczInputManager's raycasts.
-		static void TouchMenu(Transform prefabs)
+		static void TouchMenu()
 		{
 			Transform board = Go("Buttons", UnityEngine.Object.FindObjectOfType<InfoBoard>().transform).transform;
 			int slot = 0;

@@ -1,5 +1,5 @@
-// TEMPORARY: the smallest menu and HUD objects a run needs (MenuManager, MenuCharacters, NGuiHud) and an
-// empty ObjectManager, until the menu, HUD and combat parts land on main; remove this file then.
+// TEMPORARY: the smallest HUD objects a run needs (NGuiHud) and an
+// empty ObjectManager, until the HUD and combat parts land on main; remove this file then.
 using UnityEngine;
 
 namespace Host
@@ -8,22 +8,6 @@ namespace Host
 	{
 		public static void Build()
 		{
-			GameObject menu = RunScene.Obj("MenuManager");
-			MenuManager manager = menu.AddComponent<MenuManager>();
-			manager.AudioPrefab = RunScene.AudioPrefab;
-			manager.MedalRoot = Medals(menu, "MedalRoot");
-			manager.SummaryMedalRoot = Medals(menu, "SummaryMedalRoot");
-			RunScene.Fill(manager);
-
-			MenuCharacters characters = RunScene.Obj("MenuCharacters").AddComponent<MenuCharacters>();
-			characters.Characters = RunScene.Characters;
-			characters.MaleMaterial = new Material(null);
-			characters.FemaleMaterial = new Material(null);
-			characters.MaleSkins = characters.FemaleSkins = new Texture[12];
-			characters.SkinName = characters.WeaponsName = new string[12];
-			characters.SkinPrice = characters.WeaponsPrice = characters.CharactersPrice = new int[12];
-			RunScene.Fill(characters);
-
 			GameObject hudObject = RunScene.Obj("NGuiHud");
 			NGuiHud hud = hudObject.AddComponent<NGuiHud>();
 			hud._deathCounter = RunScene.Obj("DeathCounter", hudObject.transform).AddComponent<DeathCounter>();
@@ -34,15 +18,6 @@ namespace Host
 
 			if (Object.FindObjectOfType<ObjectManager>() == null)
 				RunScene.Fill(RunScene.Obj("ObjectManager").AddComponent<ObjectManager>());
-		}
-
-		static Transform Medals(GameObject menu, string name)
-		{
-			Transform root = RunScene.Obj(name, menu.transform).transform;
-			Transform row = RunScene.Obj("Medals", root).transform;
-			for (int i = 0; i < 5; i++)
-				RunScene.Obj("Medal" + i, row);
-			return root;
 		}
 	}
 }

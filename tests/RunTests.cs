@@ -11,8 +11,9 @@ public class RunTests
 	static Player Menu()
 	{
 		Player p = Fresh.Start();
-		UserData.UfoTutorialDone = UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 1;
+		// After the first frame: with no saved data, the menu's Play button starts by resetting UserData.
 		p.Execute("wait 0.1");
+		UserData.UfoTutorialDone = UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 1;
 		return p;
 	}
 
