@@ -145,6 +145,17 @@ public class NGuiHud : SingletonBehaviour<NGuiHud>
 		SkillOn.SetActive (false);
 		ReloadingInfo.SetActive (false);
 		AirStrikeInfo.SetActive (false);
+
+		Medals = new System.Collections.Generic.List<GameObject>();
+		foreach (Transform child in MedalRoot)
+		{
+			foreach (Transform item in child)
+			{
+				Medals.Add(item.gameObject);
+				item.gameObject.SetActive(false);
+			}
+		}
+		Medals[CoinLevel].SetActive(true);
 	}
 
 	public void SetProfilePicture(Texture2D texture)
@@ -170,7 +181,7 @@ public class NGuiHud : SingletonBehaviour<NGuiHud>
 
 	public void SetCoinLevel(int level)
 	{
-		if (CoinLevel<level)
+		if (CoinLevel<level && level<Medals.Count)
 		{
 			Medals[CoinLevel].SetActive(false);
 			Medals[level].SetActive(true);
@@ -498,6 +509,7 @@ public class NGuiHud : SingletonBehaviour<NGuiHud>
 		ScoreScript.Instance.OnAchivment (Achievement.EAchivmentType.Coins, true, add);
 		NGuiHud.Instance.CoinCounter.text = Coins.ToString ();
 		int level = Coins/100;
+		NGuiHud.Instance.SetCoinLevel(level);
 	}
 
 	static public void AddPoints()
@@ -510,7 +522,7 @@ public class NGuiHud : SingletonBehaviour<NGuiHud>
 
 		int PointsMultiplier = GameManager.Instance.PointMultiplier + AchievementsMultiplier;
 
-		int add = points * NGuiHud.Instance.StaticMultiplier;
+		int add = points * PointsMultiplier * NGuiHud.Instance.StaticMultiplier;
 				
 		Score += add;
 		Score = Mathf.Min(Score, 9999999);
