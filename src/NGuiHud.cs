@@ -209,6 +209,7 @@ public class NGuiHud : SingletonBehaviour<NGuiHud>
 
 		switch (type)
 		{
+		case CollectableManager.PowerUpType.BonusLevel:
 		case CollectableManager.PowerUpType.Magnet:
 			StartCoroutine("PowerUpTimer", Powerup_MagnetProgress);
 			break;

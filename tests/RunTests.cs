@@ -322,12 +322,14 @@ public class RunTests
 		WaitFor(p, () => GameManager.IsBonusLevel);
 		powerUps.Probability = 0f;
 		float start = Time.time;
+		Assert.Equal(1f, UnityEngine.Object.FindObjectOfType<CameraFade>().overlayColor.a, 1);
 		Assert.True(WorldManager.Instance.BonusLevelEnabled);
 		Assert.Same(WorldManager.Instance.BonusSegment, WorldManager.Instance.currentNode.NodePrefab);
 		p.Execute("wait 1");
 		float distance = PlayerMove.Instance.TotalDistance;
 		p.Execute("wait 1");
 		Assert.True(PlayerMove.Instance.TotalDistance > distance + 5f);
+		Assert.InRange(NGuiHud.Instance.Powerup_MagnetProgress.fillAmount, 0.1f, 0.9f);
 
 		WaitFor(p, () => !GameManager.IsBonusLevel);
 		Assert.Equal(GameManager.Instance.BonusLevelTime + 0.6f, Time.time - start, 0);
