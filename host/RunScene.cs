@@ -15,7 +15,8 @@ namespace Host
 		public static GameObject AudioPrefab;
 		public static GameObject[] Characters;
 		public static GameObject CoinPrefab;
-		// WorldManager.Segments' prefabs by index: 0-3 standard, 4 shooting, 5 UFO, 6 balance, 7 platform, 8 boss, 9 bonus.
+		// WorldManager.Segments' prefabs by index: 0-3 and 9 standard (0 and 3, without obstacles, while the
+		// tutorial runs), 4 shooting, 5 UFO, 6 balance, 7 platform, 8 boss; then the bonus piece.
 		public static GameObject[] Segments;
 		// The pooled pickups for ObjectManager's caches of those names: Life, PShield, PGrenade, PRockets.
 		public static GameObject[] PooledPickups;
@@ -64,6 +65,7 @@ namespace Host
 				Segment("Balance", 6, t => Row(t, 1, -8f)),
 				Segment("Platform", 6, t => Row(t, 1, -8f)),
 				Segment("Boss", 6, t => Row(t, 1, -8f)),
+				Segment("Coins", 6, t => { Row(t, 1, 4f); Row(t, 2, -8f); }),
 			};
 			PrefabPrototype bonus = Segment("Bonus", 4, t => Row(t, 1, -8f), 9.8f, PrefabPrototype.ESegmentType.Bonus);
 			Segments = Array.ConvertAll(segments, s => s.Prefab);
@@ -82,7 +84,7 @@ namespace Host
 			wm.MenuSegment = menuSegment;
 			wm.StartSegmentIndex = 0;
 			wm.WorldsList = new[] {
-				World(WorldManager.EWorldType.Standard, 0.5f, 0, 1, 2, 3),
+				World(WorldManager.EWorldType.Standard, 0.5f, 0, 3, 1, 2, 9),
 				World(WorldManager.EWorldType.ShootingField, 0.1f, 4),
 				World(WorldManager.EWorldType.UfoField, 0.1f, 5),
 				World(WorldManager.EWorldType.Balance, 0.1f, 6),

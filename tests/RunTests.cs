@@ -42,12 +42,18 @@ public class RunTests
 		WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.Standard);
 	}
 
-	// The standard world made of one kind of piece only (1: an obstacle in the left lane; 4: one coin row
-	// in the middle lane), and no other world.
-	static void OnlyPiece(int segment)
+	// Each world pick falls on the given world (after another world, the standard one comes again).
+	static void OnlyWorld(WorldManager.EWorldType type)
 	{
 		foreach (SegmentWorld w in WorldManager.Instance.WorldsList)
-			w.WorldProbability = w.WorldType == WorldManager.EWorldType.Standard ? 1f : 0f;
+			w.WorldProbability = w.WorldType == type ? 1f : 0f;
+	}
+
+	// The standard world only, made of one kind of piece (1: an obstacle in the left lane; 4: one coin row
+	// in the middle lane).
+	static void OnlyPiece(int segment)
+	{
+		OnlyWorld(WorldManager.EWorldType.Standard);
 		WorldManager.Instance.WorldsList[0].SegmentList = new[] { segment };
 	}
 
@@ -90,27 +96,26 @@ public class RunTests
 	public void RunGoesAlongTheGeneratedTrackThroughWorlds()
 	{
 		Player p = Run();
-		WorldManager.Random = new System.Random(3);
+		OnlyWorld(WorldManager.EWorldType.Balance);
 		WorldManager world = WorldManager.Instance;
-		var worlds = new HashSet<WorldManager.EWorldType>();
+		var worlds = new List<WorldManager.EWorldType>();
 		var nodes = new HashSet<MapNode>();
 		for (int i = 0; i < 60; i++)
 		{
 			p.Execute("wait 1");
-			worlds.Add(world.currentWorldType);
+			if (worlds.Count == 0 || worlds.Last() != world.currentWorldType) worlds.Add(world.currentWorldType);
 			nodes.Add(world.currentNode);
 		}
 
 		Assert.True(PlayerMove.Instance.TotalDistance > 250f);
-		Assert.True(nodes.Count > 8);
-		// The menu piece and the passed pieces went back to their pools; a few lie ahead.
+		Assert.Equal(new[] { WorldManager.EWorldType.Menu, WorldManager.EWorldType.Standard, WorldManager.EWorldType.Balance, WorldManager.EWorldType.Standard }, worlds.Take(4));
+		// The menu piece and the passed pieces went back to their pools and came again; a few lie ahead.
 		Assert.False(world.MenuSegment.activeSelf);
+		Assert.True(nodes.Select(n => n.RelatedNode).Distinct().Count() < nodes.Count);
 		Assert.InRange(UnityEngine.Object.FindObjectsOfType<ImportSpline>().Length, 3, 8);
 		MapNode ahead = world.currentNode;
 		for (int i = 0; i < 2; i++) ahead = ahead.NodeExits.Single();
 		Assert.True(ahead.RelatedNode.activeSelf);
-		Assert.Contains(WorldManager.EWorldType.Standard, worlds);
-		Assert.True(worlds.Count > 1);
 	}
 
 	[Theory]
@@ -180,8 +185,7 @@ public class RunTests
 	public void TiltOffsetsThePlayerInTheBalanceWorldOnly()
 	{
 		Player p = Run();
-		foreach (SegmentWorld w in WorldManager.Instance.WorldsList)
-			w.WorldProbability = w.WorldType == WorldManager.EWorldType.Balance ? 1f : 0f;
+		OnlyWorld(WorldManager.EWorldType.Balance);
 		OnTrack(p);
 		p.Execute("tilt 0.5");
 		p.Execute("wait 0.5");
@@ -383,8 +387,7 @@ public class RunTests
 	{
 		Player p = Run();
 		UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 0;
-		foreach (SegmentWorld w in WorldManager.Instance.WorldsList)
-			w.WorldProbability = w.WorldType == type ? 1f : 0f;
+		OnlyWorld(type);
 		NGuiHud hud = NGuiHud.Instance;
 		GameObject panel = type == WorldManager.EWorldType.Balance ? hud.TutorialBalance : hud.TutorialShooting;
 		WaitFor(p, () => hud.PauseTutorial.activeSelf);
