@@ -92,7 +92,7 @@ namespace Host
 		}
 
 		// A root with one group of medals (coin levels 0..4).
-		static Transform Medals(string name, Transform parent)
+		public static Transform Medals(string name, Transform parent)
 		{
 			Transform root = Go(name, parent).transform;
 			Many<UISprite>("Medal", 5, Go("Group", root).transform);

@@ -1,0 +1,150 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+// The in-run HUD through the host: revive (J10), score (J13), pause (J14), end-of-run summary (J15).
+public class HudTests
+{
+	// A run started from the menu, with the first run's how-to-play panel (shown after 2 s) closed.
+	static Player Run()
+	{
+		Player p = Fresh.Start();
+		UserData.UfoTutorialDone = UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 1;
+		p.Execute("press MenuManager StartRun");
+		p.Execute("wait 2.1");
+		p.Execute("press NGuiHud OnTutorialClose");
+		return p;
+	}
+
+	static int Gain(Player p, float seconds)
+	{
+		int before = NGuiHud.Score;
+		p.Execute("wait " + seconds);
+		return NGuiHud.Score - before;
+	}
+
+	// Hits until the last heart is gone, then the death animation's 3 s.
+	static void Die(Player p)
+	{
+		while (CharacterManager.Instance.Life > 0) CharacterManager.Instance.UpdateLife(true);
+		p.Execute("wait 3.1");
+	}
+
+	static void AssertBackInMenuWithSummary(Player p)
+	{
+		p.Execute("wait 0.2");
+		Assert.Equal(GameManager.EGameState.MainMenu, GameManager.Instance.State);
+		Assert.True(MenuManager.Instance.SummaryPanel.activeSelf);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ScoreTicksByThePointsAndMissionMultipliersAndCoinsAreCounted()
+	{
+		Player p = Run();
+		NGuiHud hud = NGuiHud.Instance;
+		int mission = NGuiHud.AchievementsMultiplier;
+		int plain = Gain(p, 2f);
+		CharacterManager.Instance.AddPowerUp(CollectableManager.PowerUpType.DoublePoints);
+		int doubled = Gain(p, 2f);
+
+		Assert.True(plain > 0);
+		Assert.Equal(0, plain % (1 + mission));
+		Assert.Equal(plain / (1 + mission) * (2 + mission), doubled);
+		Assert.Equal("x" + (2 + mission), hud.MultiplierLabel.text);
+		Assert.Equal(NGuiHud.Score.ToString(), hud.PointsCounter.text);
+		Assert.InRange(hud.Powerup_MultiplierProgress.fillAmount, 0.01f, 0.99f);
+		Assert.True(NGuiHud.Coins > 0);
+		Assert.Equal(NGuiHud.Coins.ToString(), hud.CoinCounter.text);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Theory]
+	[InlineData(99, 0)]
+	[InlineData(100, 1)]
+	[InlineData(600, 4)]
+	public void CoinsRaiseTheCoinLevelMedalUpToTheLast(int coins, int level)
+	{
+		Run();
+		for (int i = 0; i < coins; i++) NGuiHud.AddCoin(1);
+
+		Assert.Equal(level, NGuiHud.CoinLevel);
+		Transform medals = NGuiHud.Instance.MedalRoot.GetChild(0);
+		Assert.Equal(new[] { level }, Enumerable.Range(0, medals.childCount).Where(i => medals.GetChild(i).gameObject.activeSelf));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void BonusPointsInQuickSuccessionShowACombo()
+	{
+		Player p = Run();
+		NGuiHud hud = NGuiHud.Instance;
+		hud.AddBonusPoints(50);
+		Assert.Equal("+50", hud.AddPointsLabel.text);
+		Assert.Equal("", hud.ComboPointsLabel.text);
+		hud.AddBonusPoints(50);
+		Assert.Equal("+100", hud.AddPointsLabel.text);
+		Assert.Equal("COMBO X2", hud.ComboPointsLabel.text);
+		Assert.True(hud.AddPointsLabel.gameObject.activeSelf);
+
+		p.Execute("wait 1.1");
+		Assert.False(hud.AddPointsLabel.gameObject.activeSelf);
+		hud.AddBonusPoints(50);
+		Assert.Equal("+50", hud.AddPointsLabel.text);
+	}
+
+	[Theory]
+	[InlineData("OnQuit")]
+	[InlineData("OnRestart")]
+	public void PauseStopsTheRunResumeGoesOnAndLeavingShowsTheSummary(string leave)
+	{
+		Player p = Run();
+		NGuiHud hud = NGuiHud.Instance;
+		p.Execute("key Escape");
+		Assert.True(hud.IsPaused);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(hud.PauseMenuGroup.activeSelf);
+		float distance = PlayerMove.Instance.TotalDistance;
+		p.Execute("wait 1");
+		Assert.Equal(distance, PlayerMove.Instance.TotalDistance);
+
+		p.Execute("press NGuiHud OnResume");
+		Assert.False(hud.PauseMenuGroup.activeSelf);
+		p.Execute("wait 1");
+		Assert.True(PlayerMove.Instance.TotalDistance > distance);
+
+		p.Execute("press NGuiHud OnPause");
+		p.Execute("press NGuiHud " + leave);
+		AssertBackInMenuWithSummary(p);
+	}
+
+	[Theory]
+	[InlineData(1, "OnRevive", true)]
+	[InlineData(0, "OnRevive", false)]
+	[InlineData(1, "OnCancelRevive", false)]
+	[InlineData(1, "", false)]
+	public void DeathOffersARevive(int diamonds, string button, bool revived)
+	{
+		Player p = Run();
+		UserData.upgradeLevel_diamonds = diamonds;
+		Die(p);
+		Assert.True(NGuiHud.Instance._deathCounter.gameObject.activeSelf);
+
+		if (button != "") p.Execute("press NGuiHud " + button);
+		else p.Execute("wait 5");
+		if (revived)
+		{
+			Assert.False(CharacterManager.Instance.IsDead);
+			Assert.Equal(0, UserData.upgradeLevel_diamonds);
+			Assert.Equal(2, NGuiHud.Instance.Hearts.Count(h => h.activeSelf));
+			Assert.False(NGuiHud.Instance._deathCounter.gameObject.activeSelf);
+		}
+		else
+		{
+			AssertBackInMenuWithSummary(p);
+			Assert.Equal(diamonds, UserData.upgradeLevel_diamonds);
+		}
+	}
+}
