@@ -35,7 +35,7 @@ namespace Host
 
 			InfoBoard(menu.StaticMenuPanel.transform, menu.HeroPanel.transform);
 			Hero(menu.HeroPanel.transform);
-			Missions(menu.MissionsPanel.transform);
+			Missions(menu.MissionsPanel.transform, menu.ShopItemsPanel.transform);
 			Daily(menu.DailyPanel.transform);
 			Weekly(menu.DailyPanel.transform);
 			MysteryBox(menu.MysteryBoxPanel.transform, menu.StaticMenuPanel.transform);
@@ -50,7 +50,7 @@ namespace Host
 		static GameObject Go(string name, Transform parent)
 		{
 			var go = new GameObject(name);
-			if (parent != null) go.transform.parent = parent;
+			if (parent != null) go.transform.SetParent(parent, false);
 			return go;
 		}
 
@@ -135,10 +135,11 @@ namespace Host
 			skill.SkillText = Label("SkillText", skill.transform);
 		}
 
-		// The missions panel: MenuAchivments' list item (cloned to 30 rows), its labels, and the titles.
-		static void Missions(Transform panel)
+		// The missions list (MenuAchivments stays active for the shop's skip-mission items and the hero's
+		// purchases): its list item (cloned to 30 rows) and labels on the missions panel.
+		static void Missions(Transform panel, Transform shopItems)
 		{
-			var missions = Go("MenuAchivments", panel).AddComponent<MenuAchivments>();
+			var missions = Go("MenuAchivments", null).AddComponent<MenuAchivments>();
 			missions.MissionsEnabled = true;
 			missions.GridController = Add<UIGrid>("Grid", panel);
 			missions.ItemObject = Go("Mission", missions.GridController.transform);
@@ -150,6 +151,9 @@ namespace Host
 			missions.CountInfo = Label("CountInfo", panel);
 			missions.MultiplierInfo = Label("MultiplierInfo", panel);
 			missions.MissionSetInfo = Label("MissionSetInfo", panel);
+			// The item shop's skip-mission items, when the shop part has not built them.
+			if (GameObject.Find("SkipMission1") == null)
+				for (int i = 0; i < 3; i++) Item("SkipMission" + (i + 1), shopItems, EItemType.EIT_SKIPMISSION_1 + i, 1000);
 		}
 
 		// The daily challenge (kept active for the run's pickups), its HUD preview, and the menu's calendar.
@@ -166,6 +170,10 @@ namespace Host
 			calendar.DayMark = Go("DayMark", panel).transform;
 			calendar.PrizeText = Many<UILabel>("Prize", 7, panel);
 			calendar.Prizes = new[] { 500, 1000, 1500, 2000, 2500, 3000, 5000 };
+			calendar.MaxTime = 24 * 3600;
+			// The run's challenge pickup shows its part through its display object.
+			GameObject pickup = UnityEngine.Object.FindObjectOfType<WorldManager>().PowerUpManager.PrefabChallange;
+			pickup.GetComponent<Collectable>().displayObject = Add<MeshRenderer>("Display", pickup.transform).gameObject;
 		}
 
 		static void Weekly(Transform panel)
@@ -177,6 +185,7 @@ namespace Host
 			hunt.CountText = Many<UILabel>("HuntCount", 4, panel);
 			hunt.HuntBackground = Many<UISprite>("HuntBackground", 4, panel);
 			hunt.Value = new[] { 10, 25, 50, 100 };
+			hunt.MaxTime = 7 * 24 * 3600;
 		}
 
 		static ItemController Item(string name, Transform parent, EItemType type, int cost)
@@ -249,7 +258,7 @@ namespace Host
 				GameObject go = Go(name, board);
 				go.transform.localPosition = new Vector3(-4f + 1.6f * (slot % 6), slot / 6 == 0 ? 2f : slot / 6 == 1 ? -2f : -1f, 0f);
 				slot++;
-				go.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.6f, 0.1f);
+				Touchable(go, 0.6f);
 				return (MenuButton)go.AddComponent(type);
 			};
 
@@ -293,7 +302,7 @@ namespace Host
 			side.gameObject.AddComponent<MenuSwipeBar>().bar = drawer;
 
 			GameObject content = Go("MenuSwipeContent", board);
-			content.AddComponent<BoxCollider>().size = new Vector3(0.6f, 4f, 0.1f);
+			Touchable(content, 4f);
 			var swipe = content.AddComponent<MenuSwipeContent>();
 			swipe.SwipeTransform = Go("ContentItems", content.transform).transform;
 			swipe.BarTransform = Go("ContentBar", content.transform).transform;
@@ -306,6 +315,16 @@ namespace Host
 			input.PlayerPointsLabel = Add<TextMesh>("PlayerPoints", board);
 			input.CoinsInfoLabel = new[] { Add<TextMesh>("PlayerCoins", board) };
 			input.inputStyle.font = input.smallFontInput = input.largeFontInput = new Font { material = new Material(Shader.Find("Font")) };
+		}
+
+		// A touchable's collider with its own kinematic body: the camera the board hangs on is parented to the
+		// player's shadow body, and a ray hit reports the nearest body's transform.
+		static void Touchable(GameObject go, float height)
+		{
+			go.AddComponent<BoxCollider>().size = new Vector3(0.6f, height, 0.1f);
+			Rigidbody body = go.AddComponent<Rigidbody>();
+			body.isKinematic = true;
+			body.useGravity = false;
 		}
 
 		static MenuShowHide Bar(string name, Transform parent, bool mainPanel)

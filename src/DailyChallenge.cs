@@ -38,6 +38,7 @@ public class DailyChallenge : SingletonBehaviour<DailyChallenge>
         texturePictureOffset = 1.0f / ChanalngeLength;
         _uvStartRect = new Rect(0.3535f, 0, 0.0625f, 0.0625f);
         DailyInfo.SetActive(false);
+        Load();
     }
 
 	void Start ()

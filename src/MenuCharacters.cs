@@ -44,6 +44,7 @@ public class MenuCharacters : SingletonBehaviour<MenuCharacters>
         _maleSkin = UserData.MaleChosenSkin;
         _femaleSkin = UserData.FemaleChosenSkin;
         CharacterManager.Instance.ChosenWeapon = UserData.ChosenWeapon;
+        CharacterManager.Instance.SetSkill((CharacterSkills.ECharacterSkills)UserData.chosenSkill);
 	}
 
 	void Start ()

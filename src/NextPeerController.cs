@@ -13,6 +13,7 @@ public class NextPeerController : SingletonBehaviour<NextPeerController>
 			return;
 		}
 		_initialized = true;
+		DontDestroyOnLoad(gameObject);
 	}
 	
 	// Use this for initialization

@@ -18,6 +18,8 @@ public class SwitchSkill : MonoBehaviour {
 		int skill = (int)_character.ChosenSkill;
 		skill = (skill + 1) % 6;
 		_character.SetSkill ((CharacterSkills.ECharacterSkills)skill);
+		UserData.chosenSkill = skill;
+		UserData.Save ();
 		SkillText.text = _character.ChosenSkill.ToString ();
 		}
 	}

@@ -16,6 +16,7 @@ public class runLevel : MenuButton
 		if (UserData.getIntByName(unlockingParamName) != 0 || DEBUG_forceRunLevel)
 		{
             loading.StartLoading(levelName);
+            loadingElem.gameObject.SetActive(true);
 		}
     }
 

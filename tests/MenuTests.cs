@@ -1,0 +1,306 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Host;
+using UnityEngine;
+using Xunit;
+
+// The menu through the host: InfoBoard (J01), panels and toasts (J02), progress (J16), skills (J20), missions
+// (J21), daily challenge (J22), weekly hunt (J23), mystery box (J24), settings (J26), free coins (J28),
+// social (J29), more games (J34), the 3D touch menu (J36).
+public class MenuTests : IDisposable
+{
+	readonly string prefs = Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid() + ".json");
+
+	public void Dispose() { File.Delete(prefs); }
+
+	static Player Menu(string prefsFile = null)
+	{
+		Player p = Fresh.Start(12, prefsFile);
+		p.Execute("wait 0.1");
+		return p;
+	}
+
+	static string Text(string label) { return GameObject.Find(label).GetComponent<UILabel>().text; }
+
+	static bool Active(string name) { return GameObject.Find(name) != null; }
+
+	[Fact]
+	public void MenuShowsTheSavedProgressOnTheInfoBoard()
+	{
+		File.WriteAllText(prefs, "{\"Ints\":{\"Level1unLocked\":1,\"coins\":1234,\"globalPoints\":560,\"upgradeLevel_diamonds\":3,\"GrenadesCount\":4,\"RocketsCount\":6,\"Level\":2}}");
+		Menu(prefs);
+
+		Assert.Equal(GameManager.EGameState.MainMenu, GameManager.Instance.State);
+		Assert.True(Active("StaticMenuPanel"));
+		Assert.Equal(new[] { "1234", "560", "3", "4", "6", "Level 2" },
+			new[] { "CoinsText", "PoinstText", "DiamondsText", "GrenadesText", "RocketsText", "LevelLabel" }.Select(Text));
+	}
+
+	[Fact]
+	public void PanelsOpenGoBackAndCloseOnEscape()
+	{
+		Player p = Menu();
+		p.Execute("press MenuManager OnSettingsPanel");
+		Assert.True(Active("SettingsPanel"));
+		Assert.False(Active("StaticMenuPanel"));
+
+		p.Execute("press MenuManager OnShopItemsPanel");
+		Assert.True(Active("ShopItemsPanel"));
+		Assert.False(Active("SettingsPanel"));
+		// A shop panel goes back to the "more" panel, whichever panel was open before it.
+		p.Execute("press MenuManager OnPreviousPanel");
+		Assert.True(Active("MorePanel"));
+		Assert.False(Active("ShopItemsPanel"));
+
+		p.Execute("key Escape");
+		Assert.False(Active("MorePanel"));
+		Assert.True(Active("StaticMenuPanel"));
+	}
+
+	[Fact]
+	public void ProgressIsKeptAcrossARestartAndResetGivesTheDefaults()
+	{
+		Player p = Menu(prefs);
+		// A first start gives the reset defaults (no grenades, not the load default of 5).
+		Assert.Equal(0, UserData.GrenadesCount);
+		p.Execute("press MenuManager OnCoinsFacebookShare");
+		p.Execute("press MenuManager OnHeroPanel");
+		p.Execute("press SwitchSkill OnChange");
+		string skill = Text("SkillText");
+		p.Execute("quit");
+
+		p = Menu(prefs);
+		Assert.Equal("500", Text("CoinsText"));
+		Assert.True(UserData.fbShared);
+		Assert.Equal(skill, CharacterManager.Instance.ChosenSkill.ToString());
+		p.Execute("touch reset");
+		p.Execute("quit");
+
+		Menu(prefs);
+		Assert.Equal("0", Text("CoinsText"));
+		Assert.False(UserData.fbShared);
+	}
+
+	[Fact]
+	public void ChosenSkillActsInARunAndEnds()
+	{
+		Player p = Menu();
+		p.Execute("press MenuManager OnHeroPanel");
+		while (CharacterManager.Instance.ChosenSkill != CharacterSkills.ECharacterSkills.Immortal) p.Execute("press SwitchSkill OnChange");
+		Assert.Equal("Immortal", Text("SkillText"));
+		p.Execute("press MenuManager OnClosePanel");
+		p.Execute("press MenuManager StartRun");
+		p.Execute("wait 2.1");
+		p.Execute("press " + NGuiHud.Instance.name + " OnTutorialClose");
+		p.Execute("press Player OnSkillUse");
+		Assert.Equal(CharacterSkills.ECharacterSkills.Immortal, CharacterSkills.CharacterState);
+		p.Execute("wait 5.2");
+		Assert.Equal(CharacterSkills.ECharacterSkills.None, CharacterSkills.CharacterState);
+	}
+
+	[Fact]
+	public void SkipMissionCompletesTheSlotOnceAndIsKept()
+	{
+		Player p = Menu(prefs);
+		Assert.Equal("+0 Point\nMultiplier", MenuAchivments.Instance.MultiplierInfo.text);
+		Assert.Equal("x0", NGuiHud.Instance.MultiplierLabel.text);
+		UserData.coins = 2500;
+		UserData.Save();
+		p.Execute("press MenuManager OnShopItemsPanel");
+		p.Execute("press SkipMission1 OnBuy");
+		Assert.Equal(1500, UserData.coins);
+		Assert.True(AchievementLibrary.GetMissionStatus(0));
+		Assert.True(MenuAchivments.Instance.CompleteMark[0].activeSelf);
+
+		p.Execute("press SkipMission1 OnBuy");
+		Assert.Equal(1500, UserData.coins);
+		Assert.Equal("Mission 1 Is Done", MenuManager.Instance.InfoLabel.text);
+		p.Execute("quit");
+
+		Menu(prefs);
+		Assert.True(AchievementLibrary.GetMissionStatus(0));
+		Assert.False(AchievementLibrary.GetMissionStatus(1));
+	}
+
+	// Runs the player into the run's daily-challenge pickup.
+	static void Collect(Player p)
+	{
+		GameObject pickup = WorldManager.Instance.PowerUpManager.PrefabChallange;
+		pickup.transform.position = PlayerMove.Instance.transform.position;
+		pickup.SetActive(true);
+		p.Execute("wait 0.1");
+	}
+
+	[Fact]
+	public void DailyChallengeKeepsItsPartsAcrossLoadsAndFourGiveThePrize()
+	{
+		Player p = Menu();
+		p.Execute("press MenuManager OnDailyPanel");
+		Assert.StartsWith("23:59:", Text("DailyTimer"));
+		p.Execute("press MenuManager StartRun");
+		Collect(p);
+		Collect(p);
+		Application.LoadLevel(1);
+		p.Execute("wait 0.1");
+		Assert.Equal(2, DailyChallenge.Instance.PartNumber);
+
+		int coins = UserData.coins;
+		p.Execute("press MenuManager StartRun");
+		Collect(p);
+		Assert.Equal(coins, UserData.coins);
+		Collect(p);
+		Assert.True(DailyChallenge.Instance.ChallangeDone);
+		Assert.Equal(coins + 500, UserData.coins);
+	}
+
+	// The saved week began a day ago; timeLeft is what was left of it then.
+	[Theory]
+	[InlineData(10, 5, 1, "10/10", "Days left")]
+	[InlineData(4, 5, 0, "0/10", "Days left")]
+	[InlineData(4, 604800, 0, "4/10", "6 Days left")]
+	public void WeeklyHuntAdvancesOrStartsOverWhenTheWeekIsUp(int treasure, int timeLeft, int huntId, string first, string timer)
+	{
+		File.WriteAllText(prefs, "{\"Ints\":{\"Level1unLocked\":1,\"HuntId\":0,\"HunTreasure\":" + treasure + "},\"Floats\":{\"HuntTime\":" + timeLeft + "}," +
+			"\"Strings\":{\"HuntTimeTicks\":\"" + DateTime.Now.AddDays(-1).ToString("O") + "\"}}");
+		Player p = Menu(prefs);
+		p.Execute("press MenuManager OnDailyPanel");
+		p.Execute("wait 0.1");
+
+		Assert.Equal(huntId, PlayerPrefs.GetInt("HuntId"));
+		Assert.EndsWith(timer, Text("HuntTimer"));
+		Assert.Equal(first, Text("HuntCount0"));
+		Assert.Equal("0/25", Text("HuntCount1"));
+	}
+
+	[Fact]
+	public void MysteryBoxGivesOnePrizeOrSaysThereIsNone()
+	{
+		Player p = Menu();
+		p.Execute("press MysteryBoxManager StartLottery");
+		Assert.Equal("0 Mystery Spheres", MenuManager.Instance.InfoLabel.text);
+		Assert.True(MenuManager.Instance.TextObject.activeSelf);
+		p.Execute("wait 1.1");
+		Assert.False(MenuManager.Instance.TextObject.activeSelf);
+
+		UserData.MysteryBoxes = 2;
+		UserData.Save();
+		int before = UserData.coins + UserData.upgradeLevel_immortal + UserData.upgradeLevel_diamonds;
+		p.Execute("press MenuManager OnMysteryBoxPanel");
+		p.Execute("press MysteryBoxManager StartLottery");
+		p.Execute("wait 0.4");
+		Assert.Equal("Left: 1", Text("BoxesLeft"));
+		int gained = UserData.coins + UserData.upgradeLevel_immortal + UserData.upgradeLevel_diamonds - before;
+		Assert.Contains(gained, new[] { 1, 500 });
+		Assert.Single(new[] { "CoinPrize", "ImmortalPrize", "RevivePrize" }, Active);
+	}
+
+	[Fact]
+	public void SettingsAreSavedAndApplied()
+	{
+		Player p = Menu();
+		p.Execute("press MenuManager OnSettingsPanel");
+		p.Execute("press MusicButton MuteMusic");
+		p.Execute("press SfxButton MuteSfx");
+		p.Execute("press BloodButton MuteBlood");
+		p.Execute("press DifficultyButton Swap");
+		p.Execute("touch deviceSelectorEDM_SWIPE");
+
+		Assert.Equal(0f, PlayerPrefs.GetFloat("BGSVolume"));
+		Assert.Equal(0f, Audio.Instance.MenuMusic.volume);
+		Assert.Equal(0f, PlayerPrefs.GetFloat("SFXVolume"));
+		Assert.Equal(0f, Audio.Instance.CoinSound.volume);
+		// Blood is off after the first start's reset, so the button turns it on.
+		Assert.Equal(1, PlayerPrefs.GetInt("IsBlood"));
+		Assert.Equal(0, PlayerPrefs.GetInt("difficultyLevel"));
+		Assert.Equal((int)EDeviceMode.EDM_SWIPE, PlayerPrefs.GetInt("deviceMode"));
+		Assert.True(Vector3.Distance(GameObject.Find("deviceSelectorEDM_SWIPE").transform.position, GameObject.Find("DeviceMarker").transform.position) < 0.01f);
+		Assert.True(GameObject.Find("MusicButton").transform.Find("Off").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void FreeCoinsAreGivenOnceWhereTheButtonsSaySo()
+	{
+		Player p = Menu();
+		Assert.Contains("Show AdMob AD", UnityEngine.Debug.Lines);
+		p.Execute("press MenuManager OnFreeCoinsPanel");
+		foreach (string button in new[] { "OnAdCoinsADColony", "OnAdCoinsChartBoost", "OnCoinsFacebookShare" })
+			for (int i = 0; i < 2; i++) p.Execute("press MenuManager " + button);
+		Assert.Equal(2000, UserData.coins);
+		Assert.All(new[] { MenuManager.Instance.DailyVideoButton, MenuManager.Instance.MoreGamesVideoButton, MenuManager.Instance.FacebookShareButton },
+			b => Assert.Equal(0.4f, b.alpha, 3));
+		p.Execute("press MenuManager OnAdCoinsVungle");
+		p.Execute("press MenuManager OnAdCoinsVungle");
+		Assert.Equal(2200, UserData.coins);
+	}
+
+	[Fact]
+	public void SocialButtonsOpenSharesAndAskForSignIn()
+	{
+		Player p = Menu();
+		p.Execute("press MenuManager OnMissionsPanel");
+		p.Execute("press MenuManager OnTwitterShare");
+		p.Execute("press MenuManager OnFacebookShare");
+		p.Execute("press MenuManager OnMultiStart");
+		p.Execute("wait 0.1");
+
+		Assert.False(PlayGameServices.isSignedIn());
+		Assert.Contains(Application.OpenedUrls, u => u.StartsWith("https://twitter.com/intent/tweet?text="));
+		Assert.Contains(Application.OpenedUrls, u => u.StartsWith("http://www.facebook.com/dialog/feed?"));
+		Assert.Contains("Dashboard did appear...", UnityEngine.Debug.Lines);
+		Assert.Contains("TapJoy: HandleTapjoyConnectFailed", UnityEngine.Debug.Lines);
+	}
+
+	[Fact]
+	public void MoreGamesListsOneButtonPerEntryThatOpensItsAddress()
+	{
+		Player p = Menu();
+		WWW.LocalRoot = Path.Combine(FindRepo(), "www");
+		p.Execute("press MenuManager OnMoreGames");
+		p.Execute("wait 0.1");
+		MoreGamesButton[] buttons = UnityEngine.Object.FindObjectsOfType<MoreGamesButton>();
+		string[] entries = File.ReadAllText(Path.Combine(WWW.LocalRoot, "moregames.example/more-apps/apps.json")).Split("\"url\"").Skip(1).ToArray();
+
+		Assert.Equal(entries.Length, buttons.Length);
+		Assert.All(buttons, b => Assert.NotEqual("", b.description.text));
+		p.Execute("press " + buttons[0].name + " OnClick");
+		Assert.Equal(buttons[0].url, Application.OpenedUrls.Last());
+	}
+
+	static string FindRepo([CallerFilePath] string file = "") { return Path.GetDirectoryName(Path.GetDirectoryName(file)); }
+
+	[Fact]
+	public void TouchMenuButtonsDoTheirPart()
+	{
+		Player p = Menu();
+		p.Execute("touch Play");
+		Assert.Equal("Buy AquaGear", MenuManager.Instance.InfoLabel.text);
+		p.Execute("type Robo");
+		p.Execute("touch SaveNewPlayer");
+		Assert.Equal("Robo", PlayerPrefs.GetString("playerName"));
+		foreach (string share in new[] { "TweeterShare", "twitterShare", "fbShare" }) p.Execute("touch " + share);
+		Assert.Equal(3, Application.OpenedUrls.Count);
+		p.Execute("touch ItemShopScrollButton");
+		Assert.Equal("Shop1", GameObject.Find("ShopShelf").GetComponent<ScrollAnimTarget>().currentAnimationName);
+
+		p.Execute("touch MenuButtonHideBar");
+		p.Execute("wait 0.4");
+		Assert.True(GameObject.Find("SideBar").GetComponent<MenuShowHide>().Shown);
+		p.Execute("swipe right");
+		Assert.True(GameObject.Find("Drawer").GetComponent<MenuShowHide>().Shown);
+		p.Execute("swipe left");
+		Assert.False(GameObject.Find("Drawer").GetComponent<MenuShowHide>().Shown);
+		Transform content = GameObject.Find("ContentItems").transform;
+		p.Execute("swipe up");
+		Assert.True(content.localPosition.z > 0f);
+
+		GameObject menu = GameObject.Find("MenuManager");
+		p.Execute("touch runLevel");
+		p.Execute("wait 0.5");
+		Assert.True(menu != null);
+		p.Execute("wait 1");
+		Assert.True(menu == null);
+		Assert.Equal(1, Application.loadedLevel);
+	}
+}
