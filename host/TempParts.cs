@@ -1,5 +1,5 @@
-// TEMPORARY: the smallest menu and HUD objects a run needs (MenuManager, MenuCharacters, NGuiHud) and an
-// empty ObjectManager, until the menu, HUD and combat parts land on main; remove this file then.
+// TEMPORARY: the smallest menu and HUD objects a run needs (MenuManager, NGuiHud), the 3D buttons'
+// input (KleszczInputManager) and an empty ObjectManager, until the menu, HUD and combat parts land on main; remove this file then.
 using UnityEngine;
 
 namespace Host
@@ -15,15 +15,6 @@ namespace Host
 			manager.SummaryMedalRoot = Medals(menu, "SummaryMedalRoot");
 			RunScene.Fill(manager);
 
-			MenuCharacters characters = RunScene.Obj("MenuCharacters").AddComponent<MenuCharacters>();
-			characters.Characters = RunScene.Characters;
-			characters.MaleMaterial = new Material(null);
-			characters.FemaleMaterial = new Material(null);
-			characters.MaleSkins = characters.FemaleSkins = new Texture[12];
-			characters.SkinName = characters.WeaponsName = new string[12];
-			characters.SkinPrice = characters.WeaponsPrice = characters.CharactersPrice = new int[12];
-			RunScene.Fill(characters);
-
 			GameObject hudObject = RunScene.Obj("NGuiHud");
 			NGuiHud hud = hudObject.AddComponent<NGuiHud>();
 			hud._deathCounter = RunScene.Obj("DeathCounter", hudObject.transform).AddComponent<DeathCounter>();
@@ -32,6 +23,8 @@ namespace Host
 				hud.Hearts[i] = RunScene.Obj("Heart" + i, hudObject.transform);
 			RunScene.Fill(hud);
 
+			if (Object.FindObjectOfType<KleszczInputManager>() == null)
+				RunScene.Obj("KleszczInputManager").AddComponent<KleszczInputManager>();
 			if (Object.FindObjectOfType<ObjectManager>() == null)
 				RunScene.Fill(RunScene.Obj("ObjectManager").AddComponent<ObjectManager>());
 		}

@@ -253,15 +253,6 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
                 SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuMale);
 
-                grenadeOrigins = chosenCharacter.GetComponentsInChildren<Transform>()
-                    .Where(t => t.gameObject.name.EndsWith("ShootParticles")).Select(j => j.gameObject).ToArray();
-
-                if (grenadeOrigins.Length > 0)
-                {
-                    ShootParticlesParent = grenadeOrigins[0];
-                    WeaponShootEffect = ShootParticlesParent.transform.GetChild(ChosenWeapon).gameObject;
-                }
-
             }
             else
             {
@@ -275,6 +266,15 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                 }
 
                 SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuFemale);
+            }
+
+            grenadeOrigins = chosenCharacter.GetComponentsInChildren<Transform>()
+                .Where(t => t.gameObject.name.EndsWith("ShootParticles")).Select(j => j.gameObject).ToArray();
+
+            if (grenadeOrigins.Length > 0)
+            {
+                ShootParticlesParent = grenadeOrigins[0];
+                WeaponShootEffect = ShootParticlesParent.transform.GetChild(ChosenWeapon).gameObject;
             }
 
             GetComponent<MecanimController>().OnCharacterSwitch();

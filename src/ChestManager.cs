@@ -224,6 +224,7 @@ public class ChestManager : SingletonBehaviour<ChestManager>
         int index = WorldManager.Random.Next() % Prizes.Length;
         _chosenPrize = Prizes[index];
         _chosenPrize.SetActive(true);
+        AddItem(_chosenPrize.name);
         PrizeAnimation.Play();
         Invoke("HideChestLotteryPanel", 1.5f);
     }

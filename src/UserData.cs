@@ -390,9 +390,7 @@ public class UserData : MonoBehaviour
 	
 	public static bool IsItemUsed(EItemType itemType, int itemLevel)
 	{
-		bool result =false;
-
-		return result;
+		return GetItemLevel(itemType) == itemLevel;
 	}
 
     public static void ResetEvent()
@@ -475,13 +473,12 @@ public class UserData : MonoBehaviour
 
     public static bool IsItemOwned(EItemType itemType, int itemLevel)
     {
-        bool result = false;
-
-        return result;
+        return PlayerPrefs.GetInt("owned_" + itemType + itemLevel) == 1;
     }
 
     public static void OwnItem(EItemType itemType, int itemLevel)
     {
+        PlayerPrefs.SetInt("owned_" + itemType + itemLevel, 1);
     }
 
     public static bool IsWeaponUnlocked(int index)

@@ -508,10 +508,12 @@ namespace UnityEngine
 			}
 		}
 
-		// Ends the player: scripts get OnApplicationQuit, and PlayerPrefs are written.
+		// Ends the player: scripts get OnApplicationQuit, the objects are destroyed (OnDisable, OnDestroy),
+		// and PlayerPrefs are written.
 		public static void Quit()
 		{
 			foreach (GameObject go in LiveObjects()) Send(go, "OnApplicationQuit", null);
+			foreach (GameObject go in LiveObjects()) if (go.transform.parent == null) DestroyNow(go);
 			PlayerPrefs.Save();
 		}
 	}

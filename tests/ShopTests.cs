@@ -1,0 +1,231 @@
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+// The shop through the host: item shop (J17), upgrade tiers (J18), hero screen (J19), chests (J25),
+// in-app purchases (J27).
+public class ShopTests
+{
+	static Player Menu(int coins, string prefs = null)
+	{
+		Player p = Fresh.Start(12, prefs);
+		p.Execute("wait 0.1");
+		UserData.coins = coins;
+		UserData.Save();
+		return p;
+	}
+
+	static GameObject Find(string name) { return GameObject.Find(name); }
+
+	static ItemController Item(string name) { return Find("Item_" + name).GetComponent<ItemController>(); }
+
+	static string Toast { get { return MenuManager.Instance.TextObject.activeSelf ? MenuManager.Instance.InfoLabel.text : null; } }
+
+	[Fact]
+	public void ItemShopTakesCoinsForUpgradesAndItems()
+	{
+		Player p = Menu(20000);
+		UserData.GrenadesCount = 1;
+		p.Execute("press Item_ENERGY OnBuy");
+		Assert.Equal(1, UserData.upgradeLevel_energy);
+		Assert.Equal("5,000", Item("ENERGY").PriceText.text);
+		p.Execute("press Item_GRENADES OnBuy");
+		Assert.Equal(5, UserData.GrenadesCount);
+		p.Execute("press Item_MYSTERYBOX OnBuy");
+		Assert.Equal(1, UserData.MysteryBoxes);
+		p.Execute("press Item_SKIPMISSION_2 OnBuy");
+		Assert.True(AchievementLibrary.GetMissionStatus(1));
+		Assert.Equal(20000 - 1000 - 500 - 2500 - 1000, UserData.coins);
+		Assert.Equal(UserData.coins, PlayerPrefs.GetInt("coins"));
+	}
+
+	[Theory]
+	[InlineData(5, 100000, "FULL", "You reach max level")]
+	[InlineData(2, 9999, "10,000", "Not Enough Coins")]
+	public void UpgradePriceRisesByLevelUpToFull(int level, int coins, string price, string refusal)
+	{
+		Player p = Menu(coins);
+		UserData.UseItem(EItemType.EIT_MULTIPLIER, level);
+		p.Execute("press Item_MULTIPLIER OnBuy");
+		int bought = level == 5 ? 1 : 0;
+		Assert.Equal(level + bought, UserData.upgradeLevel_multiplier);
+		Assert.Equal(price, Item("MULTIPLIER").PriceText.text);
+		Assert.Equal(level + bought, Item("MULTIPLIER").Markers.Count(m => m.activeSelf));
+		p.Execute("press Item_MULTIPLIER OnBuy");
+		Assert.Equal(refusal, Toast);
+		Assert.Equal(coins - bought * 100000, UserData.coins);
+	}
+
+	[Theory]
+	[InlineData("Item_ROCKETS", 0)]
+	[InlineData("Item_SKIPMISSION_1", 0)]
+	[InlineData("Item_CHEST_DAILY", 999)]
+	public void ItemRefusedWithoutCoinsOrNeed(string item, int coins)
+	{
+		Player p = Menu(coins);
+		AchievementLibrary.SkipMission(0);
+		p.Execute("press " + item + " OnBuy");
+		Assert.Equal(coins, UserData.coins);
+		Assert.Equal(5, UserData.RocketsCount);
+		Assert.Equal(0, ChestManager.Instance.Inventory[0]);
+		Assert.Equal(item == "Item_SKIPMISSION_1" ? "Mission 1 Is Done" : "Not Enough Coins", Toast);
+	}
+
+	[Fact]
+	public void UpgradeTierIsBoughtOnceThenUsedOrUnused()
+	{
+		string prefs = Path.GetTempFileName();
+		try
+		{
+			Player p = Menu(10000, prefs);
+			p.Execute("touch UpgradeBuy2");
+			Assert.Equal(6000, UserData.coins);
+			Assert.Equal(2, UserData.upgradeLevel_bonusLevel);
+			Assert.Null(Find("UpgradeBuy2"));
+			UpgradeUse use = Find("UpgradeUse2").GetComponent<UpgradeUse>();
+			Assert.Same(use.activeMaterial, use.renderer.material);
+			p.Execute("touch UpgradeUse2");
+			Assert.Equal(0, UserData.upgradeLevel_bonusLevel);
+			Assert.Same(use.UnactiveMaterial, use.renderer.material);
+			p.Execute("touch UpgradeUse2");
+			p.Execute("touch UpgradeBuy3");
+			Assert.Equal(6000, UserData.coins);
+			p.Execute("quit");
+
+			Menu(6000, prefs);
+			Assert.Null(Find("UpgradeBuy2"));
+			use = Find("UpgradeUse2").GetComponent<UpgradeUse>();
+			Assert.Same(use.activeMaterial, use.renderer.material);
+			Assert.Equal(2, UserData.upgradeLevel_bonusLevel);
+		}
+		finally { File.Delete(prefs); }
+	}
+
+	[Fact]
+	public void UsingATierUnmarksTheOthers()
+	{
+		Player p = Menu(10000);
+		p.Execute("touch UpgradeBuy1");
+		p.Execute("touch UpgradeBuy2");
+		UpgradeUse first = Find("UpgradeUse1").GetComponent<UpgradeUse>();
+		Assert.Same(first.UnactiveMaterial, first.renderer.material);
+		p.Execute("touch UpgradeUse1");
+		Assert.Equal(1, UserData.upgradeLevel_bonusLevel);
+		Assert.Same(first.activeMaterial, first.renderer.material);
+		UpgradeUse second = Find("UpgradeUse2").GetComponent<UpgradeUse>();
+		Assert.Same(second.UnactiveMaterial, second.renderer.material);
+	}
+
+	[Fact]
+	public void HeroScreenBrowsesBuysAndChooses()
+	{
+		Player p = Menu(10000);
+		p.Execute("touch NextCharacter");
+		Assert.Equal(1, UserData.chosenCharacterIndex);
+		Assert.Equal("Female", CharacterManager.Instance.chosenCharacter.name);
+		p.Execute("touch BuyRoboButton");
+		Assert.True(UserData.girlRobo);
+		Assert.Equal(5000, UserData.coins);
+		p.Execute("touch PreviousCharacter");
+		Assert.Equal("Male", MenuCharacters.Instance.chosenCharater.name);
+
+		MenuCharacters hero = MenuCharacters.Instance;
+		p.Execute("press MenuCharacters OnNextWeapon");
+		Assert.Equal("Weapon 2", hero.WeaponNameLabel.text);
+		Assert.Equal("Buy", hero.WeaponLockLabel.text);
+		Assert.Equal(new[] { 0.25f, 0.5f, 0.25f, 0.5f }, new[] { hero.WeaponDamageProgress, hero.WeaponAttackSpeedProgress, hero.WeaponReloadSpeedProgress, hero.WeaponMagazineProgress }.Select(b => b.fillAmount));
+		p.Execute("press MenuCharacters OnBuyWeapon");
+		Assert.Equal(1, UserData.ChosenWeapon);
+		Assert.Equal("Owned", hero.WeaponLockLabel.text);
+		p.Execute("press MenuCharacters OnNextSkin");
+		Assert.Equal("Desert", hero.SkinNameLabel.text);
+		p.Execute("press MenuCharacters OnBuySkin");
+		Assert.True(UserData.IsSkinUnlocked(1));
+		Assert.Equal(5000 - 1000 - 2000, UserData.coins);
+	}
+
+	[Theory]
+	[InlineData("touch BuyRoboButton", 0, "Not Enough Coins")]
+	[InlineData("press MenuCharacters OnBuyWeapon", 0, "Already Owned")]
+	[InlineData("press MenuCharacters OnNextWeapon|press MenuCharacters OnBuyWeapon", 999, "Not Enough Coins")]
+	public void HeroPurchaseRefused(string commands, int coins, string toast)
+	{
+		Player p = Menu(coins);
+		if (commands.StartsWith("touch BuyRobo")) p.Execute("touch NextCharacter");
+		foreach (string c in commands.Split('|')) p.Execute(c);
+		Assert.Equal(toast, Toast);
+		Assert.Equal(coins, UserData.coins);
+		Assert.False(UserData.girlRobo || UserData.IsWeaponUnlocked(1));
+	}
+
+	[Fact]
+	public void ChestIsOpenedAndItsPrizeCredited()
+	{
+		Player p = Menu(5000);
+		p.Execute("press Item_CHEST_EPIC OnBuy");
+		ChestManager chests = ChestManager.Instance;
+		Assert.Equal(4, chests.Inventory[0]);
+		Assert.True(Find("Slot_1_1").transform.Find("Epic").gameObject.activeSelf);
+		p.Execute("press Slot_1_1 OnClick");
+		Assert.True(Find("ChestOpenPanel") != null && Find("Chest4") != null);
+		Assert.Equal(0, chests.Inventory[0]);
+		p.Execute("press ChestManager OnStartChestLottery");
+		GameObject prize = chests.Prizes.Single(g => g.activeSelf);
+		int n = prize.name[prize.name.Length - 1] - '0';
+		if (prize.name.StartsWith("Coin")) Assert.Equal(5000 + new[] { 25, 100, 500, 1000 }[n - 1], UserData.coins);
+		else if (prize.name.StartsWith("Diamond")) Assert.Equal(new[] { 1, 2, 3, 5 }[n - 1], UserData.upgradeLevel_diamonds);
+		else Assert.Equal(n, chests.Inventory[0]);
+		p.Execute("wait 1.6");
+		Assert.Null(Find("ChestOpenPanel"));
+	}
+
+	[Fact]
+	public void ChestInventoryKeptAcrossRestart()
+	{
+		string prefs = Path.GetTempFileName();
+		try
+		{
+			Player p = Menu(5000, prefs);
+			p.Execute("press Item_CHEST_RARE OnBuy");
+			p.Execute("press Item_CHEST_DAILY OnBuy");
+			p.Execute("quit");
+			Menu(5000, prefs);
+			Assert.Equal(new[] { 3, 1, 0 }, ChestManager.Instance.Inventory.Take(3));
+			Assert.True(Find("Slot_1_2").transform.Find("Daily").gameObject.activeSelf);
+		}
+		finally { File.Delete(prefs); }
+	}
+
+	[Fact]
+	public void StoreShowsConnectionErrorAndBillingRefuses()
+	{
+		Player p = Menu(0);
+		ShopButtons pack = Find("Shop_CoinPack_1").GetComponent<ShopButtons>();
+		Assert.Equal("Pending...", pack.PriceLabel.text);
+		p.Execute("wait 6");
+		Assert.Equal("Connection\nError", pack.PriceLabel.text);
+		p.Execute("press Shop_CoinPack_1 OnPress");
+		p.Execute("press Shop_NoAdvertisment OnPress");
+		p.Execute("press MenuManager OnRestorePurchases");
+		p.Execute("wait 0.5");
+		Assert.Equal(0, UserData.coins);
+		Assert.False(UserData.removeAds);
+	}
+
+	[Theory]
+	[InlineData("CoinPack_2", 25000, 0, 0)]
+	[InlineData("DiamondsPack_1", 0, 10, 0)]
+	[InlineData("DoubleCoins", 0, 0, 1)]
+	public void PaidPurchaseGrantsItsPack(string product, int coins, int diamonds, int doubleCoins)
+	{
+		Player p = Menu(0);
+		IAP.TestPaid = true;
+		p.Execute("press Shop_" + product + " OnPress");
+		p.Execute("wait 0.1");
+		Assert.Equal(coins, UserData.coins);
+		Assert.Equal(diamonds, UserData.upgradeLevel_diamonds);
+		Assert.Equal(doubleCoins, UserData.doubleCoins);
+	}
+}
