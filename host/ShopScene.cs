@@ -1,6 +1,6 @@
 // Builds the menu's shop and hero parts: the item and upgrade shops (ItemController per item), the
 // upgrade tier buttons, the hero screen (MenuCharacters and its 3D buttons, labels, stat bars), the
-// mystery box and chest managers, and the in-app store (ShopManager, ShopButtons). The panels are
+// chest manager, and the in-app store (ShopManager, ShopButtons). The panels are
 // found by the menu part by name. The 3D buttons stand in the world beside the hero on the menu node
 // (the world's origin), where the menu camera looks; under the camera they would belong to the body
 // it follows, and the touch raycast would find that body instead of the button.
@@ -12,7 +12,7 @@ namespace Host
 {
 	public static class ShopScene
 	{
-		static GameObject ShopItemsPanel, ShopUpgradesPanel, ShopCoinsPanel, ShopDiamondsPanel, HeroPanel, MysteryBoxPanel;
+		static GameObject ShopItemsPanel, ShopUpgradesPanel, ShopCoinsPanel, ShopDiamondsPanel, HeroPanel;
 
 		static readonly Material Unactive = new Material(null) { name = "Unactive" }, Active = new Material(null) { name = "Active" };
 
@@ -23,7 +23,6 @@ namespace Host
 			ShopCoinsPanel = Obj("ShopCoinsPanel");
 			ShopDiamondsPanel = Obj("ShopDiamondsPanel");
 			HeroPanel = Obj("HeroPanel");
-			MysteryBoxPanel = Obj("MysteryBoxPanel");
 			Transform front = Obj("MenuButtons3D", null, new Vector3(0f, 1.2f, -5f)).transform;
 
 			foreach (EItemType t in new[] { EItemType.EIT_ENERGY, EItemType.EIT_MULTIPLIER, EItemType.EIT_GRENADES_UPGRADE, EItemType.EIT_ROCKETS_UPGRADE })
@@ -33,6 +32,7 @@ namespace Host
 			Item(ShopItemsPanel, EItemType.EIT_SKIPMISSION_3, 1000);
 			Item(ShopItemsPanel, EItemType.EIT_GRENADES, 500);
 			Item(ShopItemsPanel, EItemType.EIT_ROCKETS, 500);
+			Item(ShopItemsPanel, EItemType.EIT_MYSTERYBOX, 2500);
 			int cost = 500;
 			foreach (EItemType t in new[] { EItemType.EIT_CHEST_DAILY, EItemType.EIT_CHEST_STANDARD, EItemType.EIT_CHEST_RARE, EItemType.EIT_CHEST_EPIC, EItemType.EIT_CHEST_LEGENDARY })
 				Item(ShopItemsPanel, t, cost *= 2);
@@ -56,13 +56,12 @@ namespace Host
 				use.otherTierButton = Array.FindAll(uses, u => u != use);
 
 			BuildHero(front);
-			BuildMysteryBox();
 			BuildChests();
 			BuildStore();
 		}
 
 		// An item of the shop: its price label (the child InfoPrice), counter label and level markers.
-		static ItemController Item(GameObject panel, EItemType type, int cost, int maxLevel = 0)
+		static void Item(GameObject panel, EItemType type, int cost, int maxLevel = 0)
 		{
 			GameObject go = Obj("Item_" + type.ToString().Substring(4), panel.transform);
 			ItemController item = Add<ItemController>(go);
@@ -74,7 +73,6 @@ namespace Host
 			item.Markers = new GameObject[maxLevel];
 			for (int i = 0; i < maxLevel; i++)
 				item.Markers[i] = Obj("Marker" + (i + 1), go.transform);
-			return item;
 		}
 
 		static UILabel Label(string name, GameObject parent) { return Add<UILabel>(Obj(name, parent.transform)); }
@@ -133,19 +131,6 @@ namespace Host
 			for (int i = 0; i < count; i++)
 				textures[i] = new Texture { name = name + i };
 			return textures;
-		}
-
-		// The mystery box: its counters, the box with its clips, the three prizes.
-		static void BuildMysteryBox()
-		{
-			MysteryBoxManager box = Add<MysteryBoxManager>(Obj("MysteryBoxManager", MysteryBoxPanel.transform));
-			box.MysteryBoxController = Item(ShopItemsPanel, EItemType.EIT_MYSTERYBOX, 2500);
-			box.ImmortalController = Item(ShopItemsPanel, EItemType.EIT_IMMORTAL, 1000);
-			box.ReviveController = Item(ShopDiamondsPanel, EItemType.EIT_DIAMONDS, 5000);
-			box.WindowCountingText = Label("WindowCountingText", MysteryBoxPanel);
-			box.MenuCountingText = Label("MenuCountingText", Obj("MysteryBoxBadge"));
-			box.BoxAnimation = Clips(Obj("Box", box.transform), 1f, "idle", "MysteryBox_open");
-			Fill(box);
 		}
 
 		// An animation holding blank clips of the given length; the first is its default clip.

@@ -1,18 +1,21 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
 
-// The run through the host: start (J03), the generated track (J04).
+// The run through the host: start (J03), the generated track (J04), swipes (J05), obstacles (J09),
+// pickups (J11), bonus level (J12).
 public class RunTests
 {
 	// A fresh game in the menu; the first worlds' tutorial panels already seen.
 	static Player Menu()
 	{
 		Player p = Fresh.Start();
-		UserData.UfoTutorialDone = UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 1;
+		// After the first frame: with no saved data, the menu's Play button starts by resetting UserData.
 		p.Execute("wait 0.1");
+		UserData.UfoTutorialDone = UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 1;
 		return p;
 	}
 
@@ -24,6 +27,29 @@ public class RunTests
 		p.Execute("wait 2.1");
 		p.Execute("press " + NGuiHud.Instance.name + " OnTutorialClose");
 		return p;
+	}
+
+	// Steps frames until done holds (at most the given game seconds).
+	static void WaitFor(Player p, Func<bool> done, float seconds = 60f)
+	{
+		for (int i = 0; i < seconds * 30 && !done(); i++)
+			p.Execute("wait 0.0333");
+		Assert.True(done());
+	}
+
+	// Off the menu piece, where the moves are not enabled yet.
+	static void OnTrack(Player p)
+	{
+		WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.Standard);
+	}
+
+	// The standard world made of one kind of piece only (1: an obstacle in the left lane; 4: one coin row
+	// in the middle lane), and no other world.
+	static void OnlyPiece(int segment)
+	{
+		foreach (SegmentWorld w in WorldManager.Instance.WorldsList)
+			w.WorldProbability = w.WorldType == WorldManager.EWorldType.Standard ? 1f : 0f;
+		WorldManager.Instance.WorldsList[0].SegmentList = new[] { segment };
 	}
 
 	[Fact]
@@ -80,7 +106,7 @@ public class RunTests
 		Assert.True(nodes.Count > 8);
 		// The menu piece and the passed pieces went back to their pools; a few lie ahead.
 		Assert.False(world.MenuSegment.activeSelf);
-		Assert.InRange(Object.FindObjectsOfType<ImportSpline>().Length, 3, 8);
+		Assert.InRange(UnityEngine.Object.FindObjectsOfType<ImportSpline>().Length, 3, 8);
 		MapNode ahead = world.currentNode;
 		for (int i = 0; i < 2; i++) ahead = ahead.NodeExits.Single();
 		Assert.True(ahead.RelatedNode.activeSelf);
@@ -104,5 +130,214 @@ public class RunTests
 		p.Execute("wait 5");
 
 		Assert.Equal(perSecond * 5f, PlayerMove.Instance.speed - speed, 2);
+	}
+
+	[Fact]
+	public void SwipesChangeLaneJumpRollAndSlam()
+	{
+		Player p = Run();
+		PlayerMove move = PlayerMove.Instance;
+		OnTrack(p);
+		p.Execute("swipe left");
+		p.Execute("wait 0.3");
+		Assert.Equal(0, SplineMove.Instance.currentSpline);
+		Assert.Equal(-RunScene.Lane, move.transform.position.x, 2);
+		p.Execute("swipe right");
+		p.Execute("wait 0.3");
+		Assert.Equal(1, SplineMove.Instance.currentSpline);
+
+		p.Execute("swipe up");
+		Assert.True(move.isJumping && move.transform.position.y > 1f);
+		p.Execute("wait 1.5");
+		Assert.False(move.isJumping);
+		Assert.Equal(0f, move.transform.position.y, 2);
+
+		// A roll lasts its clip.
+		p.Execute("swipe down");
+		Assert.True(move.isRolling);
+		p.Execute("wait 1");
+		Assert.False(move.isRolling);
+
+		// Down at the top of a jump slams into the ground.
+		p.Execute("swipe up");
+		p.Execute("wait 0.3");
+		p.Execute("swipe down");
+		Assert.True(move._animation.IsAttackZone);
+		p.Execute("wait 0.5");
+		Assert.True(move.isGrounded);
+		Assert.True(CharacterManager.Instance.SmashParticle.isPlaying);
+
+		// With the double jump skill a second jump starts in the air.
+		p.Execute("wait 1");
+		CharacterManager.Instance.SetSkill(CharacterSkills.ECharacterSkills.DoubleJump);
+		p.Execute("press Player OnSkillUse");
+		p.Execute("swipe up");
+		Assert.False(move.isDoubleJump);
+		p.Execute("swipe up");
+		Assert.True(move.isDoubleJump);
+	}
+
+	[Fact]
+	public void TiltOffsetsThePlayerInTheBalanceWorldOnly()
+	{
+		Player p = Run();
+		foreach (SegmentWorld w in WorldManager.Instance.WorldsList)
+			w.WorldProbability = w.WorldType == WorldManager.EWorldType.Balance ? 1f : 0f;
+		OnTrack(p);
+		p.Execute("tilt 0.5");
+		p.Execute("wait 0.5");
+		Assert.Equal(0f, PlayerMove.Instance.transform.position.x, 2);
+
+		WaitFor(p, () => CharacterController.Instance.AccelerometrEnabled);
+		p.Execute("wait 0.5");
+		Assert.Equal(0.5f, PlayerMove.Instance.transform.position.x, 2);
+		p.Execute("swipe left");
+		p.Execute("tilt 0");
+		p.Execute("wait 1");
+		Assert.Equal(0f, PlayerMove.Instance.transform.position.x, 2);
+		Assert.Equal(1, SplineMove.Instance.currentSpline);
+	}
+
+	[Fact]
+	public void ObstaclesAheadCostHeartsUntilDeath()
+	{
+		Player p = Run();
+		OnlyPiece(1);
+		OnTrack(p);
+		p.Execute("swipe left");
+		WaitFor(p, () => CharacterManager.Instance.Life == 1);
+		Assert.Equal(1, NGuiHud.Instance.Hearts.Count(h => h.activeSelf));
+		Assert.False(CharacterManager.Instance.IsDead);
+
+		WaitFor(p, () => CharacterManager.Instance.IsDead);
+		p.Execute("wait 0.1");
+		float distance = PlayerMove.Instance.TotalDistance;
+		p.Execute("wait 3");
+		Assert.Equal(distance, PlayerMove.Instance.TotalDistance);
+		Assert.True(NGuiHud.Instance._deathCounter.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ImmortalPlayerRespawnsInsteadOfDying()
+	{
+		Player p = Run();
+		OnlyPiece(1);
+		UserData.upgradeLevel_immortal = 1;
+		CharacterManager.Instance.OnRunStart();
+		CharacterManager.Instance.Life = 1;
+		CharacterManager.Instance.SetSkill(CharacterSkills.ECharacterSkills.Immortal);
+		WaitFor(p, () => WorldManager.Instance.currentNode.RelatedNode.name == "ObstacleLeft" && PlayerMove.Instance.pos < 8f);
+		p.Execute("press Player OnSkillUse");
+		Assert.True(CharacterManager.Instance.IsImmortal);
+		p.Execute("swipe left");
+		WaitFor(p, () => CharacterManager.Instance.Life == 0);
+		Assert.False(CharacterManager.Instance.IsDead);
+		Assert.False(CharacterManager.Instance.IsImmortal);
+		p.Execute("wait 3");
+		Assert.True(PlayerMove.Instance.speed > 1f);
+	}
+
+	[Fact]
+	public void ASideHitBouncesBackWithoutCostingAHeart()
+	{
+		Player p = Run();
+		OnlyPiece(1);
+		OnTrack(p);
+		// The obstacle lies 16 to 18 along the piece, in the left lane.
+		WaitFor(p, () => WorldManager.Instance.currentNode.RelatedNode.name == "ObstacleLeft" && PlayerMove.Instance.pos > 16.3f);
+		p.Execute("swipe left");
+		p.Execute("wait 0.5");
+		Assert.Equal(1, SplineMove.Instance.currentSpline);
+		Assert.Equal(0f, PlayerMove.Instance.transform.position.x, 2);
+		Assert.Equal(2, CharacterManager.Instance.Life);
+	}
+
+	[Fact]
+	public void PickupsGiveCoinsAndPowerUpsThatEndInTime()
+	{
+		Player p = Run();
+		OnlyPiece(4);
+		PowerUps powerUps = WorldManager.Instance.PowerUpManager;
+		powerUps.Probability = 1f;
+		powerUps.BonusLevelSpawnProbability = powerUps.LifeSpawnProbability;
+		CharacterManager character = CharacterManager.Instance;
+		character.Life = 1;
+		WaitFor(p, () => NGuiHud.Coins > 0);
+		Assert.Equal(NGuiHud.Coins.ToString(), NGuiHud.Instance.CoinCounter.text);
+
+		// The "collect all" pickup turns the magnet on: a coin two lanes over is pulled in.
+		WaitFor(p, () => character.Magnet.activeSelf);
+		float magnetOn = Time.time;
+		int coins = NGuiHud.Coins;
+		Transform player = PlayerMove.Instance.transform;
+		GameObject coin = (GameObject)UnityEngine.Object.Instantiate(RunScene.CoinPrefab, player.position + player.right * 2.6f + player.forward * 6f + Vector3.up, Quaternion.identity);
+		p.Execute("wait 1");
+		Assert.False(coin.activeSelf);
+		Assert.True(NGuiHud.Coins > coins);
+		WaitFor(p, () => !character.Magnet.activeSelf);
+		Assert.Equal(GameManager.Instance.BonusLevelTime, Time.time - magnetOn, 0);
+
+		WaitFor(p, () => GameManager.Instance.PointMultiplier == 2);
+		Assert.Equal("x3", NGuiHud.Instance.MultiplierLabel.text);
+		WaitFor(p, () => character.Life == 2);
+		powerUps.Probability = 0f;
+		WaitFor(p, () => GameManager.Instance.PointMultiplier == 1);
+		Assert.Equal("x1", NGuiHud.Instance.MultiplierLabel.text);
+	}
+
+	[Theory]
+	[InlineData(CachedCollectable.ECollectableCache.Life)]
+	[InlineData(CachedCollectable.ECollectableCache.Shield)]
+	[InlineData(CachedCollectable.ECollectableCache.Grenade)]
+	[InlineData(CachedCollectable.ECollectableCache.Rockets)]
+	public void PooledPickupsGiveTheirEffect(CachedCollectable.ECollectableCache kind)
+	{
+		Player p = Run();
+		OnTrack(p);
+		CharacterManager character = CharacterManager.Instance;
+		character.Life = 1;
+		UserData.GrenadesCount = UserData.RocketsCount = 0;
+		// What a spawn point does: a pickup from its pool, ahead in the player's lane.
+		GameObject pickup = ObjectManager.Instance.FindCashe(RunScene.PooledPickups[(int)kind].name).GetElement();
+		pickup.transform.position = PlayerMove.Instance.transform.position + PlayerMove.Instance.transform.forward * 3f + Vector3.up;
+		pickup.SetActive(true);
+		p.Execute("wait 1");
+
+		Assert.Equal(kind == CachedCollectable.ECollectableCache.Life ? 2 : 1, character.Life);
+		Assert.Equal(kind == CachedCollectable.ECollectableCache.Shield, character.AttackSystem.Shield.activeSelf);
+		Assert.Equal(kind == CachedCollectable.ECollectableCache.Grenade ? 1 : 0, UserData.GrenadesCount);
+		Assert.Equal(kind == CachedCollectable.ECollectableCache.Rockets ? 1 : 0, UserData.RocketsCount);
+		p.Execute("wait 0.2");
+		Assert.False(pickup.activeSelf);
+	}
+
+	[Fact]
+	public void BonusPickupFliesToTheBonusLevelUntilItsTimeIsUp()
+	{
+		Player p = Run();
+		OnlyPiece(4);
+		PowerUps powerUps = WorldManager.Instance.PowerUpManager;
+		powerUps.Probability = 1f;
+		powerUps.LifeSpawnProbability = 0f;
+		powerUps.BonusLevelSpawnProbability = 1f;
+		WaitFor(p, () => GameManager.IsBonusLevel);
+		powerUps.Probability = 0f;
+		float start = Time.time;
+		Assert.True(WorldManager.Instance.BonusLevelEnabled);
+		Assert.Same(WorldManager.Instance.BonusSegment, WorldManager.Instance.currentNode.NodePrefab);
+		p.Execute("wait 1");
+		float distance = PlayerMove.Instance.TotalDistance;
+		p.Execute("wait 1");
+		Assert.True(PlayerMove.Instance.TotalDistance > distance + 5f);
+
+		WaitFor(p, () => !GameManager.IsBonusLevel);
+		Assert.Equal(GameManager.Instance.BonusLevelTime + 0.6f, Time.time - start, 0);
+		Assert.False(WorldManager.Instance.BonusLevelEnabled);
+		Assert.NotSame(WorldManager.Instance.BonusSegment, WorldManager.Instance.currentNode.NodePrefab);
+		p.Execute("wait 4");
+		distance = PlayerMove.Instance.TotalDistance;
+		p.Execute("wait 1");
+		Assert.True(PlayerMove.Instance.TotalDistance > distance + 2f);
+		Assert.False(CharacterManager.Instance.IsDead);
 	}
 }

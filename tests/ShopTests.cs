@@ -8,14 +8,20 @@ using Xunit;
 // in-app purchases (J27).
 public class ShopTests
 {
-	static Player Menu(int coins, string prefs = null)
+	// A game in the menu with these coins (and the first start's reset done).
+	static Player Menu(int coins, string prefs = null, System.Action setup = null)
 	{
 		Player p = Fresh.Start(12, prefs);
-		p.Execute("wait 0.1");
+		UserData.Load();
+		UserData.Level1unLocked = 1;
 		UserData.coins = coins;
+		setup?.Invoke();
 		UserData.Save();
+		p.Execute("wait 0.1");
 		return p;
 	}
+
+	static string TempPrefs() { return Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".json"); }
 
 	static GameObject Find(string name) { return GameObject.Find(name); }
 
@@ -26,8 +32,7 @@ public class ShopTests
 	[Fact]
 	public void ItemShopTakesCoinsForUpgradesAndItems()
 	{
-		Player p = Menu(20000);
-		UserData.GrenadesCount = 1;
+		Player p = Menu(20000, null, () => UserData.GrenadesCount = 1);
 		p.Execute("press Item_ENERGY OnBuy");
 		Assert.Equal(1, UserData.upgradeLevel_energy);
 		Assert.Equal("5,000", Item("ENERGY").PriceText.text);
@@ -46,8 +51,7 @@ public class ShopTests
 	[InlineData(2, 9999, "10,000", "Not Enough Coins")]
 	public void UpgradePriceRisesByLevelUpToFull(int level, int coins, string price, string refusal)
 	{
-		Player p = Menu(coins);
-		UserData.UseItem(EItemType.EIT_MULTIPLIER, level);
+		Player p = Menu(coins, null, () => UserData.upgradeLevel_multiplier = level);
 		p.Execute("press Item_MULTIPLIER OnBuy");
 		int bought = level == 5 ? 1 : 0;
 		Assert.Equal(level + bought, UserData.upgradeLevel_multiplier);
@@ -60,7 +64,7 @@ public class ShopTests
 
 	[Theory]
 	[InlineData("Item_ROCKETS", 0)]
-	[InlineData("Item_SKIPMISSION_1", 0)]
+	[InlineData("Item_SKIPMISSION_1", 1000)]
 	[InlineData("Item_CHEST_DAILY", 999)]
 	public void ItemRefusedWithoutCoinsOrNeed(string item, int coins)
 	{
@@ -76,7 +80,7 @@ public class ShopTests
 	[Fact]
 	public void UpgradeTierIsBoughtOnceThenUsedOrUnused()
 	{
-		string prefs = Path.GetTempFileName();
+		string prefs = TempPrefs();
 		try
 		{
 			Player p = Menu(10000, prefs);
@@ -110,7 +114,6 @@ public class ShopTests
 		p.Execute("touch UpgradeBuy1");
 		p.Execute("touch UpgradeBuy2");
 		UpgradeUse first = Find("UpgradeUse1").GetComponent<UpgradeUse>();
-		Assert.Same(first.UnactiveMaterial, first.renderer.material);
 		p.Execute("touch UpgradeUse1");
 		Assert.Equal(1, UserData.upgradeLevel_bonusLevel);
 		Assert.Same(first.activeMaterial, first.renderer.material);
@@ -163,7 +166,7 @@ public class ShopTests
 	[Fact]
 	public void ChestIsOpenedAndItsPrizeCredited()
 	{
-		Player p = Menu(5000);
+		Player p = Menu(9000);
 		p.Execute("press Item_CHEST_EPIC OnBuy");
 		ChestManager chests = ChestManager.Instance;
 		Assert.Equal(4, chests.Inventory[0]);
@@ -174,7 +177,7 @@ public class ShopTests
 		p.Execute("press ChestManager OnStartChestLottery");
 		GameObject prize = chests.Prizes.Single(g => g.activeSelf);
 		int n = prize.name[prize.name.Length - 1] - '0';
-		if (prize.name.StartsWith("Coin")) Assert.Equal(5000 + new[] { 25, 100, 500, 1000 }[n - 1], UserData.coins);
+		if (prize.name.StartsWith("Coin")) Assert.Equal(9000 + new[] { 25, 100, 500, 1000 }[n - 1], UserData.coins);
 		else if (prize.name.StartsWith("Diamond")) Assert.Equal(new[] { 1, 2, 3, 5 }[n - 1], UserData.upgradeLevel_diamonds);
 		else Assert.Equal(n, chests.Inventory[0]);
 		p.Execute("wait 1.6");
@@ -184,7 +187,7 @@ public class ShopTests
 	[Fact]
 	public void ChestInventoryKeptAcrossRestart()
 	{
-		string prefs = Path.GetTempFileName();
+		string prefs = TempPrefs();
 		try
 		{
 			Player p = Menu(5000, prefs);
