@@ -110,27 +110,9 @@ namespace Host
 			board.LevelProgress = Add<UISprite>("LevelProgress", staticPanel);
 		}
 
-		// The menu's hero: the character prefabs, weapon and skin tables and labels, and the skill switch.
+		// The menu's hero panel: the skill switch (MenuCharacters is the shop part's).
 		static void Hero(Transform panel)
 		{
-			var hero = Go("MenuCharacters", null).AddComponent<MenuCharacters>();
-			hero.Characters = RunScene.Characters;
-			hero.CharactersPrice = new[] { 0, 5000, 10000, 15000, 20000, -1 };
-			hero.MaleMaterial = new Material(Shader.Find("Diffuse"));
-			hero.FemaleMaterial = new Material(Shader.Find("Diffuse"));
-			hero.MaleSkins = new Texture[] { new Texture(), new Texture(), new Texture() };
-			hero.FemaleSkins = new Texture[] { new Texture(), new Texture(), new Texture() };
-			hero.SkinName = new[] { "Classic", "Desert", "Arctic" };
-			hero.SkinPrice = new[] { 0, 2000, 5000 };
-			hero.WeaponsName = new string[12];
-			hero.WeaponsPrice = new int[12];
-			for (int i = 0; i < 12; i++) { hero.WeaponsName[i] = "Weapon " + (i + 1); hero.WeaponsPrice[i] = i * 1000; }
-			foreach (FieldInfo f in typeof(MenuCharacters).GetFields())
-			{
-				if (f.FieldType == typeof(UILabel)) f.SetValue(hero, Label(f.Name, panel));
-				else if (f.FieldType == typeof(UISprite)) f.SetValue(hero, Add<UISprite>(f.Name, panel));
-				else if (f.FieldType == typeof(UIScrollBar)) f.SetValue(hero, Add<UIScrollBar>(f.Name, panel));
-			}
 			var skill = Go("SwitchSkill", panel).AddComponent<SwitchSkill>();
 			skill.SkillText = Label("SkillText", skill.transform);
 		}
