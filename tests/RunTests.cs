@@ -281,11 +281,11 @@ public class RunTests
 		Assert.Equal(GameManager.Instance.BonusLevelTime, Time.time - magnetOn, 0);
 
 		WaitFor(p, () => GameManager.Instance.PointMultiplier == 2);
-		Assert.Equal("x3", NGuiHud.Instance.MultiplierLabel.text);
+		Assert.Equal("x" + (NGuiHud.AchievementsMultiplier + 2), NGuiHud.Instance.MultiplierLabel.text);
 		WaitFor(p, () => character.Life == 2);
 		powerUps.Probability = 0f;
 		WaitFor(p, () => GameManager.Instance.PointMultiplier == 1);
-		Assert.Equal("x1", NGuiHud.Instance.MultiplierLabel.text);
+		Assert.Equal("x" + NGuiHud.AchievementsMultiplier, NGuiHud.Instance.MultiplierLabel.text);
 	}
 
 	[Theory]
