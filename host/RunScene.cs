@@ -21,15 +21,14 @@ namespace Host
 		// The pooled pickups for ObjectManager's caches of those names: Life, PShield, PGrenade, PRockets.
 		public static GameObject[] PooledPickups;
 
-		public static Transform Prefabs { get { return prefabs; } }
-		static Transform prefabs;
+		public static Transform Prefabs;
 
 		public static void Build(bool night)
 		{
-			prefabs = Obj("Prefabs").transform;
-			prefabs.gameObject.SetActive(false);
-			AudioPrefab = Fill(Add<Audio>(Obj("Audio", prefabs))).gameObject;
-			CoinPrefab = Coin(prefabs, Vector3.zero);
+			Prefabs = Obj("Prefabs").transform;
+			Prefabs.gameObject.SetActive(false);
+			AudioPrefab = Fill(Add<Audio>(Obj("Audio", Prefabs))).gameObject;
+			CoinPrefab = Coin(Prefabs, Vector3.zero);
 			CoinPrefab.name = "Item";
 
 			GameObject manager = Obj("GameManager");
@@ -37,7 +36,7 @@ namespace Host
 			Fill(Add<GameManager>(manager)).Tutorial = PlayerPrefs.GetInt("firstTime", 1) == 1;
 			Add<TimeController>(manager);
 			Add<ScoreScript>(Obj("Score"));
-			Add<CurvatureManager>(Obj("CurvatureManager")).GameCurve = new Vector3(0, -0.002f, 0);
+			Add<CurvatureManager>(Obj("CurvatureManager"));
 			Add<InputManager>(Obj("InputManager"));
 			Add<TutorialController>(Obj("TutorialController"));
 			foreach (string camera in new[] { "MenuCamera", "HudCamera" })
@@ -100,14 +99,14 @@ namespace Host
 			p.PrefabCollectAll = PowerUp("PowerUpCollectAll", CollectableManager.PowerUpType.Magnet);
 			p.PrefabChallange = PowerUp("Challenge", CollectableManager.PowerUpType.None, Collectable.ECollectableType.DailyChallenge);
 			p.PrefabMysteryBox = PowerUp("MysteryBox", CollectableManager.PowerUpType.None, Collectable.ECollectableType.MysteryBox);
-			p.PrefabTower = Obj("Tower", prefabs);
+			p.PrefabTower = Obj("Tower", Prefabs);
 			PooledPickups = new[] { Pooled("Life", CachedCollectable.ECollectableCache.Life), Pooled("PShield", CachedCollectable.ECollectableCache.Shield),
 				Pooled("PGrenade", CachedCollectable.ECollectableCache.Grenade), Pooled("PRockets", CachedCollectable.ECollectableCache.Rockets) };
 		}
 
 		static GameObject Pooled(string name, CachedCollectable.ECollectableCache kind)
 		{
-			GameObject p = Pickup(name, prefabs, Vector3.zero, CollectableManager.PowerUpType.None, Collectable.ECollectableType.Pooled);
+			GameObject p = Pickup(name, Prefabs, Vector3.zero, CollectableManager.PowerUpType.None, Collectable.ECollectableType.Pooled);
 			CachedCollectable cached = Add<CachedCollectable>(p);
 			cached.CacheType = kind;
 			Fill(cached);
@@ -119,7 +118,7 @@ namespace Host
 		// splines for ImportSpline, its ground (MKOL collider), coin rows and pieces, and the collectable manager.
 		static PrefabPrototype Segment(string name, float height, Action<Transform> content, float unit = 5f, PrefabPrototype.ESegmentType type = PrefabPrototype.ESegmentType.Forward)
 		{
-			GameObject root = Obj(name, prefabs);
+			GameObject root = Obj(name, Prefabs);
 			float length = height * unit;
 			BoxCollider ground = Add<BoxCollider>(Obj("MKOL_Ground", root.transform, new Vector3(0, -0.5f, 0)));
 			ground.size = new Vector3(15f, 1f, length);
@@ -227,7 +226,7 @@ namespace Host
 				State("AttackLeft", "Attack", "Left", 0.4f), State("AttackRight", "Attack", "Right", 0.4f),
 				State("JetPack", "JetPack", "JetPack", 0f), State("Throw", "Throw", "Throw", 0.5f, "OnThrow", 0.25f),
 			});
-			Characters = new[] { Character("Male", prefabs, controller), Character("Female", prefabs, controller) };
+			Characters = new[] { Character("Male", Prefabs, controller), Character("Female", Prefabs, controller) };
 			GameObject male = Character("Male", model.transform, controller);
 
 			GameObject shadow = Obj("Shadow", player.transform);
