@@ -95,6 +95,16 @@ public class CharacterController : SingletonBehaviour<CharacterController>
                 _character.MoveRight();
             }
         }
+
+        if (ShootingEnabled && SingletonBehaviour<WorldManager>.Instance.currentWorldType == WorldManager.EWorldType.ShootingField)
+        {
+            if (direction == TouchManager.SwipeDirection.Left)
+                SingletonBehaviour<TargetDetector>.Instance.TryShoot(TargetDetector.ESootDirection.Left);
+            if (direction == TouchManager.SwipeDirection.Up)
+                SingletonBehaviour<TargetDetector>.Instance.TryShoot(TargetDetector.ESootDirection.Forward);
+            if (direction == TouchManager.SwipeDirection.Right)
+                SingletonBehaviour<TargetDetector>.Instance.TryShoot(TargetDetector.ESootDirection.Right);
+        }
     }
 
     public void OnDoubleTap()
@@ -114,7 +124,7 @@ public class CharacterController : SingletonBehaviour<CharacterController>
         if (GameManager.Instance.State == GameManager.EGameState.MainMenu)
             return;
 
-        if (direction == TouchManager.SwipeDirection.Up)
+        if (direction == TouchManager.SwipeDirection.None)
             touchTime += Time.deltaTime;
         else
             touchTime = 0.0f;

@@ -150,6 +150,7 @@ public class TouchManager
             // Evaluated before the switch, so a new press is compared with the previous press's
             // timer and position before Began replaces them.
             IsDoubleTap = UpdateDoubleTap( touchPhase, touchPosition );
+            touchedObject = UpdateTouchableObject( touchPhase, touchPosition );
             switch ( touchPhase )
             {
                 case TouchPhase.Began:

@@ -66,6 +66,8 @@ public class RunTests
 	{
 		Player p = Run();
 		WorldManager.Random = new System.Random(3);
+		// Lives enough to run through the enemies met on the way.
+		CharacterManager.Instance.Life = 50;
 		WorldManager world = WorldManager.Instance;
 		var worlds = new HashSet<WorldManager.EWorldType>();
 		var nodes = new HashSet<MapNode>();

@@ -1,7 +1,8 @@
 // Stand-in for Unity's physics (UnityEngine.Rigidbody, ForceMode, Collider, BoxCollider, SphereCollider,
 // CapsuleCollider, MeshCollider, Collision, ContactPoint, RaycastHit, Physics): rigidbodies integrate
 // velocity and gravity, colliders are their world-space bounding boxes, raycasts and overlaps test those
-// boxes, and each fixed step raises trigger and collision messages for overlapping pairs. No solver.
+// boxes, and each fixed step raises trigger and collision messages for overlapping pairs of layers that
+// the layer collision matrix lets meet. No solver.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -83,7 +84,9 @@ namespace UnityEngine
 		// The collider's shape in local space as a box (center, size).
 		internal virtual Bounds LocalBox() { return new Bounds(Vector3.zero, Vector3.zero); }
 
-		public Bounds bounds { get { return WorldBox(transform, LocalBox()); } }
+		public Bounds bounds { get { return WorldBounds(); } }
+
+		internal virtual Bounds WorldBounds() { return WorldBox(transform, LocalBox()); }
 
 		// The world-space box around a local box placed by the transform (also used for renderers).
 		internal static Bounds WorldBox(Transform t, Bounds local)
@@ -111,6 +114,13 @@ namespace UnityEngine
 		public Vector3 center;
 		public float radius = 0.5f;
 		internal override Bounds LocalBox() { return new Bounds(center, Vector3.one * radius * 2f); }
+
+		// A sphere turned is the same sphere: its box does not grow with the rotation.
+		internal override Bounds WorldBounds()
+		{
+			Vector3 s = transform.lossyScale;
+			return new Bounds(transform.TransformPoint(center), Vector3.one * radius * 2f * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))));
+		}
 	}
 
 	public class CapsuleCollider : Collider
@@ -173,6 +183,15 @@ namespace UnityEngine
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
 		static Dictionary<long, Collider[]> touching = new Dictionary<long, Collider[]>();
+		// The project's layer collision matrix: for each layer, the layers its colliders do not meet.
+		static int[] ignoredLayers = new int[32];
+
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			int b1 = 1 << layer1, b2 = 1 << layer2;
+			ignoredLayers[layer1] = ignore ? ignoredLayers[layer1] | b2 : ignoredLayers[layer1] & ~b2;
+			ignoredLayers[layer2] = ignore ? ignoredLayers[layer2] | b1 : ignoredLayers[layer2] & ~b1;
+		}
 
 		static List<Collider> LiveColliders(int layerMask)
 		{
@@ -259,6 +278,7 @@ namespace UnityEngine
 					Rigidbody ra = bodies[i], rb = bodies[j];
 					if ((ra == null && rb == null) || (ra != null && ReferenceEquals(ra, rb)) || !boxes[i].Intersects(boxes[j])) continue;
 					Collider a = cols[i], b = cols[j];
+					if ((ignoredLayers[a.gameObject.layer] & (1 << b.gameObject.layer)) != 0) continue;
 					long key = Key(a, b);
 					bool wasTouching = touching.ContainsKey(key);
 					now[key] = new[] { a, b };
