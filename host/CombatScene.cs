@@ -67,6 +67,8 @@ namespace Host
 			Object.FindObjectOfType<GameManager>().BossCharacter = boss;
 
 			character.UfoEvent = Ufo(character.transform);
+			// The UFO stays for a few waves of targets.
+			Array.Find(Object.FindObjectOfType<WorldManager>().WorldsList, w => w.WorldType == WorldManager.EWorldType.UfoField).MinimumSegmentsInRow = 6;
 			ShootingField(character.AttackSystem.DestructableDetector);
 		}
 

@@ -1,0 +1,247 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Host;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The fights through the host: the weapon (J06), grenades and rockets (J07), enemies and boss (J08),
+// the UFO (J30) and the shooting field (J31).
+public class CombatTests
+{
+	// A run started from the menu, the first run's panel closed; the worlds after the first standard one
+	// are the given one.
+	static Player Run(WorldManager.EWorldType next = WorldManager.EWorldType.Standard)
+	{
+		Player p = Fresh.Start();
+		UserData.UfoTutorialDone = UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 1;
+		p.Execute("wait 0.1");
+		foreach (SegmentWorld world in WorldManager.Instance.WorldsList)
+			world.WorldProbability = world.WorldType == next ? 1f : 0f;
+		p.Execute("press MenuManager StartRun");
+		p.Execute("wait 2.1");
+		p.Execute("press " + NGuiHud.Instance.name + " OnTutorialClose");
+		WorldManager.Random = new System.Random(5);
+		// The weapon fires once the menu piece is behind.
+		WaitFor(p, () => WorldManager.Instance.currentWorldType != WorldManager.EWorldType.Menu);
+		return p;
+	}
+
+	static float Ahead(Component c) { return c.transform.position.z - PlayerMove.Instance.transform.position.z; }
+
+	static bool InLane(Component c) { return Mathf.Abs(c.transform.position.x - PlayerMove.Instance.transform.position.x) < 0.5f; }
+
+	// Waits until a living enemy that a spawn point set stands in the player's lane closer than distance.
+	static StairDismount EnemyAhead(Player p, float distance)
+	{
+		for (int i = 0; i < 600; i++)
+		{
+			StairDismount e = Object.FindObjectsOfType<StairDismount>().FirstOrDefault(s => s.IsAlive && InLane(s) && Ahead(s) > 2f && Ahead(s) < distance);
+			if (e != null) return e;
+			p.Execute("wait 0.1");
+		}
+		throw new Exception("no enemy came");
+	}
+
+	// Sets an enemy from its cache in the player's lane, facing the player, as a spawn point does.
+	static StairDismount Spawn(string name, float distance)
+	{
+		GameObject enemy = ObjectManager.Instance.FindCashe(name).GetElement();
+		StairDismount dismount = enemy.GetComponent<StairDismount>();
+		dismount.OnSpawn();
+		Transform player = PlayerMove.Instance.transform;
+		enemy.transform.position = PlayerMove.Instance.worldPositionOnSpline + player.forward * distance;
+		enemy.transform.rotation = player.rotation * Quaternion.Euler(0, 180f, 0);
+		enemy.SetActive(true);
+		return dismount;
+	}
+
+	static void WaitFor(Player p, Func<bool> condition)
+	{
+		for (int i = 0; i < 900 && !condition(); i++) p.Execute("wait 0.1");
+		Assert.True(condition());
+	}
+
+	static int Counted(string field) { return (int)typeof(GameManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameManager.Instance); }
+
+	// Sample() is what Random's other methods draw from, so every draw gives this value.
+	class Rigged : System.Random
+	{
+		readonly double value;
+		public Rigged(double value) { this.value = value; }
+		protected override double Sample() { return value; }
+	}
+
+	[Fact]
+	public void TapShootsTheEnemyAheadAndTheButtonReloads()
+	{
+		Player p = Run();
+		PlayerAttack weapon = CharacterManager.Instance.AttackSystem;
+		StairDismount enemy = EnemyAhead(p, 25f);
+		p.Execute("tap");
+
+		Assert.Equal(weapon.MaxAxeCount - 1, weapon.AxeCount);
+		Assert.True(enemy.IsHit);
+		Assert.Equal(0, enemy.GetComponent<EnemyBaseController>().HitPoints);
+
+		// Holding while the weapon is still locked charges the throw's force, up to a second.
+		p.Execute("hold 0.5");
+		Assert.InRange(CharacterController.Instance.touchTime, 0.4f, 0.7f);
+		p.Execute("hold 1");
+		Assert.Equal(1f, CharacterController.Instance.touchTime);
+
+		p.Execute("press " + NGuiHud.Instance.name + " OnReload");
+		Assert.Equal(0, weapon.AxeCount);
+		Assert.True(NGuiHud.Instance.ReloadingInfo.activeSelf);
+		p.Execute("wait 4.1");
+		Assert.Equal(weapon.MaxAxeCount, weapon.AxeCount);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheLastShotReloadsTheWeapon()
+	{
+		Player p = Run();
+		PlayerAttack weapon = CharacterManager.Instance.AttackSystem;
+		weapon.AxeCount = 1;
+		p.Execute("tap");
+		Assert.Equal(0, weapon.AxeCount);
+		p.Execute("wait 3.5");
+		Assert.Equal(0, weapon.AxeCount);
+		p.Execute("wait 0.6");
+		Assert.Equal(weapon.MaxAxeCount, weapon.AxeCount);
+	}
+
+	// The first weapon does 1 damage with a 5% chance of a critical hit, which doubles it.
+	[Theory]
+	[InlineData(0.03, 0)]
+	[InlineData(0.9, 1)]
+	public void ACriticalHitDoublesTheDamage(double draw, int hitPointsLeft)
+	{
+		Player p = Run();
+		EnemyBaseController enemy = Spawn("Zombie_Cop", 12f).GetComponent<EnemyBaseController>();
+		WorldManager.Random = new Rigged(draw);
+		p.Execute("tap");
+		WorldManager.Random = new System.Random(5);
+		Assert.Equal(hitPointsLeft, enemy.HitPoints);
+	}
+
+	[Fact]
+	public void GrenadeAndRocketsAreThrownAndHitTheEnemies()
+	{
+		Player p = Run();
+		StairDismount enemy = EnemyAhead(p, 12f);
+		p.Execute("press " + NGuiHud.Instance.name + " UseSkillButton");
+		p.Execute("wait 0.4");
+		Assert.Equal(4, UserData.GrenadesCount);
+		Assert.Equal("4", NGuiHud.Instance.GrenadesCountLabel.text);
+		WaitFor(p, () => enemy.IsHit);
+
+		enemy = EnemyAhead(p, 20f);
+		p.Execute("press " + NGuiHud.Instance.name + " UseRocketsButton");
+		Assert.Equal(4, UserData.RocketsCount);
+		Assert.Equal("4", NGuiHud.Instance.RocketsCountLabel.text);
+		Assert.Equal(3, Object.FindObjectsOfType<RocketBehaviour>().Length);
+		WaitFor(p, () => enemy.IsHit);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void KilledEnemiesRagdollDropCoinsAndScoreWhilePassedOnesAreCounted()
+	{
+		Player p = Run();
+		CharacterManager.Instance.Life = 20;
+		StairDismount enemy = EnemyAhead(p, 25f);
+		int score = NGuiHud.Score;
+		p.Execute("tap");
+
+		Assert.False(enemy.anim.enabled);
+		Assert.True(enemy.mainRRigidBody.gameObject.activeSelf);
+		Assert.False(enemy.mainRRigidBody.isKinematic);
+		Assert.True(enemy.headRig.velocity.y > 0f);
+		Assert.Equal("+5", NGuiHud.Instance.AddPointsLabel.text);
+		Assert.InRange(NGuiHud.Score - score, 5, 7);
+		CoinDropController drop = Object.FindObjectsOfType<CoinDropController>().Single(d => d.CoinParticleSystem.particleCount > 0);
+		int dropped = drop.CoinParticleSystem.particleCount, coins = NGuiHud.Coins;
+		Assert.InRange(dropped, 2, 3);
+		p.Execute("wait 3");
+		Assert.Equal(0, drop.CoinParticleSystem.particleCount);
+		Assert.True(NGuiHud.Coins >= coins + dropped);
+		Assert.Equal(1, Counted("_totalKills"));
+
+		// Enemies left standing are counted as passed once they are behind.
+		WaitFor(p, () => Counted("_totalEnemies") > 1);
+		Assert.Equal(1, Counted("_totalKills"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	// From afar, the mage throws a ball and the archer blows up, each costing the player a heart.
+	[Theory]
+	[InlineData("Zombie_Girl")]
+	[InlineData("Zombie_Survivor")]
+	public void MageAndArcherStrikeFromAfar(string name)
+	{
+		Player p = Run();
+		int life = CharacterManager.Instance.Life;
+		StairDismount enemy = Spawn(name, 25f);
+		WaitFor(p, () => CharacterManager.Instance.Life < life);
+		Assert.True(Ahead(enemy) > 0f);
+		Assert.Equal(life - 1, CharacterManager.Instance.Life);
+		if (name == "Zombie_Girl")
+			Assert.True(enemy.IsAlive);
+		else
+			Assert.True(enemy.IsHit);
+	}
+
+	[Fact]
+	public void BossBattleStartsInTheBossWorldAndEndsWithTheBossKilled()
+	{
+		Player p = Run(WorldManager.EWorldType.BossBattle);
+		GameObject boss = GameManager.Instance.BossCharacter;
+		WaitFor(p, () => GameManager.Instance.IsBossBattle);
+		Assert.True(boss.activeSelf);
+		Assert.InRange(Ahead(boss.transform), 20f, 70f);
+
+		CharacterManager.Instance.AttackSystem.SetEnergyField(true);
+		WaitFor(p, () => !boss.activeSelf);
+		Assert.False(GameManager.Instance.IsBossBattle);
+		Assert.False(WorldManager.Instance.EndlessWorld);
+	}
+
+	[Fact]
+	public void TappedUfoTargetsAreDestroyedAndMissedOnesCostAHeart()
+	{
+		Player p = Run(WorldManager.EWorldType.UfoField);
+		CharacterManager.Instance.Life = 20;
+		UfoController ufo = CharacterManager.Instance.UfoEvent;
+		WaitFor(p, () => Object.FindObjectsOfType<UfoTargetController>().Any(t => t.IsMoving && Ahead(t) < 3f));
+		p.Execute("touch UfoTarget");
+		Assert.Equal(1, ufo.Destroyed);
+
+		WaitFor(p, () => ufo.Missed > 0);
+		Assert.Equal(19, CharacterManager.Instance.Life);
+		int total = 0;
+		// The UFO counts until it leaves, then writes the share of targets destroyed out of 1000 points.
+		WaitFor(p, () => (ufo.gameObject.activeSelf ? total = ufo.Destroyed + ufo.Missed : total) > 0 && !ufo.gameObject.activeSelf);
+		Assert.Equal("Score 1/" + total + "\n\n+" + 1000 / total + " Points", NGuiHud.Instance.InfoLabel.text);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SwipesInTheShootingFieldShootTheMines()
+	{
+		Player p = Run(WorldManager.EWorldType.ShootingField);
+		WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField);
+		int score = NGuiHud.Score;
+		for (int i = 0; WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField; i++)
+			p.Execute(new[] { "swipe left", "swipe up", "swipe right" }[i % 3]);
+
+		string info = NGuiHud.Instance.InfoLabel.text;
+		int mines = int.Parse(info.Substring("Total Mines Destroyed: ".Length).Split('\n')[0]);
+		Assert.True(mines > 3);
+		Assert.Equal("Total Mines Destroyed: " + mines + "\n\n+" + mines * 100 + " Points", info);
+		Assert.True(NGuiHud.Score - score >= mines * 100);
+		Assert.Empty(Engine.Errors);
+	}
+}
