@@ -1,4 +1,6 @@
-// Builds the in-run HUD: NGuiHud, revive, pause, score.
+// Builds the in-run HUD: NGuiHud with its labels, bars, hearts, medals, pause and tutorial panels and
+// the revive offer (DeathCounter), and the end-of-run summary on the menu's SummaryPanel.
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -7,6 +9,19 @@ namespace Host
 	{
 		public static void Build()
 		{
+			GameObject root = RunScene.Obj("NGuiHud");
+			NGuiHud hud = root.AddComponent<NGuiHud>();
+			hud.PauseMenuGroup = RunScene.Obj("PauseMenuPanel", root.transform);
+			hud.PauseTutorial = RunScene.Obj("PauseTutorialPanel", root.transform);
+			hud.Hearts = Enumerable.Range(0, 7).Select(i => RunScene.Obj("Heart" + i, root.transform)).ToArray();
+			hud.MedalRoot = MenuScene.Medals("MedalRoot", root.transform);
+			hud._deathCounter = RunScene.Obj("DeathCounter", root.transform).AddComponent<DeathCounter>();
+			RunScene.Fill(hud).TutorialInfo.SetActive(false);
+
+			SummaryScreenMgr summary = MenuManager.Instance.SummaryPanel.AddComponent<SummaryScreenMgr>();
+			summary.RecordLabel = RunScene.Obj("RecordLabel", summary.transform).AddComponent<UILabel>();
+			summary.RecordLabel.gameObject.AddComponent<TweenAlpha>().enabled = false;
+			RunScene.Fill(summary).NewWeaponButton.SetActive(false);
 		}
 	}
 }

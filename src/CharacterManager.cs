@@ -180,6 +180,25 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
     public float _addPointTimer;
     public float AddPointTime = 0.1f;
 
+    void Update()
+    {
+        if (MagnetTimer > 0 && (MagnetTimer -= Time.deltaTime) <= 0)
+        {
+            Magnet.SetActive(false);
+        }
+
+        if (_MultiplierTimer > 0 && (_MultiplierTimer -= Time.deltaTime) <= 0)
+        {
+            SingletonBehaviour<GameManager>.Instance.PointMultiplier = 1;
+            SingletonBehaviour<NGuiHud>.Instance.MultiplierLabel.text = "x" + NGuiHud.AchievementsMultiplier;
+        }
+
+        if (_ImmortalTimer > 0 && (_ImmortalTimer -= Time.deltaTime) <= 0)
+        {
+            RemoveImmortal();
+        }
+    }
+
     void LateUpdate()
     {
 
@@ -253,15 +272,6 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
                 SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuMale);
 
-                grenadeOrigins = chosenCharacter.GetComponentsInChildren<Transform>()
-                    .Where(t => t.gameObject.name.EndsWith("ShootParticles")).Select(j => j.gameObject).ToArray();
-
-                if (grenadeOrigins.Length > 0)
-                {
-                    ShootParticlesParent = grenadeOrigins[0];
-                    WeaponShootEffect = ShootParticlesParent.transform.GetChild(ChosenWeapon).gameObject;
-                }
-
             }
             else
             {
@@ -275,6 +285,15 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                 }
 
                 SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuFemale);
+            }
+
+            grenadeOrigins = chosenCharacter.GetComponentsInChildren<Transform>()
+                .Where(t => t.gameObject.name.EndsWith("ShootParticles")).Select(j => j.gameObject).ToArray();
+
+            if (grenadeOrigins.Length > 0)
+            {
+                ShootParticlesParent = grenadeOrigins[0];
+                WeaponShootEffect = ShootParticlesParent.transform.GetChild(ChosenWeapon).gameObject;
             }
 
             GetComponent<MecanimController>().OnCharacterSwitch();
