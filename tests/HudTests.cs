@@ -40,12 +40,15 @@ public class HudTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	[Fact]
-	public void ScoreTicksByThePointsAndMissionMultipliersAndCoinsAreCounted()
+	[Theory]
+	[InlineData(0)]
+	[InlineData(2)]
+	public void ScoreTicksByThePointsAndMissionMultipliersAndCoinsAreCounted(int mission)
 	{
 		Player p = Run();
 		NGuiHud hud = NGuiHud.Instance;
-		int mission = NGuiHud.AchievementsMultiplier;
+		// As the missions list sets it: 2 for each mission set passed.
+		NGuiHud.AchievementsMultiplier = mission;
 		int plain = Gain(p, 2f);
 		CharacterManager.Instance.AddPowerUp(CollectableManager.PowerUpType.DoublePoints);
 		int doubled = Gain(p, 2f);
@@ -146,5 +149,57 @@ public class HudTests
 			AssertBackInMenuWithSummary(p);
 			Assert.Equal(diamonds, UserData.upgradeLevel_diamonds);
 		}
+	}
+
+	// A run with 3 enemies killed and 1 passed and the given best score, left by the pause menu.
+	static SummaryScreenMgr Leave(Player p, int best)
+	{
+		UserData.globalPoints = best;
+		for (int i = 0; i < 4; i++) GameManager.Instance.AddPoint(i < 3);
+		p.Execute("wait 2");
+		p.Execute("press NGuiHud OnQuit");
+		p.Execute("wait 0.3");
+		return MenuManager.Instance.SummaryPanel.GetComponent<SummaryScreenMgr>();
+	}
+
+	[Theory]
+	[InlineData(0, "New Record!!")]
+	[InlineData(9999999, "Well done!")]
+	public void SummaryCountsUpTheRunSavesARecordAndAddsKillsToCoins(int best, string record)
+	{
+		Player p = Run();
+		int coins = UserData.coins;
+		SummaryScreenMgr summary = Leave(p, best);
+		int raceCoins = UserData.raceCoins, points = UserData.racePoints + raceCoins * 100, xp = SummaryScreenMgr.Distance + 30;
+		Assert.True(raceCoins > 0);
+		Assert.Equal("+" + xp + " xp", summary.ExpLabel.text);
+		Assert.Equal("1", summary.PassedLabel.text);
+		Assert.Equal("0", summary.KillsLabel.text);
+		p.Execute("wait 5");
+
+		Assert.Equal(xp, UserData.Experience);
+		Assert.Equal("Level 1", summary.LevelLabel.text);
+		Assert.Equal(points.ToString(), summary.PointsLabel.text);
+		Assert.Equal("3", summary.KillsLabel.text);
+		Assert.Equal((raceCoins + 3).ToString(), summary.CoinsLabel.text);
+		Assert.Equal(coins + raceCoins + 3, UserData.coins);
+		Assert.Equal(record, summary.RecordLabel.text);
+		Assert.Equal(System.Math.Max(best, points), PlayerPrefs.GetInt("globalPoints"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Theory]
+	[InlineData("OnCancel", false)]
+	[InlineData("OnEnd", true)]
+	public void TapSkipsTheExperienceCountUpAndEndSkipsTheCoinsToo(string button, bool coinsSkipped)
+	{
+		Player p = Run();
+		SummaryScreenMgr summary = Leave(p, 0);
+		p.Execute("press SummaryPanel " + button);
+		Assert.Equal(UserData.raceExperience, UserData.Experience);
+		p.Execute("wait 0.3");
+
+		Assert.True(UserData.raceCoins > 0);
+		Assert.Equal(coinsSkipped, summary.CoinsLabel.text == UserData.raceCoins.ToString());
 	}
 }
