@@ -272,15 +272,6 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
                 SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuMale);
 
-                grenadeOrigins = chosenCharacter.GetComponentsInChildren<Transform>()
-                    .Where(t => t.gameObject.name.EndsWith("ShootParticles")).Select(j => j.gameObject).ToArray();
-
-                if (grenadeOrigins.Length > 0)
-                {
-                    ShootParticlesParent = grenadeOrigins[0];
-                    WeaponShootEffect = ShootParticlesParent.transform.GetChild(ChosenWeapon).gameObject;
-                }
-
             }
             else
             {
@@ -294,6 +285,15 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                 }
 
                 SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuFemale);
+            }
+
+            grenadeOrigins = chosenCharacter.GetComponentsInChildren<Transform>()
+                .Where(t => t.gameObject.name.EndsWith("ShootParticles")).Select(j => j.gameObject).ToArray();
+
+            if (grenadeOrigins.Length > 0)
+            {
+                ShootParticlesParent = grenadeOrigins[0];
+                WeaponShootEffect = ShootParticlesParent.transform.GetChild(ChosenWeapon).gameObject;
             }
 
             GetComponent<MecanimController>().OnCharacterSwitch();
