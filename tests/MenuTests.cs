@@ -134,16 +134,22 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void DailyChallengeKeepsItsPartsAcrossLoadsAndFourGiveThePrize()
+	public void DailyChallengeKeepsItsPartsAcrossLoadsAndRestartsAndFourGiveThePrize()
 	{
-		Player p = Menu();
+		Player p = Menu(prefs);
 		p.Execute("press MenuManager OnDailyPanel");
 		Assert.StartsWith("23:59:", Text("DailyTimer"));
 		p.Execute("press MenuManager StartRun");
 		Collect(p);
-		Collect(p);
 		Application.LoadLevel(1);
 		p.Execute("wait 0.1");
+		Assert.Equal(1, DailyChallenge.Instance.PartNumber);
+		p.Execute("press MenuManager StartRun");
+		Collect(p);
+		p.Execute("quit");
+		// Quitting ended the objects (the challenge saves on destroy) before the file was written.
+		Assert.Contains("\"ChallangePartNumber\":2", File.ReadAllText(prefs));
+		p = Menu(prefs);
 		Assert.Equal(2, DailyChallenge.Instance.PartNumber);
 
 		int coins = UserData.coins;
