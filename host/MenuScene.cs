@@ -120,7 +120,7 @@ namespace Host
 		// The missions panel: MenuAchivments' list item (cloned to 30 rows), its labels, and the titles.
 		static void Missions(Transform panel)
 		{
-			var missions = Go("MenuAchivments", panel).AddComponent<MenuAchivments>();
+			var missions = Go("MenuAchivments", null).AddComponent<MenuAchivments>();
 			missions.MissionsEnabled = true;
 			missions.GridController = Add<UIGrid>("Grid", panel);
 			missions.ItemObject = Go("Mission", missions.GridController.transform);

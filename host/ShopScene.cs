@@ -25,17 +25,17 @@ namespace Host
 			HeroPanel = Obj("HeroPanel");
 			Transform front = Obj("MenuButtons3D", null, new Vector3(0f, 1.2f, -5f)).transform;
 
-			foreach (EItemType t in new[] { EItemType.EIT_ENERGY, EItemType.EIT_MULTIPLIER, EItemType.EIT_GRENADES_UPGRADE, EItemType.EIT_ROCKETS_UPGRADE })
-				Item(ShopUpgradesPanel, t, 0, 6);
-			Item(ShopItemsPanel, EItemType.EIT_SKIPMISSION_1, 1000);
-			Item(ShopItemsPanel, EItemType.EIT_SKIPMISSION_2, 1000);
-			Item(ShopItemsPanel, EItemType.EIT_SKIPMISSION_3, 1000);
-			Item(ShopItemsPanel, EItemType.EIT_GRENADES, 500);
-			Item(ShopItemsPanel, EItemType.EIT_ROCKETS, 500);
-			Item(ShopItemsPanel, EItemType.EIT_MYSTERYBOX, 2500);
-			int cost = 500;
-			foreach (EItemType t in new[] { EItemType.EIT_CHEST_DAILY, EItemType.EIT_CHEST_STANDARD, EItemType.EIT_CHEST_RARE, EItemType.EIT_CHEST_EPIC, EItemType.EIT_CHEST_LEGENDARY })
-				Item(ShopItemsPanel, t, cost *= 2);
+			Item(ShopUpgradesPanel, "EnergyUpgrade", EItemType.EIT_ENERGY, 0, 6);
+			Item(ShopUpgradesPanel, "MultiplierUpgrade", EItemType.EIT_MULTIPLIER, 0, 6);
+			Item(ShopUpgradesPanel, "GrenadesUpgrade", EItemType.EIT_GRENADES_UPGRADE, 0, 6);
+			Item(ShopUpgradesPanel, "RocketsUpgrade", EItemType.EIT_ROCKETS_UPGRADE, 0, 6);
+			for (int i = 0; i < 3; i++)
+				Item(ShopItemsPanel, "SkipMission" + (i + 1), EItemType.EIT_SKIPMISSION_1 + i, 1000);
+			Item(ShopItemsPanel, "GrenadesRefill", EItemType.EIT_GRENADES, 500);
+			Item(ShopItemsPanel, "RocketsRefill", EItemType.EIT_ROCKETS, 500);
+			Item(ShopItemsPanel, "ShopMysteryBox", EItemType.EIT_MYSTERYBOX, 2500);
+			for (int i = 0; i < 5; i++)
+				Item(ShopItemsPanel, "Chest" + (ChestManager.EChestType)(i + 1), EItemType.EIT_CHEST_DAILY + i, 1000 << i);
 
 			// The bonus level's upgrade in three tiers: a buy button, and once bought, a use button in its place.
 			var uses = new UpgradeUse[3];
@@ -49,7 +49,7 @@ namespace Host
 				UpgradeBuy buy = Button<UpgradeBuy>("UpgradeBuy" + (i + 1), front, new Vector3(-2.4f + i, -1.8f, 0f));
 				buy.itemType = EItemType.EIT_BONUSLEVEL;
 				buy.itemLevel = (EItemUpgrade)(i + 1);
-				buy.cost = 2000 * (i + 1);
+				buy.cost = 2000 << i;
 				buy.useButton = uses[i].gameObject;
 			}
 			foreach (UpgradeUse use in uses)
@@ -61,9 +61,9 @@ namespace Host
 		}
 
 		// An item of the shop: its price label (the child InfoPrice), counter label and level markers.
-		static void Item(GameObject panel, EItemType type, int cost, int maxLevel = 0)
+		static void Item(GameObject panel, string name, EItemType type, int cost, int maxLevel = 0)
 		{
-			GameObject go = Obj("Item_" + type.ToString().Substring(4), panel.transform);
+			GameObject go = Obj(name, panel.transform);
 			ItemController item = Add<ItemController>(go);
 			item.itemType = type;
 			item.Cost = cost;

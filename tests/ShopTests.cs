@@ -8,8 +8,8 @@ using Xunit;
 // in-app purchases (J27).
 public class ShopTests
 {
-	// A game in the menu with these coins (and the first start's reset done).
-	static Player Menu(int coins, string prefs = null, System.Action setup = null)
+	// A game in the menu with these coins (and the first start's reset done), the panel opened.
+	static Player Menu(int coins, string panel = null, System.Action setup = null, string prefs = null)
 	{
 		Player p = Fresh.Start(12, prefs);
 		UserData.Load();
@@ -18,6 +18,7 @@ public class ShopTests
 		setup?.Invoke();
 		UserData.Save();
 		p.Execute("wait 0.1");
+		if (panel != null) p.Execute("press MenuManager On" + panel + "Panel");
 		return p;
 	}
 
@@ -25,22 +26,23 @@ public class ShopTests
 
 	static GameObject Find(string name) { return GameObject.Find(name); }
 
-	static ItemController Item(string name) { return Find("Item_" + name).GetComponent<ItemController>(); }
+	static ItemController Item(string name) { return Find(name).GetComponent<ItemController>(); }
 
 	static string Toast { get { return MenuManager.Instance.TextObject.activeSelf ? MenuManager.Instance.InfoLabel.text : null; } }
 
 	[Fact]
 	public void ItemShopTakesCoinsForUpgradesAndItems()
 	{
-		Player p = Menu(20000, null, () => UserData.GrenadesCount = 1);
-		p.Execute("press Item_ENERGY OnBuy");
+		Player p = Menu(20000, "ShopUpgrades", () => UserData.GrenadesCount = 1);
+		p.Execute("press EnergyUpgrade OnBuy");
 		Assert.Equal(1, UserData.upgradeLevel_energy);
-		Assert.Equal("5,000", Item("ENERGY").PriceText.text);
-		p.Execute("press Item_GRENADES OnBuy");
+		Assert.Equal("5,000", Item("EnergyUpgrade").PriceText.text);
+		p.Execute("press MenuManager OnShopItemsPanel");
+		p.Execute("press GrenadesRefill OnBuy");
 		Assert.Equal(5, UserData.GrenadesCount);
-		p.Execute("press Item_MYSTERYBOX OnBuy");
+		p.Execute("press ShopMysteryBox OnBuy");
 		Assert.Equal(1, UserData.MysteryBoxes);
-		p.Execute("press Item_SKIPMISSION_2 OnBuy");
+		p.Execute("press SkipMission2 OnBuy");
 		Assert.True(AchievementLibrary.GetMissionStatus(1));
 		Assert.Equal(20000 - 1000 - 500 - 2500 - 1000, UserData.coins);
 		Assert.Equal(UserData.coins, PlayerPrefs.GetInt("coins"));
@@ -51,30 +53,30 @@ public class ShopTests
 	[InlineData(2, 9999, "10,000", "Not Enough Coins")]
 	public void UpgradePriceRisesByLevelUpToFull(int level, int coins, string price, string refusal)
 	{
-		Player p = Menu(coins, null, () => UserData.upgradeLevel_multiplier = level);
-		p.Execute("press Item_MULTIPLIER OnBuy");
+		Player p = Menu(coins, "ShopUpgrades", () => UserData.upgradeLevel_multiplier = level);
+		p.Execute("press MultiplierUpgrade OnBuy");
 		int bought = level == 5 ? 1 : 0;
 		Assert.Equal(level + bought, UserData.upgradeLevel_multiplier);
-		Assert.Equal(price, Item("MULTIPLIER").PriceText.text);
-		Assert.Equal(level + bought, Item("MULTIPLIER").Markers.Count(m => m.activeSelf));
-		p.Execute("press Item_MULTIPLIER OnBuy");
+		Assert.Equal(price, Item("MultiplierUpgrade").PriceText.text);
+		Assert.Equal(level + bought, Item("MultiplierUpgrade").Markers.Count(m => m.activeSelf));
+		p.Execute("press MultiplierUpgrade OnBuy");
 		Assert.Equal(refusal, Toast);
 		Assert.Equal(coins - bought * 100000, UserData.coins);
 	}
 
 	[Theory]
-	[InlineData("Item_ROCKETS", 0)]
-	[InlineData("Item_SKIPMISSION_1", 1000)]
-	[InlineData("Item_CHEST_DAILY", 999)]
+	[InlineData("RocketsRefill", 0)]
+	[InlineData("SkipMission1", 1000)]
+	[InlineData("ChestDaily", 999)]
 	public void ItemRefusedWithoutCoinsOrNeed(string item, int coins)
 	{
-		Player p = Menu(coins);
+		Player p = Menu(coins, "ShopItems");
 		AchievementLibrary.SkipMission(0);
 		p.Execute("press " + item + " OnBuy");
 		Assert.Equal(coins, UserData.coins);
 		Assert.Equal(5, UserData.RocketsCount);
 		Assert.Equal(0, ChestManager.Instance.Inventory[0]);
-		Assert.Equal(item == "Item_SKIPMISSION_1" ? "Mission 1 Is Done" : "Not Enough Coins", Toast);
+		Assert.Equal(item == "SkipMission1" ? "Mission 1 Is Done" : "Not Enough Coins", Toast);
 	}
 
 	[Fact]
@@ -83,7 +85,7 @@ public class ShopTests
 		string prefs = TempPrefs();
 		try
 		{
-			Player p = Menu(10000, prefs);
+			Player p = Menu(10000, null, null, prefs);
 			p.Execute("touch UpgradeBuy2");
 			Assert.Equal(6000, UserData.coins);
 			Assert.Equal(2, UserData.upgradeLevel_bonusLevel);
@@ -98,7 +100,7 @@ public class ShopTests
 			Assert.Equal(6000, UserData.coins);
 			p.Execute("quit");
 
-			Menu(6000, prefs);
+			Menu(6000, null, null, prefs);
 			Assert.Null(Find("UpgradeBuy2"));
 			use = Find("UpgradeUse2").GetComponent<UpgradeUse>();
 			Assert.Same(use.activeMaterial, use.renderer.material);
@@ -124,7 +126,7 @@ public class ShopTests
 	[Fact]
 	public void HeroScreenBrowsesBuysAndChooses()
 	{
-		Player p = Menu(10000);
+		Player p = Menu(10000, "Hero");
 		p.Execute("touch NextCharacter");
 		Assert.Equal(1, UserData.chosenCharacterIndex);
 		Assert.Equal("Female", CharacterManager.Instance.chosenCharacter.name);
@@ -155,7 +157,7 @@ public class ShopTests
 	[InlineData("press MenuCharacters OnNextWeapon|press MenuCharacters OnBuyWeapon", 999, "Not Enough Coins")]
 	public void HeroPurchaseRefused(string commands, int coins, string toast)
 	{
-		Player p = Menu(coins);
+		Player p = Menu(coins, "Hero");
 		if (commands.StartsWith("touch BuyRobo")) p.Execute("touch NextCharacter");
 		foreach (string c in commands.Split('|')) p.Execute(c);
 		Assert.Equal(toast, Toast);
@@ -166,8 +168,8 @@ public class ShopTests
 	[Fact]
 	public void ChestIsOpenedAndItsPrizeCredited()
 	{
-		Player p = Menu(9000);
-		p.Execute("press Item_CHEST_EPIC OnBuy");
+		Player p = Menu(9000, "ShopItems");
+		p.Execute("press ChestEpic OnBuy");
 		ChestManager chests = ChestManager.Instance;
 		Assert.Equal(4, chests.Inventory[0]);
 		Assert.True(Find("Slot_1_1").transform.Find("Epic").gameObject.activeSelf);
@@ -190,11 +192,11 @@ public class ShopTests
 		string prefs = TempPrefs();
 		try
 		{
-			Player p = Menu(5000, prefs);
-			p.Execute("press Item_CHEST_RARE OnBuy");
-			p.Execute("press Item_CHEST_DAILY OnBuy");
+			Player p = Menu(5000, "ShopItems", null, prefs);
+			p.Execute("press ChestRare OnBuy");
+			p.Execute("press ChestDaily OnBuy");
 			p.Execute("quit");
-			Menu(5000, prefs);
+			Menu(5000, "ShopItems", null, prefs);
 			Assert.Equal(new[] { 3, 1, 0 }, ChestManager.Instance.Inventory.Take(3));
 			Assert.True(Find("Slot_1_2").transform.Find("Daily").gameObject.activeSelf);
 		}
@@ -204,7 +206,7 @@ public class ShopTests
 	[Fact]
 	public void StoreShowsConnectionErrorAndBillingRefuses()
 	{
-		Player p = Menu(0);
+		Player p = Menu(0, "ShopCoins");
 		ShopButtons pack = Find("Shop_CoinPack_1").GetComponent<ShopButtons>();
 		Assert.Equal("Pending...", pack.PriceLabel.text);
 		p.Execute("wait 6");
@@ -223,7 +225,7 @@ public class ShopTests
 	[InlineData("DoubleCoins", 0, 0, 1)]
 	public void PaidPurchaseGrantsItsPack(string product, int coins, int diamonds, int doubleCoins)
 	{
-		Player p = Menu(0);
+		Player p = Menu(0, product.StartsWith("Diamonds") ? "ShopDiamonds" : "ShopCoins");
 		IAP.TestPaid = true;
 		p.Execute("press Shop_" + product + " OnPress");
 		p.Execute("wait 0.1");

@@ -508,8 +508,8 @@ namespace UnityEngine
 			}
 		}
 
-		// Ends the player: scripts get OnApplicationQuit, the objects are destroyed (OnDisable, OnDestroy),
-		// and PlayerPrefs are written.
+		// Ends the player: scripts get OnApplicationQuit, the objects are destroyed (OnDisable/OnDestroy), and
+		// then PlayerPrefs are written.
 		public static void Quit()
 		{
 			foreach (GameObject go in LiveObjects()) Send(go, "OnApplicationQuit", null);
