@@ -1,9 +1,9 @@
 // Builds the menu's shop and hero parts: the item and upgrade shops (ItemController per item), the
 // upgrade tier buttons, the hero screen (MenuCharacters and its 3D buttons, labels, stat bars), the
-// chest manager, and the in-app store (ShopManager, ShopButtons). The panels are
-// found by the menu part by name. The 3D buttons stand in the world beside the hero on the menu node
-// (the world's origin), where the menu camera looks; under the camera they would belong to the body
-// it follows, and the touch raycast would find that body instead of the button.
+// chest manager, and the in-app store (ShopManager, ShopButtons). The menu part finds the panels by
+// name. The 3D buttons stand in the world beside the hero on the menu node (the world's origin), where
+// the menu camera looks; under the camera they would belong to the rigidbody it follows, and the
+// touch raycast would find that body instead of the button.
 using System;
 using UnityEngine;
 using static Host.RunScene;
@@ -14,7 +14,7 @@ namespace Host
 	{
 		static GameObject ShopItemsPanel, ShopUpgradesPanel, ShopCoinsPanel, ShopDiamondsPanel, HeroPanel;
 
-		static readonly Material Unactive = new Material(null) { name = "Unactive" }, Active = new Material(null) { name = "Active" };
+		static Material Unactive, Active;
 
 		public static void Build()
 		{
@@ -23,6 +23,8 @@ namespace Host
 			ShopCoinsPanel = Obj("ShopCoinsPanel");
 			ShopDiamondsPanel = Obj("ShopDiamondsPanel");
 			HeroPanel = Obj("HeroPanel");
+			Unactive = new Material(null) { name = "Unactive" };
+			Active = new Material(null) { name = "Active" };
 			Transform front = Obj("MenuButtons3D", null, new Vector3(0f, 1.2f, -5f)).transform;
 
 			Item(ShopUpgradesPanel, "EnergyUpgrade", EItemType.EIT_ENERGY, 0, 6);
@@ -162,7 +164,7 @@ namespace Host
 			chests.ChestOpenPanel = Obj("ChestOpenPanel", go.transform);
 			chests.Chests = new GameObject[5];
 			for (int i = 0; i < 5; i++)
-				chests.Chests[i] = Clips(Obj("Chest" + (i + 1), chests.ChestOpenPanel.transform), 1f, "Open").gameObject;
+				chests.Chests[i] = Clips(Obj((ChestManager.EChestType)(i + 1) + "Chest", chests.ChestOpenPanel.transform), 1f, "Open").gameObject;
 			string[] prizes = { "Coin1", "Coin2", "Coin3", "Coin4", "Diamond1", "Diamond2", "Diamond3", "Diamond4", "Chest1", "Chest2", "Chest3", "Chest4", "Chest5" };
 			chests.Prizes = Array.ConvertAll(prizes, p => Obj(p, chests.ChestOpenPanel.transform));
 			chests.PrizeAnimation = Clips(Obj("PrizeAnimation", chests.ChestOpenPanel.transform), 1f, "Show");

@@ -64,11 +64,12 @@ public class ShopTests
 		Assert.Equal(coins - bought * 100000, UserData.coins);
 	}
 
+	// Too few coins; a done mission; rockets already full (the refill takes nothing).
 	[Theory]
-	[InlineData("RocketsRefill", 0)]
-	[InlineData("SkipMission1", 1000)]
-	[InlineData("ChestDaily", 999)]
-	public void ItemRefusedWithoutCoinsOrNeed(string item, int coins)
+	[InlineData("ChestDaily", 999, "Not Enough Coins")]
+	[InlineData("SkipMission1", 1000, "Mission 1 Is Done")]
+	[InlineData("RocketsRefill", 500, null)]
+	public void ItemRefusedWithoutCoinsOrNeed(string item, int coins, string toast)
 	{
 		Player p = Menu(coins, "ShopItems");
 		AchievementLibrary.SkipMission(0);
@@ -76,7 +77,7 @@ public class ShopTests
 		Assert.Equal(coins, UserData.coins);
 		Assert.Equal(5, UserData.RocketsCount);
 		Assert.Equal(0, ChestManager.Instance.Inventory[0]);
-		Assert.Equal(item == "SkipMission1" ? "Mission 1 Is Done" : "Not Enough Coins", Toast);
+		Assert.Equal(toast, Toast);
 	}
 
 	[Fact]
@@ -174,7 +175,7 @@ public class ShopTests
 		Assert.Equal(4, chests.Inventory[0]);
 		Assert.True(Find("Slot_1_1").transform.Find("Epic").gameObject.activeSelf);
 		p.Execute("press Slot_1_1 OnClick");
-		Assert.True(Find("ChestOpenPanel") != null && Find("Chest4") != null);
+		Assert.True(Find("ChestOpenPanel") != null && Find("EpicChest") != null);
 		Assert.Equal(0, chests.Inventory[0]);
 		p.Execute("press ChestManager OnStartChestLottery");
 		GameObject prize = chests.Prizes.Single(g => g.activeSelf);
@@ -209,7 +210,8 @@ public class ShopTests
 		Player p = Menu(0, "ShopCoins");
 		ShopButtons pack = Find("Shop_CoinPack_1").GetComponent<ShopButtons>();
 		Assert.Equal("Pending...", pack.PriceLabel.text);
-		p.Execute("wait 6");
+		// The store answers with no products; after the fourth retry, a second apart, the labels give up.
+		p.Execute("wait 4.2");
 		Assert.Equal("Connection\nError", pack.PriceLabel.text);
 		p.Execute("press Shop_CoinPack_1 OnPress");
 		p.Execute("press Shop_NoAdvertisment OnPress");
