@@ -97,6 +97,8 @@ public class RunTests
 	{
 		Player p = Run();
 		OnlyWorld(WorldManager.EWorldType.Balance);
+		// Lives enough to run through the enemies met on the way.
+		CharacterManager.Instance.Life = 50;
 		WorldManager world = WorldManager.Instance;
 		var worlds = new List<WorldManager.EWorldType>();
 		var nodes = new HashSet<MapNode>();
