@@ -34,6 +34,8 @@ namespace Host
 				Cache(Projectile("Grenade", 0.2f, Add<ThrowingGrenadeController>), 2),
 				Cache(Rocket(), 3),
 				Cache(Projectile("MageBall", 0.25f, Add<MageBallController>, "Bullet"), 2),
+				// The run part's pooled pickups that spawn points draw (CachedCollectable).
+				Cache(PooledPickups[0], 2), Cache(PooledPickups[1], 2), Cache(PooledPickups[2], 2), Cache(PooledPickups[3], 2),
 			};
 			Add<ParticleManager>(Obj("ParticleManager")).ParticleCaches = Array.ConvertAll(
 				new[] { "SmallBloodHit", "SmallBloodHit_Green", "BloodSplash", "BloodSplash_Green", "RocketExplosion" },

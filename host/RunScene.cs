@@ -15,8 +15,9 @@ namespace Host
 		public static GameObject AudioPrefab;
 		public static GameObject[] Characters;
 		public static GameObject CoinPrefab;
-		// WorldManager.Segments' prefabs by index: 0-3 and 9 standard (0 and 3, without obstacles, while the
-		// tutorial runs), 4 shooting, 5 UFO, 6 balance, 7 platform, 8 boss; then the bonus piece.
+		// WorldManager.Segments' prefabs by index: 0-3 standard, 4 shooting, 5 UFO, 6 balance, 7 platform, 8 boss;
+		// then the bonus piece. The standard world lists 0 twice: while the tutorial runs, the world draws from
+		// the first two of its list (0 and 3, without obstacles).
 		public static GameObject[] Segments;
 		// The pooled pickups for ObjectManager's caches of those names: Life, PShield, PGrenade, PRockets.
 		public static GameObject[] PooledPickups;
@@ -64,7 +65,6 @@ namespace Host
 				Segment("Balance", 6, t => Row(t, 1, -8f)),
 				Segment("Platform", 6, t => Row(t, 1, -8f)),
 				Segment("Boss", 6, t => Row(t, 1, -8f)),
-				Segment("Coins", 6, t => { Row(t, 1, 4f); Row(t, 2, -8f); }),
 			};
 			PrefabPrototype bonus = Segment("Bonus", 4, t => Row(t, 1, -8f), 9.8f, PrefabPrototype.ESegmentType.Bonus);
 			Segments = Array.ConvertAll(segments, s => s.Prefab);
@@ -83,7 +83,7 @@ namespace Host
 			wm.MenuSegment = menuSegment;
 			wm.StartSegmentIndex = 0;
 			wm.WorldsList = new[] {
-				World(WorldManager.EWorldType.Standard, 0.5f, 0, 3, 1, 2, 9),
+				World(WorldManager.EWorldType.Standard, 0.5f, 0, 3, 1, 2, 0),
 				World(WorldManager.EWorldType.ShootingField, 0.1f, 4),
 				World(WorldManager.EWorldType.UfoField, 0.1f, 5),
 				World(WorldManager.EWorldType.Balance, 0.1f, 6),
@@ -220,11 +220,13 @@ namespace Host
 			Obj("FrontSurfaceRay", position.transform, new Vector3(0, 0.5f, 0.5f));
 			GameObject model = Obj("Model", position.transform);
 			var controller = new RuntimeAnimatorController { name = "Character" };
+			// The side attacks and the roll hit what they meet between their clips' attack phase events.
+			AnimationEvent[] phases = { Event("OnAttackPhase", 0.05f, 2), Event("OnAttackPhase", 0.75f, 0) };
 			controller.states.AddRange(new[] {
-				State("Run", "Run", "Run", 0f), State("Jump", "Jump", "Jump", 0.7f), State("Roll", "Roll", "Roll", 0.6f),
+				State("Run", "Run", "Run", 0f), State("Jump", "Jump", "Jump", 0.7f), State("Roll", "Roll", "Roll", 0.8f, phases),
 				State("Hit", "Hit", "Hit", 0.4f), State("Death", "Death", "Death", 0f), State("Fly", "Fly", "Fly", 0f),
-				State("AttackLeft", "Attack", "Left", 0.4f), State("AttackRight", "Attack", "Right", 0.4f),
-				State("JetPack", "JetPack", "JetPack", 0f), State("Throw", "Throw", "Throw", 0.5f, "OnThrow", 0.25f),
+				State("AttackLeft", "Attack", "Left", 0.8f, phases), State("AttackRight", "Attack", "Right", 0.8f, phases),
+				State("JetPack", "JetPack", "JetPack", 0f), State("Throw", "Throw", "Throw", 0.5f, Event("OnThrow", 0.25f)),
 			});
 			Characters = new[] { Character("Male", Prefabs, controller), Character("Female", Prefabs, controller) };
 			GameObject male = Character("Male", model.transform, controller);
@@ -314,9 +316,17 @@ namespace Host
 			return Add<ShootingSensor>(sensor);
 		}
 
-		static RuntimeAnimatorController.State State(string name, string tag, string parameter, float length, string animationEvent = null, float eventTime = 0f)
+		// A state playing a placeholder clip of that length (0: looping) with its events.
+		static RuntimeAnimatorController.State State(string name, string tag, string parameter, float length, params AnimationEvent[] events)
 		{
-			return new RuntimeAnimatorController.State { name = name, tag = tag, parameter = parameter, length = length, animationEvent = animationEvent, eventTime = eventTime };
+			var clip = new AnimationClip { name = name, length = length };
+			clip.events = events;
+			return new RuntimeAnimatorController.State { name = name, tag = tag, parameter = parameter, clip = clip };
+		}
+
+		static AnimationEvent Event(string function, float time, int value = 0)
+		{
+			return new AnimationEvent { functionName = function, time = time, intParameter = value };
 		}
 
 		// A character model: its animator and bones, a weapon holder and a shot effect for each of the 12 weapons.

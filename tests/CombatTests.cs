@@ -15,8 +15,11 @@ public class CombatTests
 	static Player Run(WorldManager.EWorldType next = WorldManager.EWorldType.Standard)
 	{
 		Player p = Fresh.Start();
-		UserData.UfoTutorialDone = UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 1;
+		// Past the first run and its tutorial: the menu saves that at once; the scene is loaded again.
 		p.Execute("wait 0.1");
+		Application.LoadLevel(1);
+		p.Execute("wait 0.1");
+		UserData.UfoTutorialDone = UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 1;
 		foreach (SegmentWorld world in WorldManager.Instance.WorldsList)
 			world.WorldProbability = world.WorldType == next ? 1f : 0f;
 		p.Execute("press MenuManager StartRun");
@@ -131,6 +134,8 @@ public class CombatTests
 	public void GrenadeAndRocketsAreThrownAndHitTheEnemies()
 	{
 		Player p = Run();
+		UserData.GrenadesCount = UserData.RocketsCount = 5;
+		CharacterManager.Instance.Life = 20;
 		StairDismount enemy = EnemyAhead(p, 12f);
 		p.Execute("press " + NGuiHud.Instance.name + " UseSkillButton");
 		p.Execute("wait 0.4");

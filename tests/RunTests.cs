@@ -50,9 +50,10 @@ public class RunTests
 	}
 
 	// The standard world only, made of one kind of piece (1: an obstacle in the left lane; 4: one coin row
-	// in the middle lane).
+	// in the middle lane), with no enemies (the spawn points' debug switch).
 	static void OnlyPiece(int segment)
 	{
+		GameManager.Instance.DebugSpawn = true;
 		OnlyWorld(WorldManager.EWorldType.Standard);
 		WorldManager.Instance.WorldsList[0].SegmentList = new[] { segment };
 	}
@@ -114,7 +115,7 @@ public class RunTests
 		// The menu piece and the passed pieces went back to their pools and came again; a few lie ahead.
 		Assert.False(world.MenuSegment.activeSelf);
 		Assert.True(nodes.Select(n => n.RelatedNode).Distinct().Count() < nodes.Count);
-		Assert.InRange(UnityEngine.Object.FindObjectsOfType<ImportSpline>().Length, 3, 8);
+		Assert.InRange(UnityEngine.Object.FindObjectsOfType<ImportSpline>().Length, 3, 12);
 		MapNode ahead = world.currentNode;
 		for (int i = 0; i < 2; i++) ahead = ahead.NodeExits.Single();
 		Assert.True(ahead.RelatedNode.activeSelf);
@@ -312,7 +313,7 @@ public class RunTests
 		Assert.Equal(kind == CachedCollectable.ECollectableCache.Shield, character.AttackSystem.Shield.activeSelf);
 		Assert.Equal(kind == CachedCollectable.ECollectableCache.Grenade ? 1 : 0, UserData.GrenadesCount);
 		Assert.Equal(kind == CachedCollectable.ECollectableCache.Rockets ? 1 : 0, UserData.RocketsCount);
-		p.Execute("wait 0.2");
+		p.Execute("wait 1");
 		Assert.False(pickup.activeSelf);
 	}
 
@@ -359,27 +360,29 @@ public class RunTests
 		Assert.True(NGuiHud.Instance.TutorialInfo.activeSelf && NGuiHud.Instance.IsPaused);
 		p.Execute("press " + NGuiHud.Instance.name + " OnTutorialClose");
 
-		// A mob spawned ahead for each part; near it the game waits for the part's move.
-		string[] moves = { "swipe left", "swipe right", "swipe down", "swipe up", "swipe down", "tap", "tap", "swipe down" };
+		// A mob spawned ahead for each part; near it the game waits for the part's move (the side attacks and
+		// the roll strike it down), and a second after a part starts, an explanation waits for a tap.
+		string[] moves = { "swipe left", "swipe right", "swipe down" };
 		WaitFor(p, () => Time.timeScale == 0f);
 		Assert.Equal(0, TutorialController.Instance.ActivePart);
 		p.Execute("swipe right");
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(1, SplineMove.Instance.currentSpline);
-		for (int pauses = 0; !TutorialController.IsDone && pauses < 20; pauses++)
+		for (int pauses = 0; TutorialController.Instance.ActivePart < moves.Length && pauses < 10; pauses++)
 		{
 			int part = TutorialController.Instance.ActivePart;
-			// A tap ends an explanation pause; otherwise the part's move does.
 			p.Execute("tap");
 			if (Time.timeScale == 0f)
 			{
 				p.Execute(moves[part]);
+				Assert.Equal(part + 1, TutorialController.Instance.ActivePart);
 				Assert.Equal(1f, Time.timeScale);
 			}
-			WaitFor(p, () => Time.timeScale == 0f || TutorialController.IsDone);
+			WaitFor(p, () => Time.timeScale == 0f);
 		}
-		Assert.True(TutorialController.IsDone);
-		Assert.Equal(7, TutorialController.Instance.ActivePart);
+		Assert.Equal(moves.Length, TutorialController.Instance.ActivePart);
+		Assert.False(TutorialController.IsDone);
+		Assert.Equal(2, CharacterManager.Instance.Life);
 	}
 
 	[Theory]

@@ -2,7 +2,8 @@
 // Animator, AnimatorStateInfo, RuntimeAnimatorController). Legacy Animation keeps a state per added clip
 // whose time advances each frame (EngineTicks); a clip the scene did not add is missing, as in Unity.
 // Nothing is posed. Animator keeps its parameters and plays its controller's states: a state is entered
-// (after a short transition) when its bool parameter is set, and left for the first state at its clip's end.
+// (after a short transition) when its bool parameter is set, sends its clip's events as the clip passes
+// them, and is left for the first state at its clip's end (a clip of length 0 loops).
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
@@ -15,6 +16,17 @@ namespace UnityEngine
 	{
 		public float length;
 		public WrapMode wrapMode;
+		AnimationEvent[] clipEvents = new AnimationEvent[0];
+
+		public AnimationEvent[] events { get { return (AnimationEvent[])clipEvents.Clone(); } set { clipEvents = (AnimationEvent[])value.Clone(); } }
+	}
+
+	// A message sent, with its int parameter, to the animated object's scripts when its clip passes time.
+	public sealed class AnimationEvent
+	{
+		public string functionName;
+		public float time;
+		public int intParameter;
 	}
 
 	public class AnimationState
@@ -119,8 +131,7 @@ namespace UnityEngine
 	// The controller asset: its states, the first being the default one.
 	public class RuntimeAnimatorController : Object
 	{
-		// A state's clip may carry an animation event: a message sent to the animator's object at eventTime.
-		public class State { public string name, tag, parameter, animationEvent; public float length, eventTime; }
+		public class State { public string name, tag, parameter; public AnimationClip clip; }
 		public List<State> states = new List<State>();
 	}
 
@@ -156,18 +167,18 @@ namespace UnityEngine
 		{
 			List<RuntimeAnimatorController.State> states = States;
 			if (states.Count == 0) return;
-			float before = time;
+			float before = time, length = states[current].clip.length;
 			time += dt * (next >= 0 ? 1f : speed);
-			RuntimeAnimatorController.State playing = states[current];
-			if (next < 0 && playing.animationEvent != null && before <= playing.eventTime && time > playing.eventTime)
-				gameObject.SendMessage(playing.animationEvent, SendMessageOptions.DontRequireReceiver);
+			if (next < 0)
+				foreach (AnimationEvent e in states[current].clip.events)
+					if (before < e.time && e.time <= time) gameObject.SendMessage(e.functionName, e.intParameter, SendMessageOptions.DontRequireReceiver);
 			if (next >= 0)
 			{
 				if (time >= TransitionTime) { current = next; next = -1; time = 0f; }
 				return;
 			}
 			int to = states.FindIndex(s => s.parameter != null && GetBool(s.parameter));
-			if (to == current || (to < 0 && states[current].length > 0f && time >= states[current].length)) to = to < 0 ? 0 : -1;
+			if (to == current || (to < 0 && length > 0f && time >= length)) to = to < 0 ? 0 : -1;
 			if (to >= 0 && to != current) { next = to; time = 0f; }
 		}
 
