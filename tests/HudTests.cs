@@ -6,17 +6,6 @@ using Xunit;
 // The in-run HUD through the host: revive (J10), score (J13), pause (J14), end-of-run summary (J15).
 public class HudTests
 {
-	// A run started from the menu, with the first run's how-to-play panel (shown after 2 s) closed.
-	static Player Run()
-	{
-		Player p = Fresh.Start();
-		UserData.UfoTutorialDone = UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 1;
-		p.Execute("press MenuManager StartRun");
-		p.Execute("wait 2.1");
-		p.Execute("press NGuiHud OnTutorialClose");
-		return p;
-	}
-
 	static int Gain(Player p, float seconds)
 	{
 		int before = NGuiHud.Score;
@@ -45,7 +34,7 @@ public class HudTests
 	[InlineData(2)]
 	public void ScoreTicksByThePointsAndMissionMultipliersAndCoinsAreCounted(int mission)
 	{
-		Player p = Run();
+		Player p = RunTests.Run();
 		NGuiHud hud = NGuiHud.Instance;
 		// As the missions list sets it: 2 for each mission set passed.
 		NGuiHud.AchievementsMultiplier = mission;
@@ -70,7 +59,7 @@ public class HudTests
 	[InlineData(600, 4)]
 	public void CoinsRaiseTheCoinLevelMedalUpToTheLast(int coins, int level)
 	{
-		Run();
+		RunTests.Run();
 		for (int i = 0; i < coins; i++) NGuiHud.AddCoin(1);
 
 		Assert.Equal(level, NGuiHud.CoinLevel);
@@ -82,7 +71,7 @@ public class HudTests
 	[Fact]
 	public void BonusPointsInQuickSuccessionShowACombo()
 	{
-		Player p = Run();
+		Player p = RunTests.Run();
 		NGuiHud hud = NGuiHud.Instance;
 		hud.AddBonusPoints(50);
 		Assert.Equal("+50", hud.AddPointsLabel.text);
@@ -103,7 +92,7 @@ public class HudTests
 	[InlineData("OnRestart")]
 	public void PauseStopsTheRunResumeGoesOnAndLeavingShowsTheSummary(string leave)
 	{
-		Player p = Run();
+		Player p = RunTests.Run();
 		NGuiHud hud = NGuiHud.Instance;
 		p.Execute("key Escape");
 		Assert.True(hud.IsPaused);
@@ -130,7 +119,7 @@ public class HudTests
 	[InlineData(1, "", false)]
 	public void DeathOffersARevive(int diamonds, string button, bool revived)
 	{
-		Player p = Run();
+		Player p = RunTests.Run();
 		UserData.upgradeLevel_diamonds = diamonds;
 		Die(p);
 		Assert.True(NGuiHud.Instance._deathCounter.gameObject.activeSelf);
@@ -156,7 +145,7 @@ public class HudTests
 	{
 		UserData.globalPoints = best;
 		for (int i = 0; i < 4; i++) GameManager.Instance.AddPoint(i < 3);
-		p.Execute("wait 2");
+		p.Execute("wait 4");
 		p.Execute("press NGuiHud OnQuit");
 		p.Execute("wait 0.3");
 		return MenuManager.Instance.SummaryPanel.GetComponent<SummaryScreenMgr>();
@@ -167,7 +156,7 @@ public class HudTests
 	[InlineData(9999999, "Well done!")]
 	public void SummaryCountsUpTheRunSavesARecordAndAddsKillsToCoins(int best, string record)
 	{
-		Player p = Run();
+		Player p = RunTests.Run();
 		int coins = UserData.coins;
 		SummaryScreenMgr summary = Leave(p, best);
 		int raceCoins = UserData.raceCoins, points = UserData.racePoints + raceCoins * 100, xp = SummaryScreenMgr.Distance + 30;
@@ -193,7 +182,7 @@ public class HudTests
 	[InlineData("OnEnd", true)]
 	public void TapSkipsTheExperienceCountUpAndEndSkipsTheCoinsToo(string button, bool coinsSkipped)
 	{
-		Player p = Run();
+		Player p = RunTests.Run();
 		SummaryScreenMgr summary = Leave(p, 0);
 		p.Execute("press SummaryPanel " + button);
 		Assert.Equal(UserData.raceExperience, UserData.Experience);

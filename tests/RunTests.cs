@@ -21,7 +21,7 @@ public class RunTests
 		return p;
 	}
 
-	static Player Run()
+	internal static Player Run()
 	{
 		Player p = Menu();
 		p.Execute("press MenuManager StartRun");
