@@ -2,6 +2,7 @@
 // grenades, rockets and mage balls, the effect caches (ParticleManager), the weapon sounds, the boss, the
 // UFO and the shooting field's mines. Prefabs are kept under the inactive "CombatPrefabs" object, as assets.
 using System;
+using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using static Host.RunScene;
@@ -34,7 +35,7 @@ namespace Host
 				Cache(Projectile("Grenade", 0.2f, Add<ThrowingGrenadeController>), 2),
 				Cache(Rocket(), 3),
 				Cache(Projectile("MageBall", 0.25f, Add<MageBallController>, "Bullet"), 2),
-			};
+			}.Concat(Array.ConvertAll(PooledPickups, p => Cache(p, 2))).ToArray();
 			Add<ParticleManager>(Obj("ParticleManager")).ParticleCaches = Array.ConvertAll(
 				new[] { "SmallBloodHit", "SmallBloodHit_Green", "BloodSplash", "BloodSplash_Green", "RocketExplosion" },
 				name => Cache(Effect(name), 2, true));

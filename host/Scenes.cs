@@ -31,7 +31,6 @@ namespace Host
 			ShopScene.Build();
 			MenuScene.Build();
 			HudScene.Build();
-			TempParts.Build();
 			TavernScene.BuildInGame();
 		}
 	}
