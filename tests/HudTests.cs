@@ -159,19 +159,21 @@ public class HudTests
 		Player p = RunTests.Run();
 		int coins = UserData.coins;
 		SummaryScreenMgr summary = Leave(p, best);
-		int raceCoins = UserData.raceCoins, points = UserData.racePoints + raceCoins * 100, xp = SummaryScreenMgr.Distance + 30;
-		Assert.True(raceCoins > 0);
+		// The run's own enemies may add to the 3 kills and 1 passed.
+		int raceCoins = UserData.raceCoins, points = UserData.racePoints + raceCoins * 100, kills = SummaryScreenMgr.Kills;
+		int xp = SummaryScreenMgr.Distance + kills * 10;
+		Assert.True(raceCoins > 0 && kills >= 3);
 		Assert.Equal("+" + xp + " xp", summary.ExpLabel.text);
-		Assert.Equal("1", summary.PassedLabel.text);
+		Assert.Equal(SummaryScreenMgr.Passed.ToString(), summary.PassedLabel.text);
 		Assert.Equal("0", summary.KillsLabel.text);
 		p.Execute("wait 5");
 
 		Assert.Equal(xp, UserData.Experience);
 		Assert.Equal("Level 1", summary.LevelLabel.text);
 		Assert.Equal(points.ToString(), summary.PointsLabel.text);
-		Assert.Equal("3", summary.KillsLabel.text);
-		Assert.Equal((raceCoins + 3).ToString(), summary.CoinsLabel.text);
-		Assert.Equal(coins + raceCoins + 3, UserData.coins);
+		Assert.Equal(kills.ToString(), summary.KillsLabel.text);
+		Assert.Equal((raceCoins + kills).ToString(), summary.CoinsLabel.text);
+		Assert.Equal(coins + raceCoins + kills, UserData.coins);
 		Assert.Equal(record, summary.RecordLabel.text);
 		Assert.Equal(System.Math.Max(best, points), PlayerPrefs.GetInt("globalPoints"));
 		Assert.Empty(Engine.Errors);
