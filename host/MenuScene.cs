@@ -35,7 +35,7 @@ namespace Host
 
 			InfoBoard(menu.StaticMenuPanel.transform, menu.HeroPanel.transform);
 			Hero(menu.HeroPanel.transform);
-			Missions(menu.MissionsPanel.transform, menu.ShopItemsPanel.transform);
+			Missions(menu.MissionsPanel.transform);
 			Daily(menu.DailyPanel.transform);
 			Weekly(menu.DailyPanel.transform);
 			MysteryBox(menu.MysteryBoxPanel.transform, menu.StaticMenuPanel.transform);
@@ -119,7 +119,7 @@ namespace Host
 
 		// The missions list (MenuAchivments stays active for the shop's skip-mission items and the hero's
 		// purchases): its list item (cloned to 30 rows) and labels on the missions panel.
-		static void Missions(Transform panel, Transform shopItems)
+		static void Missions(Transform panel)
 		{
 			var missions = Go("MenuAchivments", null).AddComponent<MenuAchivments>();
 			missions.MissionsEnabled = true;
@@ -133,9 +133,6 @@ namespace Host
 			missions.CountInfo = Label("CountInfo", panel);
 			missions.MultiplierInfo = Label("MultiplierInfo", panel);
 			missions.MissionSetInfo = Label("MissionSetInfo", panel);
-			// The item shop's skip-mission items, when the shop part has not built them.
-			if (GameObject.Find("SkipMission1") == null)
-				for (int i = 0; i < 3; i++) Item("SkipMission" + (i + 1), shopItems, EItemType.EIT_SKIPMISSION_1 + i, 1000);
 		}
 
 		// The daily challenge (kept active for the run's pickups), its HUD preview, and the menu's calendar.

@@ -276,12 +276,13 @@ public class RunTests
 		WaitFor(p, () => !character.Magnet.activeSelf);
 		Assert.Equal(GameManager.Instance.BonusLevelTime, Time.time - magnetOn, 0);
 
+		// The labels add the missions' multiplier, 0 for the first mission set.
 		WaitFor(p, () => GameManager.Instance.PointMultiplier == 2);
-		Assert.Equal("x3", NGuiHud.Instance.MultiplierLabel.text);
+		Assert.Equal("x2", NGuiHud.Instance.MultiplierLabel.text);
 		WaitFor(p, () => character.Life == 2);
 		powerUps.Probability = 0f;
 		WaitFor(p, () => GameManager.Instance.PointMultiplier == 1);
-		Assert.Equal("x1", NGuiHud.Instance.MultiplierLabel.text);
+		Assert.Equal("x0", NGuiHud.Instance.MultiplierLabel.text);
 	}
 
 	[Theory]
