@@ -13,8 +13,6 @@ namespace Host
 			// The menu's NGUI root sits under the menu camera, which GameManager hides during a run.
 			GameObject menuCamera = GameObject.FindWithTag("MenuCamera");
 			Transform ui = Go("MenuRoot", menuCamera != null ? menuCamera.transform : null).transform;
-			Transform prefabs = Go("MenuPrefabs", null).transform;
-			prefabs.gameObject.SetActive(false);
 
 			var menu = Go("MenuManager", null).AddComponent<MenuManager>();
 			FillPanels(menu, ui);
@@ -43,7 +41,7 @@ namespace Host
 			foreach (Type t in new[] { typeof(AdsController), typeof(RoboSocial), typeof(NextPeerController), typeof(TapJoyController), typeof(KleszczInputManager) })
 				Go(t.Name, null).AddComponent(t);
 			Leaderboards(menu.LeaderBoardsPanel.transform);
-			MoreGames(menu.MoreGamesPanel.transform, prefabs);
+			MoreGames(menu.MoreGamesPanel.transform);
 			TouchMenu();
 		}
 
@@ -68,14 +66,6 @@ namespace Host
 		static T[] Many<T>(string prefix, int count, Transform parent) where T : Component
 		{
 			return Array.ConvertAll(Children(prefix, count, parent), go => go.AddComponent<T>());
-		}
-
-		// Blank placeholder clips of a set length under the names the code plays.
-		static Animation Clips(GameObject go, float length, params string[] names)
-		{
-			Animation anim = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
-			foreach (string n in names) anim.AddClip(new AnimationClip { name = n, length = length }, n);
-			return anim;
 		}
 
 		// Every GameObject field of MenuManager named *Panel: the shop's panels when the shop part built them,
@@ -188,7 +178,7 @@ namespace Host
 			box.ImmortalPrize = Go("ImmortalPrize", panel);
 			box.RevivePrize = Go("RevivePrize", panel);
 			box.CoinPrize = Go("CoinPrize", panel);
-			box.BoxAnimation = Clips(Go("Box", panel), 0.3f, "idle", "MysteryBox_open");
+			box.BoxAnimation = ShopScene.Clips(Go("Box", panel), 0.3f, "idle", "MysteryBox_open");
 			box.WindowCountingText = Label("BoxesLeft", panel);
 			box.MenuCountingText = Label("BoxesCount", Go("BoxesBadge", staticPanel).transform);
 			box.BoxEffect = Add<ParticleSystem>("BoxEffect", panel);
@@ -216,9 +206,9 @@ namespace Host
 		}
 
 		// The more-games list: a button prefab (icon, description) cloned into a table per entry read.
-		static void MoreGames(Transform panel, Transform prefabs)
+		static void MoreGames(Transform panel)
 		{
-			var button = Go("MoreGamesButton", prefabs).AddComponent<MoreGamesButton>();
+			var button = Go("MoreGamesButton", RunScene.Prefabs).AddComponent<MoreGamesButton>();
 			button.texture = Add<UITexture>("Icon", button.transform);
 			button.description = Label("Description", button.transform);
 			var more = panel.gameObject.AddComponent<MoreGamesPanel>();
@@ -270,7 +260,7 @@ namespace Host
 
 			var scroll = (ItemShopScrollButton)button("ItemShopScrollButton", typeof(ItemShopScrollButton));
 			scroll.animNames = new[] { "Shop0", "Shop1", "Shop2" };
-			scroll.target = Clips(Go("ShopShelf", board), 0.5f, scroll.animNames);
+			scroll.target = ShopScene.Clips(Go("ShopShelf", board), 0.5f, scroll.animNames);
 			scroll.animDataHolder = scroll.target.gameObject.AddComponent<ScrollAnimTarget>();
 			scroll.animDataHolder.currentAnimationName = "Shop0";
 
@@ -309,7 +299,7 @@ namespace Host
 		static MenuShowHide Bar(string name, Transform parent, bool mainPanel)
 		{
 			GameObject go = Go(name, parent);
-			Clips(go, 0.3f, name + "Show");
+			ShopScene.Clips(go, 0.3f, name + "Show");
 			var bar = go.AddComponent<MenuShowHide>();
 			bar.animationName = name + "Show";
 			bar.mainPanel = mainPanel;

@@ -134,7 +134,7 @@ namespace Host
 		}
 
 		// An animation holding blank clips of the given length; the first is its default clip.
-		static Animation Clips(GameObject go, float length, params string[] names)
+		public static Animation Clips(GameObject go, float length, params string[] names)
 		{
 			Animation a = Add<Animation>(go);
 			foreach (string n in names)

@@ -6,9 +6,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// The menu through the host: InfoBoard (J01), panels and toasts (J02), progress (J16), skills (J20), missions
-// (J21), daily challenge (J22), weekly hunt (J23), mystery box (J24), settings (J26), free coins (J28),
-// social (J29), more games (J34), the 3D touch menu (J36).
+// The menu through the host (J01, J02, J16, J20-J24, J26, J28, J29, J34, J36).
 public class MenuTests : IDisposable
 {
 	readonly string prefs = Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid() + ".json");
@@ -25,6 +23,8 @@ public class MenuTests : IDisposable
 	static string Text(string label) { return GameObject.Find(label).GetComponent<UILabel>().text; }
 
 	static bool Active(string name) { return GameObject.Find(name) != null; }
+
+	static bool Shown(string bar) { return GameObject.Find(bar).GetComponent<MenuShowHide>().Shown; }
 
 	[Fact]
 	public void MenuShowsTheSavedProgressOnTheInfoBoard()
@@ -236,8 +236,7 @@ public class MenuTests : IDisposable
 		Assert.Equal(2000, UserData.coins);
 		Assert.All(new[] { MenuManager.Instance.DailyVideoButton, MenuManager.Instance.MoreGamesVideoButton, MenuManager.Instance.FacebookShareButton },
 			b => Assert.Equal(0.4f, b.alpha, 3));
-		p.Execute("press MenuManager OnAdCoinsVungle");
-		p.Execute("press MenuManager OnAdCoinsVungle");
+		for (int i = 0; i < 2; i++) p.Execute("press MenuManager OnAdCoinsVungle");
 		Assert.Equal(2200, UserData.coins);
 	}
 
@@ -292,11 +291,11 @@ public class MenuTests : IDisposable
 
 		p.Execute("touch MenuButtonHideBar");
 		p.Execute("wait 0.4");
-		Assert.True(GameObject.Find("SideBar").GetComponent<MenuShowHide>().Shown);
+		Assert.True(Shown("SideBar"));
 		p.Execute("swipe right");
-		Assert.True(GameObject.Find("Drawer").GetComponent<MenuShowHide>().Shown);
+		Assert.True(Shown("Drawer"));
 		p.Execute("swipe left");
-		Assert.False(GameObject.Find("Drawer").GetComponent<MenuShowHide>().Shown);
+		Assert.False(Shown("Drawer"));
 		Transform content = GameObject.Find("ContentItems").transform;
 		p.Execute("swipe up");
 		Assert.True(content.localPosition.z > 0f);
