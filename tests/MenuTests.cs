@@ -109,12 +109,12 @@ public class MenuTests : IDisposable
 		UserData.coins = 2500;
 		UserData.Save();
 		p.Execute("press MenuManager OnShopItemsPanel");
-		p.Execute("press Item_SKIPMISSION_1 OnBuy");
+		p.Execute("press SkipMission1 OnBuy");
 		Assert.Equal(1500, UserData.coins);
 		Assert.True(AchievementLibrary.GetMissionStatus(0));
 		Assert.True(MenuAchivments.Instance.CompleteMark[0].activeSelf);
 
-		p.Execute("press Item_SKIPMISSION_1 OnBuy");
+		p.Execute("press SkipMission1 OnBuy");
 		Assert.Equal(1500, UserData.coins);
 		Assert.Equal("Mission 1 Is Done", MenuManager.Instance.InfoLabel.text);
 		p.Execute("quit");
