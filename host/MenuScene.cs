@@ -157,24 +157,13 @@ namespace Host
 			hunt.MaxTime = 7 * 24 * 3600;
 		}
 
-		static ItemController Item(string name, Transform parent, EItemType type, int cost)
-		{
-			var item = Go(name, parent).AddComponent<ItemController>();
-			item.itemType = type;
-			item.Cost = cost;
-			item.Markers = new GameObject[0];
-			item.CounterText = new[] { Label("Count", item.transform) };
-			item.PriceText = Label("InfoPrice", item.transform);
-			return item;
-		}
-
 		// The mystery box manager stays active (pickups in the run add boxes); its window is the panel.
 		static void MysteryBox(Transform panel, Transform staticPanel)
 		{
 			var box = Go("MysteryBoxManager", null).AddComponent<MysteryBoxManager>();
-			box.ImmortalController = Item("ImmortalPrizeItem", panel, EItemType.EIT_IMMORTAL, 0);
-			box.ReviveController = Item("RevivePrizeItem", panel, EItemType.EIT_DIAMONDS, 0);
-			box.MysteryBoxController = Item("MysteryBoxItem", panel, EItemType.EIT_MYSTERYBOX, 0);
+			box.ImmortalController = ShopScene.Item(panel.gameObject, "ImmortalPrizeItem", EItemType.EIT_IMMORTAL, 0);
+			box.ReviveController = ShopScene.Item(panel.gameObject, "RevivePrizeItem", EItemType.EIT_DIAMONDS, 0);
+			box.MysteryBoxController = ShopScene.Item(panel.gameObject, "MysteryBoxItem", EItemType.EIT_MYSTERYBOX, 0);
 			box.ImmortalPrize = Go("ImmortalPrize", panel);
 			box.RevivePrize = Go("RevivePrize", panel);
 			box.CoinPrize = Go("CoinPrize", panel);

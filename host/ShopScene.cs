@@ -63,7 +63,7 @@ namespace Host
 		}
 
 		// An item of the shop: its price label (the child InfoPrice), counter label and level markers.
-		static void Item(GameObject panel, string name, EItemType type, int cost, int maxLevel = 0)
+		public static ItemController Item(GameObject panel, string name, EItemType type, int cost, int maxLevel = 0)
 		{
 			GameObject go = Obj(name, panel.transform);
 			ItemController item = Add<ItemController>(go);
@@ -75,6 +75,7 @@ namespace Host
 			item.Markers = new GameObject[maxLevel];
 			for (int i = 0; i < maxLevel; i++)
 				item.Markers[i] = Obj("Marker" + (i + 1), go.transform);
+			return item;
 		}
 
 		static UILabel Label(string name, GameObject parent) { return Add<UILabel>(Obj(name, parent.transform)); }
