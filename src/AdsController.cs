@@ -220,6 +220,7 @@ public class AdsController : MonoBehaviour
     void VungleInit()
     {
         Vungle.init(PluginsConfiguration.vungleAndroidId, PluginsConfiguration.vungleIOSId);
+        Vungle.onAdEndedEvent -= OnVungleAdEnd;
         Vungle.onAdEndedEvent += OnVungleAdEnd;
     }
 

@@ -207,6 +207,7 @@ public class ItemController : MonoBehaviour
                     SingletonBehaviour<ChestManager>.Instance.AddChest(ChestManager.EChestType.Legendary);
                     break;
             }
+            UserData.coins -= Cost;
         }
         else if (itemType == EItemType.EIT_GRENADES || itemType == EItemType.EIT_ROCKETS)
         {

@@ -481,6 +481,7 @@ public class NGuiHud : SingletonBehaviour<NGuiHud>
 
 	public void SetAxeForce(int force)
 	{
+		AxeForceLabel.text = force.ToString ();
 	}
 
 

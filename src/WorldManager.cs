@@ -667,6 +667,10 @@ public class WorldManager : SingletonBehaviour<WorldManager>
         Result.RelatedNode.transform.localRotation = Result.TotalRotation;
 
         Result.RelatedNode.SetActive(true);
+        foreach (RoboMineController mine in Result.RelatedNode.GetComponentsInChildren<RoboMineController>(true))
+        {
+            mine.transform.parent.gameObject.SetActive(true);
+        }
         return Result;
     }
 

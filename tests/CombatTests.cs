@@ -93,6 +93,7 @@ public class CombatTests
 		Assert.InRange(CharacterController.Instance.touchTime, 0.4f, 0.7f);
 		p.Execute("hold 1");
 		Assert.Equal(1f, CharacterController.Instance.touchTime);
+		Assert.Equal("100", NGuiHud.Instance.AxeForceLabel.text);
 
 		p.Execute("press " + NGuiHud.Instance.name + " OnReload");
 		Assert.Equal(0, weapon.AxeCount);
@@ -247,6 +248,9 @@ public class CombatTests
 		Assert.True(mines > 3);
 		Assert.Equal("Total Mines Destroyed: " + mines + "\n\n+" + mines * 100 + " Points", info);
 		Assert.True(NGuiHud.Score - score >= mines * 100);
+		// A second field, on pieces taken again from the pool, has its mines again.
+		WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField);
+		Assert.True(Object.FindObjectsOfType<RoboMineController>().Count(m => Ahead(m) > 0) > 3);
 		Assert.Empty(Engine.Errors);
 	}
 }

@@ -75,12 +75,16 @@ public class MenuTests : IDisposable
 		Assert.Equal("500", Text("CoinsText"));
 		Assert.True(UserData.fbShared);
 		Assert.Equal(skill, CharacterManager.Instance.ChosenSkill.ToString());
+		UserData.coins = 2000;
+		p.Execute("touch UpgradeBuy1");
+		Assert.False(Active("UpgradeBuy1"));
 		p.Execute("touch reset");
 		p.Execute("quit");
 
 		Menu(prefs);
 		Assert.Equal("0", Text("CoinsText"));
 		Assert.False(UserData.fbShared);
+		Assert.True(Active("UpgradeBuy1"));
 	}
 
 	[Fact]
@@ -236,7 +240,11 @@ public class MenuTests : IDisposable
 		Assert.Equal(2000, UserData.coins);
 		Assert.All(new[] { MenuManager.Instance.DailyVideoButton, MenuManager.Instance.MoreGamesVideoButton, MenuManager.Instance.FacebookShareButton },
 			b => Assert.Equal(0.4f, b.alpha, 3));
-		for (int i = 0; i < 2; i++) p.Execute("press MenuManager OnAdCoinsVungle");
+		p.Execute("press MenuManager OnAdCoinsVungle");
+		// Once more after the scene is loaded again: it still pays once.
+		p.Execute("touch runLevel");
+		p.Execute("wait 1.5");
+		p.Execute("press MenuManager OnAdCoinsVungle");
 		Assert.Equal(2200, UserData.coins);
 	}
 

@@ -44,7 +44,8 @@ public class ShopTests
 		Assert.Equal(1, UserData.MysteryBoxes);
 		p.Execute("press SkipMission2 OnBuy");
 		Assert.True(AchievementLibrary.GetMissionStatus(1));
-		Assert.Equal(20000 - 1000 - 500 - 2500 - 1000, UserData.coins);
+		p.Execute("press ChestStandard OnBuy");
+		Assert.Equal(20000 - 1000 - 500 - 2500 - 1000 - 2000, UserData.coins);
 		Assert.Equal(UserData.coins, PlayerPrefs.GetInt("coins"));
 	}
 
@@ -180,7 +181,7 @@ public class ShopTests
 		p.Execute("press ChestManager OnStartChestLottery");
 		GameObject prize = chests.Prizes.Single(g => g.activeSelf);
 		int n = prize.name[prize.name.Length - 1] - '0';
-		if (prize.name.StartsWith("Coin")) Assert.Equal(9000 + new[] { 25, 100, 500, 1000 }[n - 1], UserData.coins);
+		if (prize.name.StartsWith("Coin")) Assert.Equal(1000 + new[] { 25, 100, 500, 1000 }[n - 1], UserData.coins);
 		else if (prize.name.StartsWith("Diamond")) Assert.Equal(new[] { 1, 2, 3, 5 }[n - 1], UserData.upgradeLevel_diamonds);
 		else Assert.Equal(n, chests.Inventory[0]);
 		p.Execute("wait 1.6");
