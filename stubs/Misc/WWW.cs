@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.WWW: never touches the network. An http(s) address is read from the
 // local folder WWW.LocalRoot (env WWW_ROOT, else "www" under the current directory) as <root>/<host>/<path>;
-// a missing file or another scheme sets error. The answer is there at once (isDone).
+// a missing file or another scheme sets error. The answer is there at once.
 using System;
 using System.Buffers.Binary;
 using System.IO;
@@ -13,13 +13,11 @@ namespace UnityEngine
 	{
 		public static string LocalRoot = Environment.GetEnvironmentVariable("WWW_ROOT") ?? Path.Combine(Environment.CurrentDirectory, "www");
 
-		public readonly string url;
 		public readonly string error;
 		readonly byte[] data = new byte[0];
 
 		public WWW(string url)
 		{
-			this.url = url;
 			Uri uri;
 			if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || (uri.Scheme != "http" && uri.Scheme != "https"))
 			{
@@ -33,11 +31,6 @@ namespace UnityEngine
 				return;
 			}
 			data = File.ReadAllBytes(path);
-		}
-
-		public bool isDone
-		{
-			get { return true; }
 		}
 
 		public string text

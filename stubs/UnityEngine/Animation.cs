@@ -6,7 +6,6 @@
 // them, and is left for the first state at its clip's end (a clip of length 0 loops).
 using System.Collections;
 using System.Collections.Generic;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -39,7 +38,7 @@ namespace UnityEngine
 
 		public float length { get { return clip.length; } }
 		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
-		public float normalizedSpeed { get { return length > 0f ? speed / length : 0f; } set { speed = value * length; } }
+		public float normalizedSpeed { set { speed = value * length; } }
 	}
 
 	public class Animation : Behaviour, IEnumerable
@@ -184,23 +183,12 @@ namespace UnityEngine
 
 		public Vector3 deltaPosition { get { return Vector3.zero; } }
 
-		public static int StringToHash(string name)
-		{
-			uint crc = 0xFFFFFFFF;
-			foreach (byte b in Encoding.UTF8.GetBytes(name))
-			{
-				crc ^= b;
-				for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320u & (uint)-(int)(crc & 1));
-			}
-			return (int)~crc;
-		}
+		public static int StringToHash(string name) { return name.GetHashCode(); }
 
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public void SetInteger(string name, int value) { parameters[name] = value; }
 		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
-		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) ? (float)v : 0f; }
-		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) ? (int)v : 0; }
 
 		public void Play(string stateName)
 		{

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Camera and GeometryUtility: a perspective camera over the whole
 // Screen, placed by its transform (position and rotation, looking along its forward axis). Screen,
-// viewport and world conversions, the matrices and the frustum planes all use the same projection.
+// viewport and world conversions and the frustum planes all use the same projection.
 using System;
 
 namespace UnityEngine
@@ -25,10 +25,6 @@ namespace UnityEngine
 		public static Camera mainCamera { get { return main; } }
 
 		internal float TanHalfFov { get { return (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f); } }
-
-		// Unity's camera space looks down -z.
-		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.TRS(transform.position, transform.rotation, new Vector3(1f, 1f, -1f)).inverse; } }
-		public Matrix4x4 projectionMatrix { get { return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane); } }
 
 		// x, y in 0..1 across the view, z the distance in front of the camera.
 		public Vector3 WorldToViewportPoint(Vector3 position)

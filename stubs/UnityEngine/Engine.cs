@@ -27,8 +27,6 @@ namespace UnityEngine
 		static bool pendingAdditive;
 		static AsyncOperation pendingOperation;
 
-		// Builds a level that no scene was registered for (the level's name is passed).
-		public static Action<string> FallbackScene;
 		// Every error and exception logged while the game runs.
 		public static readonly List<string> Errors = new List<string>();
 
@@ -43,7 +41,6 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			objects.Clear(); scenes.Clear(); destroyQueue.Clear(); pendingAwake.Clear(); Errors.Clear();
 			batchDepth = 0; fixedAccumulator = 0; pendingLevel = null; pendingOperation = null;
-			FallbackScene = null;
 			Time.Reset(); Input.Reset(); Application.Reset();
 		}
 
@@ -101,8 +98,6 @@ namespace UnityEngine
 			methods[key] = found;
 			return found;
 		}
-
-		internal static bool HasMethod(MonoBehaviour mb, string name) { return FindMethod(mb.GetType(), name, false) != null; }
 
 		internal static object Call(MonoBehaviour mb, string name, object value, bool withArgument)
 		{
@@ -399,7 +394,7 @@ namespace UnityEngine
 			AsyncOperation op = pendingOperation;
 			pendingLevel = null;
 			Scene scene = scenes.Find(s => level is int i ? s.index == i : s.name == (string)level);
-			if (scene == null && (level is int || FallbackScene == null))
+			if (scene == null)
 			{
 				Debug.LogError("Level '" + level + "' couldn't be loaded because it has not been added to the build settings.");
 				return;
@@ -409,12 +404,12 @@ namespace UnityEngine
 					if (go.transform.parent == null && !go.dontDestroyOnLoad) DestroyNow(go);
 			if (!pendingAdditive)
 			{
-				Application.loadedLevel = scene != null ? scene.index : -1;
-				Application.loadedLevelName = scene != null ? scene.name : (string)level;
+				Application.loadedLevel = scene.index;
+				Application.loadedLevelName = scene.name;
 				Time.levelLoadTime = Time.time;
 			}
-			Console.WriteLine("[engine] level " + (scene != null ? scene.index + " (" + scene.name + ")" : level) + (pendingAdditive ? " loaded additively" : " loaded"));
-			Batch(() => { if (scene != null) scene.build(); else FallbackScene((string)level); });
+			Console.WriteLine("[engine] level " + scene.index + " (" + scene.name + ")" + (pendingAdditive ? " loaded additively" : " loaded"));
+			Batch(scene.build);
 			op.isDone = true;
 		}
 

@@ -31,8 +31,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 identity { get { return new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f }; } }
-
 		// Translation * Rotation * Scale: the columns are the rotated axes scaled, then the position.
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
@@ -43,18 +41,6 @@ namespace UnityEngine
 				m10 = 2f * (x * y + w * z) * s.x, m11 = (1f - 2f * (x * x + z * z)) * s.y, m12 = 2f * (y * z - w * x) * s.z, m13 = pos.y,
 				m20 = 2f * (x * z - w * y) * s.x, m21 = 2f * (y * z + w * x) * s.y, m22 = (1f - 2f * (x * x + y * y)) * s.z, m23 = pos.z,
 				m33 = 1f
-			};
-		}
-
-		// OpenGL-style projection of camera space looking down -z into clip space (-1..1 on each axis).
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-		{
-			float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad / 2f);
-			return new Matrix4x4
-			{
-				m00 = f / aspect, m11 = f,
-				m22 = (zFar + zNear) / (zNear - zFar), m23 = 2f * zFar * zNear / (zNear - zFar),
-				m32 = -1f
 			};
 		}
 
@@ -86,12 +72,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 MultiplyPoint(Vector3 v)
-		{
-			float w = 1f / (m30 * v.x + m31 * v.y + m32 * v.z + m33);
-			return MultiplyPoint3x4(v) * w;
-		}
-
 		public Vector3 MultiplyPoint3x4(Vector3 v) { return MultiplyVector(v) + new Vector3(m03, m13, m23); }
 
 		public Vector3 MultiplyVector(Vector3 v)
@@ -106,15 +86,6 @@ namespace UnityEngine
 				for (int c = 0; c < 4; c++)
 					m[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c] + a[r, 3] * b[3, c];
 			return m;
-		}
-
-		public static Vector4 operator *(Matrix4x4 m, Vector4 v)
-		{
-			return new Vector4(
-				m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-				m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-				m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-				m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
 		}
 	}
 }

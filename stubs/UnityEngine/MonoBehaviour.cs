@@ -20,13 +20,10 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
 	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal readonly MonoBehaviour owner;
 		internal readonly string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitFor;
@@ -34,9 +31,8 @@ namespace UnityEngine
 		internal int resumeFrame;
 		internal bool done;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal Coroutine(IEnumerator routine, string methodName)
 		{
-			this.owner = owner;
 			this.methodName = methodName;
 			stack.Push(routine);
 		}
@@ -69,13 +65,11 @@ namespace UnityEngine
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal readonly List<Engine.Invocation> invocations = new List<Engine.Invocation>();
 
-		public bool useGUILayout = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 
 		internal Coroutine StartCoroutine(IEnumerator routine, string methodName)
 		{
-			var c = new Coroutine(this, routine, methodName);
+			var c = new Coroutine(routine, methodName);
 			coroutines.Add(c);
 			c.MoveNext();
 			return c;
@@ -94,19 +88,10 @@ namespace UnityEngine
 			return StartCoroutine(routine, methodName);
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-
 		public void StopCoroutine(string methodName)
 		{
 			foreach (Coroutine c in coroutines) if (c.methodName == methodName) c.done = true;
 		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines) if (c.stack.Contains(routine)) c.done = true;
-		}
-
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
 
@@ -117,11 +102,6 @@ namespace UnityEngine
 			invocations.Add(new Engine.Invocation { method = methodName, time = Time.time + time, repeat = repeatRate });
 		}
 
-		public void CancelInvoke() { invocations.Clear(); }
 		public void CancelInvoke(string methodName) { invocations.RemoveAll(i => i.method == methodName); }
-		public bool IsInvoking() { return invocations.Count > 0; }
-		public bool IsInvoking(string methodName) { return invocations.Exists(i => i.method == methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -12,7 +12,7 @@ namespace UnityEngine
 		public struct Particle
 		{
 			public Vector3 position, velocity;
-			public float lifetime, startLifetime;
+			public float lifetime;
 		}
 
 		public float startSpeed = 5f, startLifetime = 5f, emissionRate = 10f, duration = 5f;
@@ -36,12 +36,11 @@ namespace UnityEngine
 		// Emission ends; the living particles run out their lifetime.
 		public void Stop() { playing = paused = false; }
 		public void Pause() { playing = false; paused = true; }
-		public void Clear() { particles.Clear(); }
 
 		public void Emit(int count)
 		{
 			for (int i = 0; i < count && particles.Count < maxParticles; i++)
-				particles.Add(new Particle { velocity = Vector3.forward * startSpeed, lifetime = startLifetime, startLifetime = startLifetime });
+				particles.Add(new Particle { velocity = Vector3.forward * startSpeed, lifetime = startLifetime });
 		}
 
 		public int GetParticles(Particle[] particles)

@@ -20,8 +20,8 @@ namespace UnityEngine
 
 		public Vector3 velocity { get { return vel; } set { vel = value; sleeping = false; } }
 		public Vector3 angularVelocity { get { return angVel; } set { angVel = value; sleeping = false; } }
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public Vector3 position { get { return transform.position; } }
+		public Quaternion rotation { get { return transform.rotation; } }
 		public Vector3 worldCenterOfMass { get { return transform.position; } }
 
 		public void MovePosition(Vector3 position) { movePos = position; hasMovePos = true; }
@@ -150,8 +150,7 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
+		public Vector3 point;
 	}
 
 	public class Collision
@@ -291,7 +290,7 @@ namespace UnityEngine
 					{
 						Bounds overlap = new Bounds();
 						overlap.SetMinMax(Vector3.Max(boxes[i].min, boxes[j].min), Vector3.Min(boxes[i].max, boxes[j].max));
-						Collision forA = MakeCollision(a, ra, b, rb, overlap.center), forB = MakeCollision(b, rb, a, ra, overlap.center);
+						Collision forA = MakeCollision(ra, b, rb, overlap.center), forB = MakeCollision(rb, a, ra, overlap.center);
 						sends.Add(() => { Send(a, "OnCollisionEnter", forA); Send(b, "OnCollisionEnter", forB); });
 					}
 				}
@@ -308,10 +307,10 @@ namespace UnityEngine
 
 		static long Key(Collider a, Collider b) { return ((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID(); }
 
-		static Collision MakeCollision(Collider self, Rigidbody selfBody, Collider other, Rigidbody otherBody, Vector3 point)
+		static Collision MakeCollision(Rigidbody selfBody, Collider other, Rigidbody otherBody, Vector3 point)
 		{
 			Vector3 selfVel = selfBody != null ? selfBody.velocity : Vector3.zero, otherVel = otherBody != null ? otherBody.velocity : Vector3.zero;
-			var contact = new ContactPoint { point = point, normal = (self.bounds.center - other.bounds.center).normalized, thisCollider = self, otherCollider = other };
+			var contact = new ContactPoint { point = point };
 			return new Collision { collider = other, rigidbody = otherBody, relativeVelocity = otherVel - selfVel, contacts = new[] { contact } };
 		}
 

@@ -55,8 +55,6 @@ namespace UnityEngine
 		}
 
 		// Rotation turning +z to forward and +y as near to upwards as possible.
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
 		{
 			Vector3 f = forward.normalized;

@@ -119,10 +119,7 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
-	public class GUIText : Behaviour
-	{
-		public string text = "";
-	}
+	public class GUIText : Behaviour { }
 
 	public class GUIStyleState
 	{

@@ -42,7 +42,6 @@ namespace UnityEngine
 		public static int width = 800, height = 480;
 		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static float dpi = 160f;
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -74,7 +73,6 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> keysPressed = new HashSet<KeyCode>();
 
 		public static int touchCount { get { return touches.Length; } }
-		public static Touch GetTouch(int index) { return touches[index]; }
 
 		public static bool GetMouseButton(int button) { return button == 0 && mouseButton; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseButton && !mouseWasDown; }
@@ -110,10 +108,8 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static bool isPlaying = true;
-		public static bool isEditor = false;
 		public static int loadedLevel = -1;
 		public static string loadedLevelName = "";
-		public static string persistentDataPath = ".";
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static bool QuitRequested;
 
@@ -121,11 +117,8 @@ namespace UnityEngine
 
 		public static void LoadLevel(int index) { Engine.RequestLevel(index, false); }
 		public static void LoadLevel(string name) { Engine.RequestLevel(name, false); }
-		public static void LoadLevelAdditive(int index) { Engine.RequestLevel(index, true); }
 		public static void LoadLevelAdditive(string name) { Engine.RequestLevel(name, true); }
-		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLevel(name, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestLevel(name, true); }
-		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return Engine.RequestLevel(index, true); }
 
 		public static void OpenURL(string url)
 		{
@@ -148,11 +141,6 @@ namespace UnityEngine
 	{
 		static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
 
-		public int value;
-
-		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
-
 		// Built-in layers keep Unity's numbers; a project layer gets the next free number when first named.
 		public static int NameToLayer(string layerName)
 		{
@@ -162,8 +150,6 @@ namespace UnityEngine
 			names.Add(layerName);
 			return names.Count - 1;
 		}
-
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Count ? names[layer] : ""; }
 	}
 
 	public static class Resources
@@ -173,37 +159,25 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		// Whether log lines are printed (the host prints them; tests may turn it off).
-		public static bool Echo = true;
 		public static readonly List<string> Lines = new List<string>();
 
-		public static bool isDebugBuild { get { return true; } }
-
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message) { Write("warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("warning: ", message); }
 		public static void LogError(object message) { Engine.Errors.Add(Convert.ToString(message)); Write("error: ", message); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception exception) { LogError(exception.ToString()); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 
 		static void Write(string kind, object message)
 		{
 			string line = kind + message;
 			Lines.Add(line);
-			if (Echo) Console.WriteLine("[debug] " + line);
+			Console.WriteLine("[debug] " + line);
 		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } public RequireComponent(Type a, Type b) { } }
+	public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 }
