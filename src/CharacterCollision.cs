@@ -1,8 +1,8 @@
 using UnityEngine;
 
-//Turns what the player's body parts (PartCollision triggers) touch into the flags and events PlayerMove reads.
-//Track pieces are told apart by tag: Obstacle, ManHole, DangerZone (named ...Left0..2 / ...Right0..2), Cross, ExitTrigger, SplineBlock.
-//Side parts are named Left and Right; any other part meeting an Obstacle is a crash that costs a heart.
+// Turns what the player's body parts (PartCollision triggers) touch into the flags and events PlayerMove reads.
+// Track pieces are told apart by tag: Obstacle, ManHole, DangerZone (named ...Left0..2 / ...Right0..2), Cross, ExitTrigger, SplineBlock.
+// Side parts are named Left and Right; any other part meeting an Obstacle is a crash that costs a heart.
 public class CharacterCollision : SingletonBehaviour<CharacterCollision>
 {
 	public delegate void CollisionEvent();
@@ -25,7 +25,7 @@ public class CharacterCollision : SingletonBehaviour<CharacterCollision>
 
 	void FixedUpdate()
 	{
-		//a side hit belongs to the lane change it stopped
+		// a side hit belongs to the lane change it stopped
 		if (!SideCollisionEnabled)
 			isSideHit = false;
 	}
@@ -38,7 +38,7 @@ public class CharacterCollision : SingletonBehaviour<CharacterCollision>
 		switch (other.tag)
 		{
 		case "Obstacle":
-			//the parts that meet the same obstacle just after count once
+			// the parts that meet the same obstacle just after count once
 			if (Time.time < _obstacleTime)
 				return;
 			if (partName == "Left" || partName == "Right")

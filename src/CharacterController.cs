@@ -99,11 +99,19 @@ public class CharacterController : SingletonBehaviour<CharacterController>
         if (ShootingEnabled && SingletonBehaviour<WorldManager>.Instance.currentWorldType == WorldManager.EWorldType.ShootingField)
         {
             if (direction == TouchManager.SwipeDirection.Left)
+            {
                 SingletonBehaviour<TargetDetector>.Instance.TryShoot(TargetDetector.ESootDirection.Left);
+            }
+
             if (direction == TouchManager.SwipeDirection.Up)
+            {
                 SingletonBehaviour<TargetDetector>.Instance.TryShoot(TargetDetector.ESootDirection.Forward);
+            }
+
             if (direction == TouchManager.SwipeDirection.Right)
+            {
                 SingletonBehaviour<TargetDetector>.Instance.TryShoot(TargetDetector.ESootDirection.Right);
+            }
         }
     }
 

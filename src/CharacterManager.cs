@@ -182,20 +182,32 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
     void Update()
     {
-        if (MagnetTimer > 0 && (MagnetTimer -= Time.deltaTime) <= 0)
+        if (MagnetTimer > 0)
         {
-            Magnet.SetActive(false);
+            MagnetTimer -= Time.deltaTime;
+            if (MagnetTimer <= 0)
+            {
+                Magnet.SetActive(false);
+            }
         }
 
-        if (_MultiplierTimer > 0 && (_MultiplierTimer -= Time.deltaTime) <= 0)
+        if (_MultiplierTimer > 0)
         {
-            SingletonBehaviour<GameManager>.Instance.PointMultiplier = 1;
-            SingletonBehaviour<NGuiHud>.Instance.MultiplierLabel.text = "x" + NGuiHud.AchievementsMultiplier;
+            _MultiplierTimer -= Time.deltaTime;
+            if (_MultiplierTimer <= 0)
+            {
+                SingletonBehaviour<GameManager>.Instance.PointMultiplier = 1;
+                SingletonBehaviour<NGuiHud>.Instance.MultiplierLabel.text = "x" + NGuiHud.AchievementsMultiplier;
+            }
         }
 
-        if (_ImmortalTimer > 0 && (_ImmortalTimer -= Time.deltaTime) <= 0)
+        if (_ImmortalTimer > 0)
         {
-            RemoveImmortal();
+            _ImmortalTimer -= Time.deltaTime;
+            if (_ImmortalTimer <= 0)
+            {
+                RemoveImmortal();
+            }
         }
     }
 

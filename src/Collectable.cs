@@ -1,7 +1,7 @@
 using UnityEngine;
 
-//A coin or power-up pickup: touched by the player ("Player") it gives its effect and hides until it is shown again;
-//a pooled pickup gives the effect of its CachedCollectable kind, which hides and releases it
+// A coin or power-up pickup: touched by the player ("Player") it gives its effect and hides until it is shown again;
+// a pooled pickup gives the effect of its CachedCollectable kind, which hides and releases it
 public class Collectable : MonoBehaviour
 {
 	public enum ECollectableType

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-//Keeps the world curve in force: the menu curve until a run starts, then the game curve
+// Keeps the world curve in force: the menu curve until a run starts, then the game curve
 public class CurvatureManager : SingletonBehaviour<CurvatureManager>
 {
 	public Vector3 MenuCurve;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-//The revive offer shown after death: when its countdown runs out the run ends as if it was cancelled
+// The revive offer shown after death: when its countdown runs out the run ends as if it was cancelled
 public class DeathCounter : MonoBehaviour
 {
 	public float CountTime = 5f;

@@ -89,8 +89,11 @@ public class GameManager : SingletonBehaviour<GameManager> {
             UpdateSpeed();
         }        
 
-        if (IsBonusLevel && _bonusLevelTimer > 0 && (_bonusLevelTimer -= Time.deltaTime) <= 0) {
-            _world.CloseBonusLevel();
+        if (IsBonusLevel && _bonusLevelTimer > 0) {
+            _bonusLevelTimer -= Time.deltaTime;
+            if (_bonusLevelTimer <= 0) {
+                _world.CloseBonusLevel();
+            }
         }
 	}
 

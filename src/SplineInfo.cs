@@ -36,7 +36,7 @@ public class SplineInfo
 		}
 	}
 
-	//Segment of the lane holding the distance (zero-length segments skipped) and the place on it
+	// Segment of the lane holding the distance (zero-length segments skipped) and the place on it
 	private int GetSegment(int geometry, int spline, float distance, out float t)
 	{
 		float[] d = distances[geometry][spline];
@@ -73,7 +73,7 @@ public class SplineInfo
 		return getPos(geometry, spline, GetDistance(geometry, spline, ratio), out inRange);
 	}
 
-	//Distance along nextSpline of the point nearest to the one at distance on currentSpline
+	// Distance along nextSpline of the point nearest to the one at distance on currentSpline
 	public float GetRelativeDistance(int geometry, int currentSpline, float distance, int nextSpline)
 	{
 		int next = nextSpline == -1 ? currentSpline : nextSpline;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-//Lane splines of the track nodes: one SplineInfo per MapNode, built on first use, dropped when the node is released
+// Lane splines of the track nodes: one SplineInfo per MapNode, built on first use, dropped when the node is released
 public class SplineManager
 {
 	public static SplineManager I = new SplineManager();
