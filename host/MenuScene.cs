@@ -68,14 +68,15 @@ namespace Host
 			return Array.ConvertAll(Children(prefix, count, parent), go => go.AddComponent<T>());
 		}
 
-		// Every GameObject field of MenuManager named *Panel: the shop's panels when the shop part built them,
-		// else an empty panel. The panels that MenuManager.OnNoPanel leaves alone start hidden.
+		// Every GameObject field of MenuManager named *Panel, under the menu's root: the shop's panels when the
+		// shop part built them, else an empty panel. The panels that MenuManager.OnNoPanel leaves alone start hidden.
 		static void FillPanels(MenuManager menu, Transform ui)
 		{
 			foreach (FieldInfo f in typeof(MenuManager).GetFields())
 			{
 				if (f.FieldType != typeof(GameObject) || !f.Name.EndsWith("Panel")) continue;
 				GameObject panel = GameObject.Find(f.Name) ?? Go(f.Name, ui);
+				panel.transform.SetParent(ui, false);
 				f.SetValue(menu, panel);
 				if (Array.IndexOf(new[] { "DailyPanel", "MysteryBoxPanel", "MorePanel", "MapPanel", "FBDebugPanel", "MoreGamesPanel" }, f.Name) >= 0) panel.SetActive(false);
 			}
@@ -220,15 +221,14 @@ namespace Host
 				return (MenuButton)go.AddComponent(type);
 			};
 
-			var play = (Play)button("Play", typeof(Play));
-			play.LevelIndex = 2;
+			((Play)button("Play", typeof(Play))).LevelIndex = 2;
+			((Play)button("Play", typeof(Play))).LevelIndex = 1;
 			var run = (runLevel)button("runLevel", typeof(runLevel));
 			run.levelName = "Day";
 			run.levelNumber = 1;
 			run.unlockingParamName = "Level1unLocked";
 			run.lockElem = Go("Lock", run.transform);
-			GameObject loadingElem = Go("Loading", board);
-			loadingElem.AddComponent<MenuShowHide>();
+			GameObject loadingElem = Bar("Loading", board, false).gameObject;
 			run.loadingElem = loadingElem.AddComponent<MenuElement>();
 			loadingElem.AddComponent<loading>();
 			loadingElem.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, Vector3.one) };
@@ -246,6 +246,8 @@ namespace Host
 			button("TweeterShare", typeof(TweeterShare));
 			button("twitterShare", typeof(twitterShare));
 			button("fbShare", typeof(fbShare));
+			foreach (Type t in new[] { typeof(MenuButtonSwitch), typeof(MenuNextElement), typeof(MenuPrevElement), typeof(MenuPrevNextElement) })
+				button(t.Name, t);
 
 			var scroll = (ItemShopScrollButton)button("ItemShopScrollButton", typeof(ItemShopScrollButton));
 			scroll.animNames = new[] { "Shop0", "Shop1", "Shop2" };
@@ -264,6 +266,7 @@ namespace Host
 			var swipe = content.AddComponent<MenuSwipeContent>();
 			swipe.SwipeTransform = Go("ContentItems", content.transform).transform;
 			swipe.BarTransform = Go("ContentBar", content.transform).transform;
+			swipe.barMaxOffset = 1f;
 
 			// The player-name field drawn by OnGUI over the board, with its camera, labels and fonts.
 			var input = Go("NameInput", board).AddComponent<playMenuTextInput>();

@@ -20,7 +20,9 @@ namespace Host
 			PlayerPrefs.FilePath = prefsFile;
 			Scenes.Register(hour);
 			Application.LoadLevel(0);
-			// Scene 0 is loaded at the end of the first frame; its loader picks the game scene in the next.
+			// Scene 0 is loaded at the end of the first frame; its loader picks the game scene in the next,
+			// whose first frame runs in the third.
+			Engine.Step();
 			Engine.Step();
 			Engine.Step();
 		}
@@ -44,9 +46,11 @@ namespace Host
 				case "press": Press(a[1], a[2]); break;
 				case "touch": TouchObject(a[1]); break;
 				case "show": Show(); break;
-				case "quit": Engine.Quit(); return false;
+				case "quit": Application.Quit(); break;
 				default: Out.WriteLine("unknown command: " + line); break;
 			}
+			// The player ends on quit, and when the game quits through Application.Quit.
+			if (Application.QuitRequested) Engine.Quit();
 			return !Application.QuitRequested;
 		}
 
@@ -80,19 +84,28 @@ namespace Host
 			Engine.Step();
 		}
 
-		// What an NGUI button does: SendMessage(method) on the active object of that name.
+		// The active object of that name; NAME#k: the k-th of that name (from 1) in the scene's order.
+		static GameObject Find(string name)
+		{
+			string[] n = name.Split('#');
+			return n.Length == 1 ? GameObject.Find(name) : Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == n[0]).ElementAtOrDefault(int.Parse(n[1]) - 1);
+		}
+
+		// What an NGUI button does: a finger put down on it (at the screen's corner, off the 3D buttons), and
+		// as it is lifted, SendMessage(method) on the active object of that name.
 		public void Press(string objectName, string method)
 		{
-			GameObject go = GameObject.Find(objectName);
+			GameObject go = Find(objectName);
 			if (go == null) { Out.WriteLine("no active object " + objectName); return; }
+			Frame(TouchPhase.Began, new Vector2(0, 0), new Vector2(0, 0));
 			go.SendMessage(method, SendMessageOptions.DontRequireReceiver);
-			Engine.Step();
+			Frame(TouchPhase.Ended, new Vector2(0, 0), new Vector2(0, 0));
 		}
 
 		// A tap where the main camera shows the active object of that name.
 		public void TouchObject(string objectName)
 		{
-			GameObject go = GameObject.Find(objectName);
+			GameObject go = Find(objectName);
 			if (go == null) { Out.WriteLine("no active object " + objectName); return; }
 			Vector3 p = Camera.main.WorldToScreenPoint(go.collider != null ? go.collider.bounds.center : go.transform.position);
 			Tap(new Vector2(p.x, p.y), 0f);
@@ -105,7 +118,9 @@ namespace Host
 			var lines = new List<string>();
 			foreach (GameObject go in Object.FindObjectsOfType<Transform>().Select(t => t.gameObject))
 				if (go.name.EndsWith("Panel")) lines.Add("panel " + go.name);
-			foreach (UILabel l in Object.FindObjectsOfType<UILabel>()) if (l.enabled) lines.Add("label " + l.name + ": " + l.text);
+			// Labels of the same name (e.g. a list's rows) are told apart by their parent's name.
+			UILabel[] labels = Object.FindObjectsOfType<UILabel>().Where(l => l.enabled).ToArray();
+			foreach (UILabel l in labels) lines.Add("label " + (labels.Count(o => o.name == l.name) > 1 ? l.transform.parent.name + "/" : "") + l.name + ": " + l.text);
 			foreach (TextMesh t in Object.FindObjectsOfType<TextMesh>()) lines.Add("text " + t.name + ": " + t.text);
 			foreach (string l in lines) Out.WriteLine("  " + l);
 		}

@@ -272,7 +272,6 @@ namespace Host
 			character.CollectEffectPrefab = Add<ParticleSystem>(Obj("CollectEffect", player.transform)).gameObject;
 			character.MaleVikingWeaponsRight = male.transform.Find("Bip WeaponHandler/weapons");
 			character.ShootParticlesParent = male.transform.Find("ShootParticles").gameObject;
-			character.FemaleVikingWeaponsLeft = Characters[1].transform.Find("Bip LeftWeaponHandler/weapons");
 			character.Cameras = new CameraTargets {
 				StandardCamera = Target(shadow, "StandardCamera", new Vector3(0, 2.5f, -4.5f), 15f),
 				SideCamera = Target(shadow, "SideCamera", new Vector3(5f, 2f, 0), 15f, -90f),
@@ -285,7 +284,8 @@ namespace Host
 				HeightStandardCamera = Target(shadow, "HeightStandardCamera", new Vector3(0, 4f, -5f), 25f),
 			};
 			Fill(character);
-			Fill(Add<CharacterSkills>(player));
+			Add<CharacterSkills>(player).PlayerMagnet = magnet;
+			Fill(player.GetComponent<CharacterSkills>());
 			Add<CharacterController>(player);
 
 			GameObject camera = Obj("Main Camera");

@@ -253,6 +253,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                 else
                 {
                     FemaleVikingWeaponsRight = grenadeOrigins[0].transform.FindChild("weapons");
+                    FemaleVikingWeaponsLeft = grenadeOrigins[1].transform.FindChild("weapons");
                 }
             }
 

@@ -142,6 +142,10 @@ public class CombatTests
 		Assert.Equal(4, UserData.GrenadesCount);
 		Assert.Equal("4", NGuiHud.Instance.GrenadesCountLabel.text);
 		WaitFor(p, () => enemy.IsHit);
+		// The button's touch ended with the press: the next tap fires.
+		int axes = CharacterManager.Instance.AttackSystem.AxeCount;
+		p.Execute("tap");
+		Assert.Equal(axes - 1, CharacterManager.Instance.AttackSystem.AxeCount);
 
 		enemy = EnemyAhead(p, 20f);
 		p.Execute("press " + NGuiHud.Instance.name + " UseRocketsButton");
@@ -247,6 +251,8 @@ public class CombatTests
 		Assert.True(mines > 3);
 		Assert.Equal("Total Mines Destroyed: " + mines + "\n\n+" + mines * 100 + " Points", info);
 		Assert.True(NGuiHud.Score - score >= mines * 100);
+		p.Execute("wait 2.1");
+		Assert.False(NGuiHud.Instance.InfoLabel.gameObject.activeInHierarchy);
 		Assert.Empty(Engine.Errors);
 	}
 }

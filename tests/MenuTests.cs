@@ -30,12 +30,14 @@ public class MenuTests : IDisposable
 	public void MenuShowsTheSavedProgressOnTheInfoBoard()
 	{
 		File.WriteAllText(prefs, "{\"Ints\":{\"Level1unLocked\":1,\"coins\":1234,\"globalPoints\":560,\"upgradeLevel_diamonds\":3,\"GrenadesCount\":4,\"RocketsCount\":6,\"Level\":2}}");
-		Menu(prefs);
+		Player p = Fresh.Start(12, prefs);
 
 		Assert.Equal(GameManager.EGameState.MainMenu, GameManager.Instance.State);
 		Assert.True(Active("StaticMenuPanel"));
 		Assert.Equal(new[] { "1234", "560", "3", "4", "6", "Level 2" },
 			new[] { "CoinsText", "PoinstText", "DiamondsText", "GrenadesText", "RocketsText", "LevelLabel" }.Select(Text));
+		p.Execute("quit");
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -57,6 +59,10 @@ public class MenuTests : IDisposable
 		p.Execute("key Escape");
 		Assert.False(Active("MorePanel"));
 		Assert.True(Active("StaticMenuPanel"));
+		// With no panel open, Escape quits: the player ends as on quit.
+		GameObject menu = GameObject.Find("MenuManager");
+		Assert.False(p.Execute("key Escape"));
+		Assert.True(menu == null);
 	}
 
 	[Fact]
@@ -83,20 +89,25 @@ public class MenuTests : IDisposable
 		Assert.False(UserData.fbShared);
 	}
 
-	[Fact]
-	public void ChosenSkillActsInARunAndEnds()
+	// The coin burst turns the player's magnet on while it lasts.
+	[Theory]
+	[InlineData(CharacterSkills.ECharacterSkills.Immortal, 5.2)]
+	[InlineData(CharacterSkills.ECharacterSkills.CoinBurst, 3.2)]
+	public void ChosenSkillActsInARunAndEnds(CharacterSkills.ECharacterSkills skill, double seconds)
 	{
+		// Past the first run and its tutorial: the menu saves that at once; the scene is loaded again.
 		Player p = Menu();
+		Application.LoadLevel(1);
+		p.Execute("wait 0.1");
 		p.Execute("press MenuManager OnHeroPanel");
-		while (CharacterManager.Instance.ChosenSkill != CharacterSkills.ECharacterSkills.Immortal) p.Execute("press SwitchSkill OnChange");
-		Assert.Equal("Immortal", Text("SkillText"));
+		while (CharacterManager.Instance.ChosenSkill != skill) p.Execute("press SwitchSkill OnChange");
+		Assert.Equal(skill.ToString(), Text("SkillText"));
 		p.Execute("press MenuManager OnClosePanel");
 		p.Execute("press MenuManager StartRun");
-		p.Execute("wait 2.1");
-		p.Execute("press " + NGuiHud.Instance.name + " OnTutorialClose");
 		p.Execute("press Player OnSkillUse");
-		Assert.Equal(CharacterSkills.ECharacterSkills.Immortal, CharacterSkills.CharacterState);
-		p.Execute("wait 5.2");
+		Assert.Equal(skill, CharacterSkills.CharacterState);
+		Assert.Equal(skill == CharacterSkills.ECharacterSkills.CoinBurst, CharacterManager.Instance.Magnet.activeSelf);
+		p.Execute("wait " + seconds);
 		Assert.Equal(CharacterSkills.ECharacterSkills.None, CharacterSkills.CharacterState);
 	}
 
@@ -269,8 +280,13 @@ public class MenuTests : IDisposable
 
 		Assert.Equal(entries.Length, buttons.Length);
 		Assert.All(buttons, b => Assert.NotEqual("", b.description.text));
-		p.Execute("press " + buttons[0].name + " OnClick");
-		Assert.Equal(buttons[0].url, Application.OpenedUrls.Last());
+		// The rows share a name: show names each row's label after its row, and press takes the k-th row as NAME#k.
+		var screen = new StringWriter();
+		p.Out = screen;
+		p.Execute("show");
+		Assert.Contains("label " + buttons[1].name + "/Description: " + buttons[1].description.text, screen.ToString());
+		p.Execute("press " + buttons[1].name + "#2 OnClick");
+		Assert.Equal(buttons[1].url, Application.OpenedUrls.Last());
 	}
 
 	static string FindRepo([CallerFilePath] string file = "") { return Path.GetDirectoryName(Path.GetDirectoryName(file)); }
@@ -281,6 +297,8 @@ public class MenuTests : IDisposable
 		Player p = Menu();
 		p.Execute("touch Play");
 		Assert.Equal("Buy AquaGear", MenuManager.Instance.InfoLabel.text);
+		foreach (string b in new[] { "MenuButtonSwitch", "MenuNextElement", "MenuPrevElement", "MenuPrevNextElement" }) p.Execute("touch " + b);
+		Assert.All(new[] { "MenuButtonSwitch", "MenuNextElement", "MenuPrevElement", "MenuPrevNextElement" }, b => Assert.True(GameObject.Find(b).GetComponent<MenuButton>().Marked));
 		p.Execute("type Robo");
 		p.Execute("touch SaveNewPlayer");
 		Assert.Equal("Robo", PlayerPrefs.GetString("playerName"));
@@ -299,6 +317,7 @@ public class MenuTests : IDisposable
 		Transform content = GameObject.Find("ContentItems").transform;
 		p.Execute("swipe up");
 		Assert.True(content.localPosition.z > 0f);
+		Assert.True(GameObject.Find("ContentBar").transform.localPosition.z > 0f);
 
 		GameObject menu = GameObject.Find("MenuManager");
 		p.Execute("touch runLevel");
@@ -307,5 +326,9 @@ public class MenuTests : IDisposable
 		p.Execute("wait 1");
 		Assert.True(menu == null);
 		Assert.Equal(1, Application.loadedLevel);
+		// The second Play button starts level 1's run.
+		p.Execute("touch Play#2");
+		Assert.Equal(GameManager.EGameState.Run, GameManager.Instance.State);
+		Assert.Empty(Engine.Errors);
 	}
 }

@@ -46,6 +46,11 @@ public class ShopTests
 		Assert.True(AchievementLibrary.GetMissionStatus(1));
 		Assert.Equal(20000 - 1000 - 500 - 2500 - 1000, UserData.coins);
 		Assert.Equal(UserData.coins, PlayerPrefs.GetInt("coins"));
+		// The shop is on the menu's camera and the HUD on the run's: each is shown only with its camera.
+		Assert.Null(Find("CoinCounter"));
+		p.Execute("press MenuManager StartRun");
+		Assert.Null(Find("ShopItemsPanel"));
+		Assert.NotNull(Find("CoinCounter"));
 	}
 
 	[Theory]
@@ -71,7 +76,7 @@ public class ShopTests
 	[InlineData("RocketsRefill", 500, null)]
 	public void ItemRefusedWithoutCoinsOrNeed(string item, int coins, string toast)
 	{
-		Player p = Menu(coins, "ShopItems");
+		Player p = Menu(coins, "ShopItems", () => UserData.RocketsCount = 5);
 		AchievementLibrary.SkipMission(0);
 		p.Execute("press " + item + " OnBuy");
 		Assert.Equal(coins, UserData.coins);
@@ -131,6 +136,7 @@ public class ShopTests
 		p.Execute("touch NextCharacter");
 		Assert.Equal(1, UserData.chosenCharacterIndex);
 		Assert.Equal("Female", CharacterManager.Instance.chosenCharacter.name);
+		Assert.Single(CharacterManager.Instance.chosenCharacter.transform.Find("Bip LeftWeaponHandler/weapons").Cast<Transform>(), w => w.gameObject.activeSelf);
 		p.Execute("touch BuyRoboButton");
 		Assert.True(UserData.girlRobo);
 		Assert.Equal(5000, UserData.coins);
