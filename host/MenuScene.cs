@@ -14,7 +14,7 @@ namespace Host
 			GameObject menuCamera = GameObject.FindWithTag("MenuCamera");
 			Transform ui = Go("MenuRoot", menuCamera != null ? menuCamera.transform : null).transform;
 
-			var menu = Go("MenuManager", null).AddComponent<MenuManager>();
+			var menu = MenuManager.Instance;
 			FillPanels(menu, ui);
 			menu.AudioPrefab = RunScene.AudioPrefab;
 			menu.TextObject = Go("TextObject", ui);
@@ -128,7 +128,7 @@ namespace Host
 		// The daily challenge (kept active for the run's pickups), its HUD preview, and the menu's calendar.
 		static void Daily(Transform panel)
 		{
-			var daily = Go("DailyChallenge", null).AddComponent<DailyChallenge>();
+			var daily = DailyChallenge.Instance;
 			daily.DailyInfo = Go("DailyInfo", daily.transform);
 			daily.PreviewTexture = Many<UITexture>("Part", 4, daily.DailyInfo.transform);
 			daily.CollectableMaterial = new Material(Shader.Find("Diffuse"));

@@ -240,6 +240,8 @@ namespace Host
 			move.CharacterPosition = position.transform;
 			move.Shadow = planeShadow;
 			move.Triggers = triggers;
+			// What a jump sets, as the inspector holds it: a fall before any jump comes down.
+			move.gravityDamping = -move.jumpForce / move.jumpTime;
 			Fill(move);
 
 			GameObject attack = Obj("Attack", player.transform);

@@ -24,8 +24,12 @@ namespace Host
 
 		// The game scene: the run (world, player, cameras) with its enemies, the shop panels, the menu,
 		// then the HUD, which may look up the objects of the parts built before it by name, and the tavern's side.
+		// As Unity's script execution order would, the menu and the daily challenge (filled in by the menu part)
+		// come first, so their Awake loads UserData and the saved parts before the run's pieces read them.
 		static void Game(bool night)
 		{
+			new GameObject("MenuManager").AddComponent<MenuManager>();
+			new GameObject("DailyChallenge").AddComponent<DailyChallenge>();
 			RunScene.Build(night);
 			CombatScene.Build();
 			ShopScene.Build();

@@ -118,7 +118,9 @@ public class CharacterSkills : MonoBehaviour {
     void OnImmortal(bool enable) {
         CharacterState = enable ? ECharacterSkills.Immortal : ECharacterSkills.None;
 
-        CharacterManager.Instance.AddPowerUp(CollectableManager.PowerUpType.Immortality);
+        if (enable) {
+            CharacterManager.Instance.AddPowerUp(CollectableManager.PowerUpType.Immortality);
+        }
     }
 
     void OnJetPack(bool enable) {

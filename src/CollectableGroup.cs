@@ -106,14 +106,24 @@ public class CollectableGroup : MonoBehaviour {
 				{
 					select = SingletonBehaviour<WorldManager>.Instance.PowerUpManager.PrefabDoublePoints;
 				}
+				else if(powerUp == CollectableManager.PowerUpType.DailyChallenge)
+				{
+					select = SingletonBehaviour<DailyChallenge>.Instance.GetCollectable();
+				}
+				else if(powerUp == CollectableManager.PowerUpType.MysteryBox)
+				{
+					GameObject box = SingletonBehaviour<WorldManager>.Instance.PowerUpManager.PrefabMysteryBox;
+					if(!box.activeInHierarchy)
+						select = box;
+				}
 				else if(powerUp == CollectableManager.PowerUpType.Tower)
 				{
 					select = Instantiate(SingletonBehaviour<WorldManager>.Instance.PowerUpManager.PrefabTower,pos,Quaternion.identity) 
 						as GameObject;
 				}
-				// Other than the bonus pickup, the object placed is whatever GetPowerUp returns; it is
-				// moved to the hidden coin's spot under the group's parent while inactive, then activated.
-				if(powerUp != CollectableManager.PowerUpType.BonusLevel)
+				// Other than the bonus, challenge and mystery-box pickups, the object placed is whatever GetPowerUp
+				// returns; it is moved to the hidden coin's spot under the group's parent while inactive, then activated.
+				if(powerUp != CollectableManager.PowerUpType.BonusLevel && powerUp != CollectableManager.PowerUpType.DailyChallenge && powerUp != CollectableManager.PowerUpType.MysteryBox)
 					select = SingletonBehaviour<WorldManager>.Instance.GetPowerUp();
 				if(select != null)
 				{

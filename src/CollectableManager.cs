@@ -19,7 +19,9 @@ public class CollectableManager : SingletonBehaviour<CollectableManager>
 		CollectAll,
 		Tower,
 		Magnet,
-		None
+		None,
+		DailyChallenge,
+		MysteryBox
 	}
 
 	public CollectableGroup[] collectableGroups;

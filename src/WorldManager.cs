@@ -518,6 +518,14 @@ public class WorldManager : SingletonBehaviour<WorldManager>
                             {
                                 spawnedPowerUp = CollectableManager.PowerUpType.CollectAll;
                             }
+                            else if (life < PowerUpManager.DailyChallangeProbability)
+                            {
+                                spawnedPowerUp = CollectableManager.PowerUpType.DailyChallenge;
+                            }
+                            else if (life < PowerUpManager.MysteryBoxProbability)
+                            {
+                                spawnedPowerUp = CollectableManager.PowerUpType.MysteryBox;
+                            }
 
                             CurrentNode.RelatedNode.transform.FindChild("Collectable")
                                 .GetComponent<CollectableManager>()

@@ -90,6 +90,7 @@ public class MenuTests : IDisposable
 		p.Execute("press MenuManager OnHeroPanel");
 		while (CharacterManager.Instance.ChosenSkill != CharacterSkills.ECharacterSkills.Immortal) p.Execute("press SwitchSkill OnChange");
 		Assert.Equal("Immortal", Text("SkillText"));
+		UserData.upgradeLevel_immortal = 3;
 		p.Execute("press MenuManager OnClosePanel");
 		p.Execute("press MenuManager StartRun");
 		p.Execute("wait 2.1");
@@ -98,6 +99,8 @@ public class MenuTests : IDisposable
 		Assert.Equal(CharacterSkills.ECharacterSkills.Immortal, CharacterSkills.CharacterState);
 		p.Execute("wait 5.2");
 		Assert.Equal(CharacterSkills.ECharacterSkills.None, CharacterSkills.CharacterState);
+		// One use spends one charge.
+		Assert.Equal(2, CharacterManager.Instance.ImmortalityNumber);
 	}
 
 	[Fact]
@@ -124,28 +127,37 @@ public class MenuTests : IDisposable
 		Assert.False(AchievementLibrary.GetMissionStatus(1));
 	}
 
-	// Runs the player into the run's daily-challenge pickup.
-	static void Collect(Player p)
+	// Has every power-up roll place the challenge's part, on pieces of one coin row in the middle lane where
+	// the player runs; once the part lies on such a piece, no more rolls, and the player runs into it.
+	static void CollectPlaced(Player p)
 	{
-		GameObject pickup = WorldManager.Instance.PowerUpManager.PrefabChallange;
-		pickup.transform.position = PlayerMove.Instance.transform.position;
-		pickup.SetActive(true);
-		p.Execute("wait 0.1");
+		RunTests.OnlyPiece(4);
+		PowerUps powerUps = WorldManager.Instance.PowerUpManager;
+		powerUps.Probability = powerUps.DailyChallangeProbability = 1f;
+		powerUps.LifeSpawnProbability = powerUps.BonusLevelSpawnProbability = powerUps.DoublePointsSpawnProbability = powerUps.CollectAllSpawnProbability = 0f;
+		GameObject part = powerUps.PrefabChallange;
+		RunTests.WaitFor(p, () => part.activeInHierarchy && part.transform.parent.name.StartsWith("Shooting"));
+		powerUps.Probability = 0f;
+		int parts = DailyChallenge.Instance.PartNumber;
+		RunTests.WaitFor(p, () => DailyChallenge.Instance.PartNumber > parts);
 	}
 
 	[Fact]
-	public void DailyChallengeKeepsItsPartsAcrossLoadsAndRestartsAndFourGiveThePrize()
+	public void DailyChallengePartsPlacedInRunsAreKeptAndFourGiveThePrizeOnce()
 	{
 		Player p = Menu(prefs);
 		p.Execute("press MenuManager OnDailyPanel");
 		Assert.StartsWith("23:59:", Text("DailyTimer"));
+		// Past the first run and its tutorial.
+		Application.LoadLevel(1);
+		p.Execute("wait 0.1");
 		p.Execute("press MenuManager StartRun");
-		Collect(p);
+		CollectPlaced(p);
 		Application.LoadLevel(1);
 		p.Execute("wait 0.1");
 		Assert.Equal(1, DailyChallenge.Instance.PartNumber);
 		p.Execute("press MenuManager StartRun");
-		Collect(p);
+		CollectPlaced(p);
 		p.Execute("quit");
 		// Quitting ended the objects (the challenge saves on destroy) before the file was written.
 		Assert.Contains("\"ChallangePartNumber\":2", File.ReadAllText(prefs));
@@ -154,10 +166,16 @@ public class MenuTests : IDisposable
 
 		int coins = UserData.coins;
 		p.Execute("press MenuManager StartRun");
-		Collect(p);
+		CollectPlaced(p);
 		Assert.Equal(coins, UserData.coins);
-		Collect(p);
+		CollectPlaced(p);
 		Assert.True(DailyChallenge.Instance.ChallangeDone);
+		Assert.Equal(coins + 500, UserData.coins);
+		// The day's four are in: the rolls place no fifth part.
+		WorldManager.Instance.PowerUpManager.Probability = 1f;
+		p.Execute("wait 10");
+		Assert.False(WorldManager.Instance.PowerUpManager.PrefabChallange.activeInHierarchy);
+		Assert.Equal(4, DailyChallenge.Instance.PartNumber);
 		Assert.Equal(coins + 500, UserData.coins);
 	}
 
@@ -205,7 +223,7 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void SettingsAreSavedAndApplied()
 	{
-		Player p = Menu();
+		Player p = Menu(prefs);
 		p.Execute("press MenuManager OnSettingsPanel");
 		p.Execute("press MusicButton MuteMusic");
 		p.Execute("press SfxButton MuteSfx");
@@ -223,6 +241,13 @@ public class MenuTests : IDisposable
 		Assert.Equal((int)EDeviceMode.EDM_SWIPE, PlayerPrefs.GetInt("deviceMode"));
 		Assert.True(Vector3.Distance(GameObject.Find("deviceSelectorEDM_SWIPE").transform.position, GameObject.Find("DeviceMarker").transform.position) < 0.01f);
 		Assert.True(GameObject.Find("MusicButton").transform.Find("Off").gameObject.activeSelf);
+
+		// The saved easy difficulty reaches the first run after a restart.
+		p.Execute("quit");
+		p = Menu(prefs);
+		p.Execute("press MenuManager StartRun");
+		p.Execute("wait 2.5");
+		Assert.InRange(PlayerMove.Instance.speed, PlayerMove.Instance.initSpeed[0], PlayerMove.Instance.initSpeed[1]);
 	}
 
 	[Fact]

@@ -29,7 +29,7 @@ public class RunTests
 	}
 
 	// Steps frames until done holds (at most the given game seconds).
-	static void WaitFor(Player p, Func<bool> done, float seconds = 60f)
+	internal static void WaitFor(Player p, Func<bool> done, float seconds = 60f)
 	{
 		for (int i = 0; i < seconds * 30 && !done(); i++)
 			p.Execute("wait 0.0333");
@@ -51,7 +51,7 @@ public class RunTests
 
 	// The standard world only, made of one kind of piece (1: an obstacle in the left lane; 4: one coin row
 	// in the middle lane), with no enemies (the spawn points' debug switch).
-	static void OnlyPiece(int segment)
+	internal static void OnlyPiece(int segment)
 	{
 		GameManager.Instance.DebugSpawn = true;
 		OnlyWorld(WorldManager.EWorldType.Standard);
@@ -291,6 +291,32 @@ public class RunTests
 		Assert.Equal("x" + NGuiHud.AchievementsMultiplier, NGuiHud.Instance.MultiplierLabel.text);
 	}
 
+	// A draw that always comes out at the given value.
+	class Draw : System.Random
+	{
+		readonly double value;
+		public Draw(double value) { this.value = value; }
+		public override double NextDouble() { return value; }
+	}
+
+	// The power-up roll places the kind in whose band of the scene's thresholds the draw falls; life, double
+	// points and collect-all place the first free of those three pickups, as WorldManager.GetPowerUp picks.
+	[Theory]
+	[InlineData(0.03, "PowerUpCollectAll")]
+	[InlineData(0.1, "PowerUpBonus")]
+	[InlineData(0.25, "PowerUpCollectAll")]
+	[InlineData(0.45, "PowerUpCollectAll")]
+	[InlineData(0.7, "Challenge")]
+	[InlineData(0.9, "MysteryBox")]
+	public void PowerUpRollPlacesEachKindByItsThreshold(double draw, string pickup)
+	{
+		Player p = Run();
+		OnlyPiece(4);
+		WorldManager.Instance.PowerUpManager.Probability = 1f;
+		WorldManager.Random = new Draw(draw);
+		WaitFor(p, () => GameObject.Find(pickup) != null && GameObject.Find(pickup).transform.parent.name.StartsWith("Shooting"));
+	}
+
 	[Theory]
 	[InlineData(CachedCollectable.ECollectableCache.Life)]
 	[InlineData(CachedCollectable.ECollectableCache.Shield)]
@@ -347,6 +373,8 @@ public class RunTests
 		p.Execute("wait 1");
 		Assert.True(PlayerMove.Instance.TotalDistance > distance + 2f);
 		Assert.False(CharacterManager.Instance.IsDead);
+		// Put down before any jump, the player has landed on the track.
+		Assert.Equal(0f, PlayerMove.Instance.transform.position.y, 1);
 	}
 
 	[Fact]

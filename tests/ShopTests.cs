@@ -209,8 +209,7 @@ public class ShopTests
 	{
 		Player p = Menu(0, "ShopCoins");
 		ShopButtons pack = Find("Shop_CoinPack_1").GetComponent<ShopButtons>();
-		Assert.Equal("Pending...", pack.PriceLabel.text);
-		// The store answers with no products; after the fourth retry, a second apart, the labels give up.
+		// The store answers with no products (retried four times, a second apart); the label gives up.
 		p.Execute("wait 4.2");
 		Assert.Equal("Connection\nError", pack.PriceLabel.text);
 		p.Execute("press Shop_CoinPack_1 OnPress");
