@@ -36,7 +36,7 @@ namespace Host
 			// The tutorial is on for the first run: while no progress is saved yet.
 			Fill(Add<GameManager>(manager)).Tutorial = PlayerPrefs.GetInt("firstTime", 1) == 1;
 			Add<TimeController>(manager);
-			Add<ScoreScript>(Obj("Score"));
+			Add<ScoreScript>(Obj("Score")).OnlyMissions = true;
 			Add<CurvatureManager>(Obj("CurvatureManager"));
 			Add<InputManager>(Obj("InputManager"));
 			Add<TutorialController>(Obj("TutorialController"));

@@ -10,22 +10,11 @@ using Object = UnityEngine.Object;
 // the UFO (J30) and the shooting field (J31).
 public class CombatTests
 {
-	// A run started from the menu, the first run's panel closed; the worlds after the first standard one
-	// are the given one.
+	// A run started from the menu; the worlds after the first standard one are the given one.
 	static Player Run(WorldManager.EWorldType next = WorldManager.EWorldType.Standard)
 	{
-		Player p = Fresh.Start();
-		// Past the first run and its tutorial: the menu saves that at once; the scene is loaded again.
-		p.Execute("wait 0.1");
-		Application.LoadLevel(1);
-		p.Execute("wait 0.1");
-		UserData.UfoTutorialDone = UserData.BalanceTutorialDone = UserData.ShootingTutorialDone = 1;
-		foreach (SegmentWorld world in WorldManager.Instance.WorldsList)
-			world.WorldProbability = world.WorldType == next ? 1f : 0f;
-		p.Execute("press MenuManager StartRun");
-		p.Execute("wait 2.1");
-		p.Execute("press " + NGuiHud.Instance.name + " OnTutorialClose");
-		WorldManager.Random = new System.Random(5);
+		Player p = RunTests.Run();
+		RunTests.OnlyWorld(next);
 		// The weapon fires once the menu piece is behind.
 		WaitFor(p, () => WorldManager.Instance.currentWorldType != WorldManager.EWorldType.Menu);
 		return p;
@@ -126,7 +115,6 @@ public class CombatTests
 		EnemyBaseController enemy = Spawn("Zombie_Cop", 12f).GetComponent<EnemyBaseController>();
 		WorldManager.Random = new Rigged(draw);
 		p.Execute("tap");
-		WorldManager.Random = new System.Random(5);
 		Assert.Equal(hitPointsLeft, enemy.HitPoints);
 	}
 

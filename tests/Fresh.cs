@@ -18,6 +18,9 @@ public static class Fresh
 			ResetStatics(t);
 			if (t.BaseType != null && t.BaseType.IsConstructedGenericType) ResetStatics(t.BaseType);
 		}
+		// The time-seeded generators get one seed, so each test draws the same numbers every run.
+		WorldManager.Random = GnatMisc.random = new System.Random(5);
+		UnityEngine.Random.seed = 5;
 		return new Player(prefs, hour);
 	}
 

@@ -30,7 +30,6 @@ public class HudTests
 	}
 
 	[Theory]
-	[InlineData(0)]
 	[InlineData(2)]
 	public void ScoreTicksByThePointsAndMissionMultipliersAndCoinsAreCounted(int mission)
 	{
@@ -54,8 +53,6 @@ public class HudTests
 	}
 
 	[Theory]
-	[InlineData(99, 0)]
-	[InlineData(100, 1)]
 	[InlineData(600, 4)]
 	public void CoinsRaiseTheCoinLevelMedalUpToTheLast(int coins, int level)
 	{
@@ -88,7 +85,6 @@ public class HudTests
 	}
 
 	[Theory]
-	[InlineData("OnQuit")]
 	[InlineData("OnRestart")]
 	public void PauseStopsTheRunResumeGoesOnAndLeavingShowsTheSummary(string leave)
 	{

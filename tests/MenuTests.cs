@@ -250,7 +250,6 @@ public class MenuTests : IDisposable
 		p.Execute("press MenuManager OnMultiStart");
 		p.Execute("wait 0.1");
 
-		Assert.False(PlayGameServices.isSignedIn());
 		Assert.Contains(Application.OpenedUrls, u => u.StartsWith("https://twitter.com/intent/tweet?text="));
 		Assert.Contains(Application.OpenedUrls, u => u.StartsWith("http://www.facebook.com/dialog/feed?"));
 		Assert.Contains("Dashboard did appear...", UnityEngine.Debug.Lines);

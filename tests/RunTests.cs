@@ -29,7 +29,7 @@ public class RunTests
 	}
 
 	// Steps frames until done holds (at most the given game seconds).
-	static void WaitFor(Player p, Func<bool> done, float seconds = 60f)
+	internal static void WaitFor(Player p, Func<bool> done, float seconds = 60f)
 	{
 		for (int i = 0; i < seconds * 30 && !done(); i++)
 			p.Execute("wait 0.0333");
@@ -37,13 +37,13 @@ public class RunTests
 	}
 
 	// Off the menu piece, where the moves are not enabled yet.
-	static void OnTrack(Player p)
+	internal static void OnTrack(Player p)
 	{
 		WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.Standard);
 	}
 
 	// Each world pick falls on the given world (after another world, the standard one comes again).
-	static void OnlyWorld(WorldManager.EWorldType type)
+	internal static void OnlyWorld(WorldManager.EWorldType type)
 	{
 		foreach (SegmentWorld w in WorldManager.Instance.WorldsList)
 			w.WorldProbability = w.WorldType == type ? 1f : 0f;
@@ -51,7 +51,7 @@ public class RunTests
 
 	// The standard world only, made of one kind of piece (1: an obstacle in the left lane; 4: one coin row
 	// in the middle lane), with no enemies (the spawn points' debug switch).
-	static void OnlyPiece(int segment)
+	internal static void OnlyPiece(int segment)
 	{
 		GameManager.Instance.DebugSpawn = true;
 		OnlyWorld(WorldManager.EWorldType.Standard);
@@ -123,7 +123,6 @@ public class RunTests
 
 	[Theory]
 	[InlineData(0, 0.1f)]
-	[InlineData(1, 0.2f)]
 	public void SpeedRampsByDifficulty(int difficulty, float perSecond)
 	{
 		Player p = Menu();

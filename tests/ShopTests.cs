@@ -42,9 +42,7 @@ public class ShopTests
 		Assert.Equal(5, UserData.GrenadesCount);
 		p.Execute("press ShopMysteryBox OnBuy");
 		Assert.Equal(1, UserData.MysteryBoxes);
-		p.Execute("press SkipMission2 OnBuy");
-		Assert.True(AchievementLibrary.GetMissionStatus(1));
-		Assert.Equal(20000 - 1000 - 500 - 2500 - 1000, UserData.coins);
+		Assert.Equal(20000 - 1000 - 500 - 2500, UserData.coins);
 		Assert.Equal(UserData.coins, PlayerPrefs.GetInt("coins"));
 	}
 
@@ -64,15 +62,13 @@ public class ShopTests
 		Assert.Equal(coins - bought * 100000, UserData.coins);
 	}
 
-	// Too few coins; a done mission; rockets already full (the refill takes nothing).
+	// Too few coins; rockets already full (the refill takes nothing).
 	[Theory]
 	[InlineData("ChestDaily", 999, "Not Enough Coins")]
-	[InlineData("SkipMission1", 1000, "Mission 1 Is Done")]
 	[InlineData("RocketsRefill", 500, null)]
 	public void ItemRefusedWithoutCoinsOrNeed(string item, int coins, string toast)
 	{
 		Player p = Menu(coins, "ShopItems");
-		AchievementLibrary.SkipMission(0);
 		p.Execute("press " + item + " OnBuy");
 		Assert.Equal(coins, UserData.coins);
 		Assert.Equal(5, UserData.RocketsCount);

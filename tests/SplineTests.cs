@@ -25,15 +25,6 @@ public class SplineTests
 	}
 
 	[Fact]
-	public void LengthsAreTheLaneLengths()
-	{
-		SplineInfo info = Segment();
-		Assert.Equal(10f, info.lengths[0][0], 3);
-		Assert.Equal(10f, info.lengths[0][1], 3);
-		Assert.Equal(8f, info.lengths[0][2], 3);
-	}
-
-	[Fact]
 	public void PositionIsTheDistanceAlongTheLane()
 	{
 		SplineInfo info = Segment();

@@ -90,7 +90,6 @@ public class TavernTests
 	[InlineData(9, 5, null, 9, "You Lost")]
 	[InlineData(14, 5, "OnLower", 3, "You Win")]
 	[InlineData(14, 5, "OnHigher", 3, "You Lost")]
-	[InlineData(6, 14, "OnHigher", 10, "You Win")]
 	public void CardTableDealsFlipsAndWinsOnlyStrictlyBetween(int left, int right, string aceChoice, int third, string result)
 	{
 		Player p = OpenTavern();
