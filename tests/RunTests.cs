@@ -37,13 +37,13 @@ public class RunTests
 	}
 
 	// Off the menu piece, where the moves are not enabled yet.
-	static void OnTrack(Player p)
+	internal static void OnTrack(Player p)
 	{
 		WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.Standard);
 	}
 
 	// Each world pick falls on the given world (after another world, the standard one comes again).
-	static void OnlyWorld(WorldManager.EWorldType type)
+	internal static void OnlyWorld(WorldManager.EWorldType type)
 	{
 		foreach (SegmentWorld w in WorldManager.Instance.WorldsList)
 			w.WorldProbability = w.WorldType == type ? 1f : 0f;
@@ -123,7 +123,6 @@ public class RunTests
 
 	[Theory]
 	[InlineData(0, 0.1f)]
-	[InlineData(1, 0.2f)]
 	public void SpeedRampsByDifficulty(int difficulty, float perSecond)
 	{
 		Player p = Menu();

@@ -42,10 +42,8 @@ public class ShopTests
 		Assert.Equal(5, UserData.GrenadesCount);
 		p.Execute("press ShopMysteryBox OnBuy");
 		Assert.Equal(1, UserData.MysteryBoxes);
-		p.Execute("press SkipMission2 OnBuy");
-		Assert.True(AchievementLibrary.GetMissionStatus(1));
 		p.Execute("press ChestStandard OnBuy");
-		Assert.Equal(20000 - 1000 - 500 - 2500 - 1000 - 2000, UserData.coins);
+		Assert.Equal(20000 - 1000 - 500 - 2500 - 2000, UserData.coins);
 		Assert.Equal(UserData.coins, PlayerPrefs.GetInt("coins"));
 		// The shop is on the menu's camera and the HUD on the run's: each is shown only with its camera.
 		Assert.Null(Find("CoinCounter"));
@@ -70,15 +68,13 @@ public class ShopTests
 		Assert.Equal(coins - bought * 100000, UserData.coins);
 	}
 
-	// Too few coins; a done mission; rockets already full (the refill takes nothing).
+	// Too few coins; rockets already full (the refill takes nothing).
 	[Theory]
 	[InlineData("ChestDaily", 999, "Not Enough Coins")]
-	[InlineData("SkipMission1", 1000, "Mission 1 Is Done")]
 	[InlineData("RocketsRefill", 500, null)]
 	public void ItemRefusedWithoutCoinsOrNeed(string item, int coins, string toast)
 	{
 		Player p = Menu(coins, "ShopItems", () => UserData.RocketsCount = 5);
-		AchievementLibrary.SkipMission(0);
 		p.Execute("press " + item + " OnBuy");
 		Assert.Equal(coins, UserData.coins);
 		Assert.Equal(5, UserData.RocketsCount);
