@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // Rules of the player's contacts (CharacterCollision) on the running track: contacts while collisions are
-// off, and the pieces the host's straight pieces lack (turns, crossings, way exits, spline blocks, the
-// mystery box), laid in the player's way and named as the track's prefabs name them.
+// off, the pieces the host's straight pieces lack (turns, crossings, way exits, spline blocks), laid in
+// the player's way and named as the track's prefabs name them, and the mystery box the run places.
 public class CollisionTests
 {
 	static void Ahead(string tag, string name = null)
@@ -54,15 +54,14 @@ public class CollisionTests
 		Assert.Equal(2, collisions.DangerZoneLevel);
 	}
 
+	// A mystery box that the run's power-up roll places (a draw in its band) is picked up and adds a box.
 	[Fact]
-	public void MysteryBoxPickupAddsABox()
+	public void PlacedMysteryBoxIsPickedUpAndAddsABox()
 	{
 		Player p = RunTests.Run();
-		GameObject box = WorldManager.Instance.PowerUpManager.PrefabMysteryBox;
-		box.transform.position = PlayerMove.Instance.transform.position;
-		box.SetActive(true);
-		p.Execute("wait 0.1");
-		Assert.Equal(1, UserData.MysteryBoxes);
-		Assert.False(box.activeSelf);
+		RunTests.OnlyPiece(4);
+		WorldManager.Instance.PowerUpManager.Probability = 1f;
+		WorldManager.Random = new RunTests.Draw(0.9);
+		RunTests.WaitFor(p, () => UserData.MysteryBoxes == 1);
 	}
 }

@@ -291,7 +291,7 @@ public class RunTests
 	}
 
 	// A draw that always comes out at the given value.
-	class Draw : System.Random
+	internal class Draw : System.Random
 	{
 		readonly double value;
 		public Draw(double value) { this.value = value; }
