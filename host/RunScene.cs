@@ -286,8 +286,9 @@ namespace Host
 				HeightStandardCamera = Target(shadow, "HeightStandardCamera", new Vector3(0, 4f, -5f), 25f),
 			};
 			Fill(character);
-			Add<CharacterSkills>(player).PlayerMagnet = magnet;
-			Fill(player.GetComponent<CharacterSkills>());
+			CharacterSkills skills = Add<CharacterSkills>(player);
+			skills.PlayerMagnet = magnet;
+			Fill(skills);
 			Add<CharacterController>(player);
 
 			GameObject camera = Obj("Main Camera");

@@ -29,10 +29,10 @@ public class HudTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	[Theory]
-	[InlineData(2)]
-	public void ScoreTicksByThePointsAndMissionMultipliersAndCoinsAreCounted(int mission)
+	[Fact]
+	public void ScoreTicksByThePointsAndMissionMultipliersAndCoinsAreCounted()
 	{
+		int mission = 2;
 		Player p = RunTests.Run();
 		NGuiHud hud = NGuiHud.Instance;
 		// As the missions list sets it: 2 for each mission set passed.
@@ -52,10 +52,10 @@ public class HudTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	[Theory]
-	[InlineData(600, 4)]
-	public void CoinsRaiseTheCoinLevelMedalUpToTheLast(int coins, int level)
+	[Fact]
+	public void CoinsRaiseTheCoinLevelMedalUpToTheLast()
 	{
+		int coins = 600, level = 4;
 		RunTests.Run();
 		for (int i = 0; i < coins; i++) NGuiHud.AddCoin(1);
 
@@ -84,9 +84,8 @@ public class HudTests
 		Assert.Equal("+50", hud.AddPointsLabel.text);
 	}
 
-	[Theory]
-	[InlineData("OnRestart")]
-	public void PauseStopsTheRunResumeGoesOnAndLeavingShowsTheSummary(string leave)
+	[Fact]
+	public void PauseStopsTheRunResumeGoesOnAndLeavingShowsTheSummary()
 	{
 		Player p = RunTests.Run();
 		NGuiHud hud = NGuiHud.Instance;
@@ -104,7 +103,7 @@ public class HudTests
 		Assert.True(PlayerMove.Instance.TotalDistance > distance);
 
 		p.Execute("press NGuiHud OnPause");
-		p.Execute("press NGuiHud " + leave);
+		p.Execute("press NGuiHud OnRestart");
 		AssertBackInMenuWithSummary(p);
 	}
 

@@ -121,10 +121,11 @@ public class RunTests
 		Assert.True(ahead.RelatedNode.activeSelf);
 	}
 
-	[Theory]
-	[InlineData(0, 0.1f)]
-	public void SpeedRampsByDifficulty(int difficulty, float perSecond)
+	[Fact]
+	public void SpeedRampsByDifficulty()
 	{
+		int difficulty = 0;
+		float perSecond = 0.1f;
 		Player p = Menu();
 		UserData.difficultyLevel = difficulty;
 		UserData.Save();
