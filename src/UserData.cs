@@ -331,8 +331,12 @@ public class UserData : MonoBehaviour
 		MaleChosenSkin = 0;
 		FemaleChosenSkin = 0;
 		foreach (EItemType itemType in System.Enum.GetValues(typeof(EItemType)))
+		{
 			for (int i = 0; i < 4; ++i)
+			{
 				PlayerPrefs.DeleteKey("owned_" + itemType + i);
+			}
+		}
         Save();
         Load();
         Debug.Log("PlayerPrefs Reset: "+ SFXVolume);

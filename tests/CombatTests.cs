@@ -16,7 +16,7 @@ public class CombatTests
 		Player p = RunTests.Run();
 		RunTests.OnlyWorld(next);
 		// The weapon fires once the menu piece is behind.
-		WaitFor(p, () => WorldManager.Instance.currentWorldType != WorldManager.EWorldType.Menu);
+		RunTests.WaitFor(p, () => WorldManager.Instance.currentWorldType != WorldManager.EWorldType.Menu);
 		return p;
 	}
 
@@ -49,21 +49,7 @@ public class CombatTests
 		return dismount;
 	}
 
-	static void WaitFor(Player p, Func<bool> condition)
-	{
-		for (int i = 0; i < 900 && !condition(); i++) p.Execute("wait 0.1");
-		Assert.True(condition());
-	}
-
 	static int Counted(string field) { return (int)typeof(GameManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameManager.Instance); }
-
-	// Sample() is what Random's other methods draw from, so every draw gives this value.
-	class Rigged : System.Random
-	{
-		readonly double value;
-		public Rigged(double value) { this.value = value; }
-		protected override double Sample() { return value; }
-	}
 
 	[Fact]
 	public void TapShootsTheEnemyAheadAndTheButtonReloads()
@@ -114,7 +100,7 @@ public class CombatTests
 	{
 		Player p = Run();
 		EnemyBaseController enemy = Spawn("Zombie_Cop", 12f).GetComponent<EnemyBaseController>();
-		WorldManager.Random = new Rigged(draw);
+		WorldManager.Random = new RunTests.Draw(draw);
 		p.Execute("tap");
 		Assert.Equal(hitPointsLeft, enemy.HitPoints);
 	}
@@ -130,7 +116,7 @@ public class CombatTests
 		p.Execute("wait 0.4");
 		Assert.Equal(4, UserData.GrenadesCount);
 		Assert.Equal("4", NGuiHud.Instance.GrenadesCountLabel.text);
-		WaitFor(p, () => enemy.IsHit);
+		RunTests.WaitFor(p, () => enemy.IsHit);
 		// The button's touch ended with the press: the next tap fires.
 		int axes = CharacterManager.Instance.AttackSystem.AxeCount;
 		p.Execute("tap");
@@ -141,7 +127,7 @@ public class CombatTests
 		Assert.Equal(4, UserData.RocketsCount);
 		Assert.Equal("4", NGuiHud.Instance.RocketsCountLabel.text);
 		Assert.Equal(3, Object.FindObjectsOfType<RocketBehaviour>().Length);
-		WaitFor(p, () => enemy.IsHit);
+		RunTests.WaitFor(p, () => enemy.IsHit);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -169,7 +155,7 @@ public class CombatTests
 		Assert.Equal(1, Counted("_totalKills"));
 
 		// Enemies left standing are counted as passed once they are behind.
-		WaitFor(p, () => Counted("_totalEnemies") > 1);
+		RunTests.WaitFor(p, () => Counted("_totalEnemies") > 1);
 		Assert.Equal(1, Counted("_totalKills"));
 		Assert.Empty(Engine.Errors);
 	}
@@ -183,7 +169,7 @@ public class CombatTests
 		Player p = Run();
 		int life = CharacterManager.Instance.Life;
 		StairDismount enemy = Spawn(name, 25f);
-		WaitFor(p, () => CharacterManager.Instance.Life < life);
+		RunTests.WaitFor(p, () => CharacterManager.Instance.Life < life);
 		Assert.True(Ahead(enemy) > 0f);
 		Assert.Equal(life - 1, CharacterManager.Instance.Life);
 		if (name == "Zombie_Girl")
@@ -197,12 +183,12 @@ public class CombatTests
 	{
 		Player p = Run(WorldManager.EWorldType.BossBattle);
 		GameObject boss = GameManager.Instance.BossCharacter;
-		WaitFor(p, () => GameManager.Instance.IsBossBattle);
+		RunTests.WaitFor(p, () => GameManager.Instance.IsBossBattle);
 		Assert.True(boss.activeSelf);
 		Assert.InRange(Ahead(boss.transform), 20f, 70f);
 
 		CharacterManager.Instance.AttackSystem.SetEnergyField(true);
-		WaitFor(p, () => !boss.activeSelf);
+		RunTests.WaitFor(p, () => !boss.activeSelf);
 		Assert.False(GameManager.Instance.IsBossBattle);
 		Assert.False(WorldManager.Instance.EndlessWorld);
 	}
@@ -213,15 +199,15 @@ public class CombatTests
 		Player p = Run(WorldManager.EWorldType.UfoField);
 		CharacterManager.Instance.Life = 20;
 		UfoController ufo = CharacterManager.Instance.UfoEvent;
-		WaitFor(p, () => Object.FindObjectsOfType<UfoTargetController>().Any(t => t.IsMoving && Ahead(t) < 3f));
+		RunTests.WaitFor(p, () => Object.FindObjectsOfType<UfoTargetController>().Any(t => t.IsMoving && Ahead(t) < 3f));
 		p.Execute("touch UfoTarget");
 		Assert.Equal(1, ufo.Destroyed);
 
-		WaitFor(p, () => ufo.Missed > 0);
+		RunTests.WaitFor(p, () => ufo.Missed > 0);
 		Assert.Equal(19, CharacterManager.Instance.Life);
 		int total = 0;
 		// The UFO counts until it leaves, then writes the share of targets destroyed out of 1000 points.
-		WaitFor(p, () => (ufo.gameObject.activeSelf ? total = ufo.Destroyed + ufo.Missed : total) > 0 && !ufo.gameObject.activeSelf);
+		RunTests.WaitFor(p, () => (ufo.gameObject.activeSelf ? total = ufo.Destroyed + ufo.Missed : total) > 0 && !ufo.gameObject.activeSelf);
 		Assert.Equal("Score 1/" + total + "\n\n+" + 1000 / total + " Points", NGuiHud.Instance.InfoLabel.text);
 		Assert.Empty(Engine.Errors);
 	}
@@ -230,7 +216,7 @@ public class CombatTests
 	public void SwipesInTheShootingFieldShootTheMines()
 	{
 		Player p = Run(WorldManager.EWorldType.ShootingField);
-		WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField);
+		RunTests.WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField);
 		int score = NGuiHud.Score;
 		for (int i = 0; WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField; i++)
 			p.Execute(new[] { "swipe left", "swipe up", "swipe right" }[i % 3]);
@@ -243,7 +229,7 @@ public class CombatTests
 		p.Execute("wait 2.1");
 		Assert.False(NGuiHud.Instance.InfoLabel.gameObject.activeInHierarchy);
 		// A second field, on pieces taken again from the pool, has its mines again.
-		WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField);
+		RunTests.WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField);
 		Assert.True(Object.FindObjectsOfType<RoboMineController>().Count(m => Ahead(m) > 0) > 3);
 		Assert.Empty(Engine.Errors);
 	}

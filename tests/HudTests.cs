@@ -32,19 +32,18 @@ public class HudTests
 	[Fact]
 	public void ScoreTicksByThePointsAndMissionMultipliersAndCoinsAreCounted()
 	{
-		int mission = 2;
 		Player p = RunTests.Run();
 		NGuiHud hud = NGuiHud.Instance;
 		// As the missions list sets it: 2 for each mission set passed.
-		NGuiHud.AchievementsMultiplier = mission;
+		NGuiHud.AchievementsMultiplier = 2;
 		int plain = Gain(p, 2f);
 		CharacterManager.Instance.AddPowerUp(CollectableManager.PowerUpType.DoublePoints);
 		int doubled = Gain(p, 2f);
 
 		Assert.True(plain > 0);
-		Assert.Equal(0, plain % (1 + mission));
-		Assert.Equal(plain / (1 + mission) * (2 + mission), doubled);
-		Assert.Equal("x" + (2 + mission), hud.MultiplierLabel.text);
+		Assert.Equal(0, plain % 3);
+		Assert.Equal(plain / 3 * 4, doubled);
+		Assert.Equal("x4", hud.MultiplierLabel.text);
 		Assert.Equal(NGuiHud.Score.ToString(), hud.PointsCounter.text);
 		Assert.InRange(hud.Powerup_MultiplierProgress.fillAmount, 0.01f, 0.99f);
 		Assert.True(NGuiHud.Coins > 0);
@@ -55,13 +54,12 @@ public class HudTests
 	[Fact]
 	public void CoinsRaiseTheCoinLevelMedalUpToTheLast()
 	{
-		int coins = 600, level = 4;
 		RunTests.Run();
-		for (int i = 0; i < coins; i++) NGuiHud.AddCoin(1);
+		for (int i = 0; i < 600; i++) NGuiHud.AddCoin(1);
 
-		Assert.Equal(level, NGuiHud.CoinLevel);
+		Assert.Equal(4, NGuiHud.CoinLevel);
 		Transform medals = NGuiHud.Instance.MedalRoot.GetChild(0);
-		Assert.Equal(new[] { level }, Enumerable.Range(0, medals.childCount).Where(i => medals.GetChild(i).gameObject.activeSelf));
+		Assert.Equal(new[] { 4 }, Enumerable.Range(0, medals.childCount).Where(i => medals.GetChild(i).gameObject.activeSelf));
 		Assert.Empty(Engine.Errors);
 	}
 

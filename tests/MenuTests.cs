@@ -99,10 +99,7 @@ public class MenuTests : IDisposable
 	[InlineData(CharacterSkills.ECharacterSkills.CoinBurst, 3.2)]
 	public void ChosenSkillActsInARunAndEnds(CharacterSkills.ECharacterSkills skill, double seconds)
 	{
-		// Past the first run and its tutorial: the menu saves that at once; the scene is loaded again.
-		Player p = Menu();
-		Application.LoadLevel(1);
-		p.Execute("wait 0.1");
+		Player p = RunTests.Menu();
 		p.Execute("press MenuManager OnHeroPanel");
 		while (CharacterManager.Instance.ChosenSkill != skill) p.Execute("press SwitchSkill OnChange");
 		Assert.Equal(skill.ToString(), Text("SkillText"));
@@ -160,12 +157,9 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void DailyChallengePartsPlacedInRunsAreKeptAndFourGiveThePrizeOnce()
 	{
-		Player p = Menu(prefs);
+		Player p = RunTests.Menu(prefs);
 		p.Execute("press MenuManager OnDailyPanel");
 		Assert.StartsWith("23:59:", Text("DailyTimer"));
-		// Past the first run and its tutorial.
-		Application.LoadLevel(1);
-		p.Execute("wait 0.1");
 		p.Execute("press MenuManager StartRun");
 		CollectPlaced(p);
 		Application.LoadLevel(1);

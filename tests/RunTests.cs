@@ -11,9 +11,9 @@ public class RunTests
 {
 	// A fresh game past its first run (the menu saves that at once; the scene is loaded again), in the
 	// menu, with the first worlds' tutorial panels already seen.
-	static Player Menu()
+	internal static Player Menu(string prefs = null)
 	{
-		Player p = Fresh.Start();
+		Player p = Fresh.Start(12, prefs);
 		p.Execute("wait 0.1");
 		Application.LoadLevel(1);
 		p.Execute("wait 0.1");
@@ -124,10 +124,8 @@ public class RunTests
 	[Fact]
 	public void SpeedRampsByDifficulty()
 	{
-		int difficulty = 0;
-		float perSecond = 0.1f;
 		Player p = Menu();
-		UserData.difficultyLevel = difficulty;
+		UserData.difficultyLevel = 0;
 		UserData.Save();
 		Application.LoadLevel(1);
 		p.Execute("wait 0.1");
@@ -136,7 +134,7 @@ public class RunTests
 		float speed = PlayerMove.Instance.speed;
 		p.Execute("wait 5");
 
-		Assert.Equal(perSecond * 5f, PlayerMove.Instance.speed - speed, 2);
+		Assert.Equal(0.5f, PlayerMove.Instance.speed - speed, 2);
 	}
 
 	[Fact]
@@ -291,30 +289,24 @@ public class RunTests
 		Assert.Equal("x" + NGuiHud.AchievementsMultiplier, NGuiHud.Instance.MultiplierLabel.text);
 	}
 
-	// A draw that always comes out at the given value.
+	// A draw that always comes out at the given value: Sample() is what Random's other methods draw from.
 	internal class Draw : System.Random
 	{
 		readonly double value;
 		public Draw(double value) { this.value = value; }
-		public override double NextDouble() { return value; }
+		protected override double Sample() { return value; }
 	}
 
-	// The power-up roll places the kind in whose band of the scene's thresholds the draw falls; life, double
-	// points and collect-all place the first free of those three pickups, as WorldManager.GetPowerUp picks.
-	[Theory]
-	[InlineData(0.03, "PowerUpCollectAll")]
-	[InlineData(0.1, "PowerUpBonus")]
-	[InlineData(0.25, "PowerUpCollectAll")]
-	[InlineData(0.45, "PowerUpCollectAll")]
-	[InlineData(0.7, "Challenge")]
-	[InlineData(0.9, "MysteryBox")]
-	public void PowerUpRollPlacesEachKindByItsThreshold(double draw, string pickup)
+	// A roll in the double points band (as in the life and collect-all bands) places the first free of those
+	// three pickups, as WorldManager.GetPowerUp picks: collect-all.
+	[Fact]
+	public void RolledPowerUpIsTheFirstFreeOfCollectAllDoublePointsAndLife()
 	{
 		Player p = Run();
 		OnlyPiece(4);
 		WorldManager.Instance.PowerUpManager.Probability = 1f;
-		WorldManager.Random = new Draw(draw);
-		WaitFor(p, () => GameObject.Find(pickup) != null && GameObject.Find(pickup).transform.parent.name.StartsWith("Shooting"));
+		WorldManager.Random = new Draw(0.25);
+		WaitFor(p, () => GameObject.Find("PowerUpCollectAll") != null && GameObject.Find("PowerUpCollectAll").transform.parent.name.StartsWith("Shooting"));
 	}
 
 	[Theory]

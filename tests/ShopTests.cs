@@ -212,8 +212,6 @@ public class ShopTests
 	{
 		Player p = Menu(0, "ShopCoins");
 		ShopButtons pack = Find("Shop_CoinPack_1").GetComponent<ShopButtons>();
-		// The store answers with no products (retried four times, a second apart); the label gives up.
-		p.Execute("wait 4.2");
 		Assert.Equal("Connection\nError", pack.PriceLabel.text);
 		p.Execute("press Shop_CoinPack_1 OnPress");
 		p.Execute("press Shop_NoAdvertisment OnPress");
