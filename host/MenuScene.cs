@@ -92,9 +92,10 @@ namespace Host
 
 		static void InfoBoard(Transform staticPanel, Transform heroPanel)
 		{
-			var board = Go("InfoBoard", Camera.main.transform).AddComponent<InfoBoard>();
-			// Close in front of the lens, well short of the player the camera follows.
-			board.transform.localPosition = new Vector3(0f, 0f, 1f);
+			// Under the menu camera, which a run hides, a step in front of the main camera's place on the menu node.
+			var board = Go("InfoBoard", GameObject.FindWithTag("MenuCamera").transform).AddComponent<InfoBoard>();
+			board.transform.position = new Vector3(0f, 1.33f, -1.98f);
+			board.transform.rotation = Quaternion.Euler(10f, 180f, 0f);
 			board.transform.localScale = Vector3.one * 0.2f;
 			foreach (FieldInfo f in typeof(InfoBoard).GetFields())
 				if (f.FieldType == typeof(UILabel)) f.SetValue(board, Label(f.Name, f.Name.StartsWith("CharPanel") || f.Name.StartsWith("Robo") ? heroPanel : staticPanel));
@@ -206,7 +207,7 @@ namespace Host
 			more.moreGamesContainer = Add<UITable>("Container", panel).transform;
 		}
 
-		// The 3D touch menu: InfoBoard's "Buttons" in front of the main camera, each at its own spot of the
+		// The 3D touch menu: InfoBoard's "Buttons" in the main camera's menu view, each at its own spot of the
 		// screen (the centre left to the swipeable content), read by KleszczInputManager's raycasts.
 		static void TouchMenu()
 		{
@@ -278,14 +279,9 @@ namespace Host
 			input.inputStyle.font = input.smallFontInput = input.largeFontInput = new Font { material = new Material(Shader.Find("Font")) };
 		}
 
-		// A touchable's collider with its own kinematic body: the camera the board hangs on is parented to the
-		// player's shadow body, and a ray hit reports the nearest body's transform.
 		static void Touchable(GameObject go, float height)
 		{
 			go.AddComponent<BoxCollider>().size = new Vector3(0.6f, height, 0.1f);
-			Rigidbody body = go.AddComponent<Rigidbody>();
-			body.isKinematic = true;
-			body.useGravity = false;
 		}
 
 		static MenuShowHide Bar(string name, Transform parent, bool mainPanel)

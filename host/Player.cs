@@ -42,7 +42,7 @@ namespace Host
 				case "hold": Tap(Center, F(a[1])); break;
 				case "tilt": Input.acceleration = new Vector3(F(a[1]), 0f, 0f); Engine.Step(); break;
 				case "key": Input.PressKey(Enum.Parse<KeyCode>(a[1], true)); Engine.Step(); break;
-				case "type": GUI.TypedText = line.Trim().Substring(5); Engine.Step(); break;
+				case "type": GUI.TypedText = a.Length > 1 ? line.Trim().Substring(5) : ""; Engine.Step(); break;
 				case "press": Press(a[1], a[2]); break;
 				case "touch": TouchObject(a[1]); break;
 				case "show": Show(); break;

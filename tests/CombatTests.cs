@@ -171,6 +171,9 @@ public class CombatTests
 		// Enemies left standing are counted as passed once they are behind.
 		WaitFor(p, () => Counted("_totalEnemies") > 1);
 		Assert.Equal(1, Counted("_totalKills"));
+		// Past 20 (below the scene's top speed) the spawn points draw from the last band, the Skeleton's.
+		PlayerMove.Instance.speed = 20f;
+		WaitFor(p, () => Object.FindObjectsOfType<StairDismount>().Any(s => s.CacheName == "Zombie_Skeleton"));
 		Assert.Empty(Engine.Errors);
 	}
 

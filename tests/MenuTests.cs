@@ -334,6 +334,8 @@ public class MenuTests : IDisposable
 		p.Execute("type Robo");
 		p.Execute("touch SaveNewPlayer");
 		Assert.Equal("Robo", PlayerPrefs.GetString("playerName"));
+		p.Execute("type");
+		Assert.Equal("", UserData.playerName);
 		foreach (string share in new[] { "TweeterShare", "twitterShare", "fbShare" }) p.Execute("touch " + share);
 		Assert.Equal(3, Application.OpenedUrls.Count);
 		p.Execute("touch ItemShopScrollButton");
@@ -361,6 +363,10 @@ public class MenuTests : IDisposable
 		// The second Play button starts level 1's run.
 		p.Execute("touch Play#2");
 		Assert.Equal(GameManager.EGameState.Run, GameManager.Instance.State);
+		// The board stays with the menu: in a run it is neither shown nor touched.
+		UserData.coins = 100;
+		p.Execute("touch reset");
+		Assert.Equal(100, UserData.coins);
 		Assert.Empty(Engine.Errors);
 	}
 }
