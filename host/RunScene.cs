@@ -34,9 +34,10 @@ namespace Host
 
 			GameObject manager = Obj("GameManager");
 			// The tutorial is on for the first run: while no progress is saved yet.
-			Fill(Add<GameManager>(manager)).Tutorial = PlayerPrefs.GetInt("firstTime", 1) == 1;
+			GameManager game = Fill(Add<GameManager>(manager));
+			game.Tutorial = PlayerPrefs.GetInt("firstTime", 1) == 1;
 			// The top speed, as the inspector sets it: above 20, so the spawn code's last band is reached.
-			manager.GetComponent<GameManager>().MaxSpeed = 22;
+			game.MaxSpeed = 22;
 			Add<TimeController>(manager);
 			Add<ScoreScript>(Obj("Score")).OnlyMissions = true;
 			Add<CurvatureManager>(Obj("CurvatureManager"));

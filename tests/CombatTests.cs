@@ -159,7 +159,7 @@ public class CombatTests
 		Assert.Equal(1, Counted("_totalKills"));
 		// Past 20 (below the scene's top speed) the spawn points draw from the last band, the Skeleton's.
 		PlayerMove.Instance.speed = 20f;
-		WaitFor(p, () => Object.FindObjectsOfType<StairDismount>().Any(s => s.CacheName == "Zombie_Skeleton"));
+		RunTests.WaitFor(p, () => Object.FindObjectsOfType<StairDismount>().Any(s => s.CacheName == "Zombie_Skeleton"));
 		Assert.Empty(Engine.Errors);
 	}
 
