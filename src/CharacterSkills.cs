@@ -30,6 +30,7 @@ public class CharacterSkills : MonoBehaviour {
 	void Start () {
         _animator = GetComponent<MecanimController>();
         _movement = GetComponent<PlayerMove>();
+        CharacterState = ECharacterSkills.None;
 	}
 	
 	void Update () {

@@ -607,5 +607,6 @@ public class NGuiHud : SingletonBehaviour<NGuiHud>
 	public void OnReload()
 	{
 		CharacterManager.Instance.ReloadMainWeapon ();
+		ButtonPressed = true;
 	}
 }

@@ -483,7 +483,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
             }
 
             changingVerticalSplpineTimeLeft -= dt;
-            float t = 1 - changingVerticalSplpineTimeLeft / changingSplineTime;
+            float t = Mathf.Clamp01(1 - changingVerticalSplpineTimeLeft / changingSplineTime);
             float ratio = (-Mathf.Cos(Mathf.PI * t) + 1) * 0.5f;
             float currentPoint = JetPackHeights[JetPackIndex + 1];
             if (position < JetPackHeights[JetPackIndex + 1])
@@ -521,7 +521,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
             }
 
             changingVerticalSplpineTimeLeft -= dt;
-            float t = 1 - changingVerticalSplpineTimeLeft / changingSplineTime;
+            float t = Mathf.Clamp01(1 - changingVerticalSplpineTimeLeft / changingSplineTime);
             float ratio = (-Mathf.Cos(Mathf.PI * t) + 1) * 0.5f;
             float currentPoint = JetPackHeights[JetPackIndex - 1];
             if (position > JetPackHeights[JetPackIndex - 1])
@@ -1339,6 +1339,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
             prevVerticalPosition = verticalPosition;
             verticalForce = 0;
             isGrounded = false;
+            isJumping = true;
             ColliderHeight(false);
 
             NextAction = Action.None;

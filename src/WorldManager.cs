@@ -901,6 +901,9 @@ public class WorldManager : SingletonBehaviour<WorldManager>
 
     private void ResetMap()
     {
+        _lastWorldSegment = true;
+        CleanWorld(currentWorldType);
+        _lastWorldSegment = false;
         foreach (ObjectCache cache in SegmentsPool)
         {
             if (cache != null)
@@ -908,6 +911,7 @@ public class WorldManager : SingletonBehaviour<WorldManager>
                 cache.ReleaseAll();
             }
         }
+        BonusLevelPool.ReleaseAll();
         ToDelete.Clear();
         SplineManager.I.Clear();
         CreatedDepth = 0;

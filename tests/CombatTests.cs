@@ -70,6 +70,9 @@ public class CombatTests
 	{
 		Player p = Run();
 		PlayerAttack weapon = CharacterManager.Instance.AttackSystem;
+		// With a full magazine the reload button's touch neither reloads nor fires.
+		p.Execute("press " + NGuiHud.Instance.name + " OnReload");
+		Assert.Equal(weapon.MaxAxeCount, weapon.AxeCount);
 		StairDismount enemy = EnemyAhead(p, 25f);
 		p.Execute("tap");
 
@@ -223,6 +226,11 @@ public class CombatTests
 		// The UFO counts until it leaves, then writes the share of targets destroyed out of 1000 points.
 		WaitFor(p, () => (ufo.gameObject.activeSelf ? total = ufo.Destroyed + ufo.Missed : total) > 0 && !ufo.gameObject.activeSelf);
 		Assert.Equal("Score 1/" + total + "\n\n+" + 1000 / total + " Points", NGuiHud.Instance.InfoLabel.text);
+		// A bonus taken in the next UFO world ends it (what the bonus pickup calls).
+		WaitFor(p, () => ufo.gameObject.activeSelf);
+		GameManager.Instance.OnBonusLevelEnter();
+		WaitFor(p, () => GameManager.IsBonusLevel);
+		Assert.False(ufo.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -97,6 +97,7 @@ public class MenuTests : IDisposable
 	[Theory]
 	[InlineData(CharacterSkills.ECharacterSkills.Immortal, 5.2)]
 	[InlineData(CharacterSkills.ECharacterSkills.CoinBurst, 3.2)]
+	[InlineData(CharacterSkills.ECharacterSkills.JetPack, 5.2)]
 	public void ChosenSkillActsInARunAndEnds(CharacterSkills.ECharacterSkills skill, double seconds)
 	{
 		// Past the first run and its tutorial: the menu saves that at once; the scene is loaded again.
@@ -112,10 +113,19 @@ public class MenuTests : IDisposable
 		p.Execute("press Player OnSkillUse");
 		Assert.Equal(skill, CharacterSkills.CharacterState);
 		Assert.Equal(skill == CharacterSkills.ECharacterSkills.CoinBurst, CharacterManager.Instance.Magnet.activeSelf);
+		// The jetpack lifts the player to its top height and holds it there.
+		p.Execute("wait 1");
+		Assert.Equal(skill == CharacterSkills.ECharacterSkills.JetPack ? 3f : 0f, PlayerMove.Instance.transform.position.y, 1);
 		p.Execute("wait " + seconds);
 		Assert.Equal(CharacterSkills.ECharacterSkills.None, CharacterSkills.CharacterState);
 		// One use of the immortal skill spends one charge.
 		Assert.Equal(skill == CharacterSkills.ECharacterSkills.Immortal ? 2 : 3, CharacterManager.Instance.ImmortalityNumber);
+		// A run left with the skill on is followed by one with none active.
+		p.Execute("press Player OnSkillUse");
+		p.Execute("press NGuiHud OnQuit");
+		p.Execute("wait 0.3");
+		p.Execute("press MenuManager StartRun");
+		Assert.Equal(CharacterSkills.ECharacterSkills.None, CharacterSkills.CharacterState);
 	}
 
 	[Fact]

@@ -368,7 +368,12 @@ public class RunTests
 		Assert.Equal(GameManager.Instance.BonusLevelTime + 0.6f, Time.time - start, 0);
 		Assert.False(WorldManager.Instance.BonusLevelEnabled);
 		Assert.NotSame(WorldManager.Instance.BonusSegment, WorldManager.Instance.currentNode.NodePrefab);
-		p.Execute("wait 4");
+		// The bonus pieces went back to their pool; the player has landed, and a swipe changes lane.
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<ImportSpline>(), s => s.transform.parent.name.StartsWith("Bonus"));
+		p.Execute("wait 1");
+		p.Execute("swipe right");
+		p.Execute("wait 3");
+		Assert.Equal(2, SplineMove.Instance.currentSpline);
 		distance = PlayerMove.Instance.TotalDistance;
 		p.Execute("wait 1");
 		Assert.True(PlayerMove.Instance.TotalDistance > distance + 2f);
