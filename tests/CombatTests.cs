@@ -216,9 +216,9 @@ public class CombatTests
 		RunTests.WaitFor(p, () => (ufo.gameObject.activeSelf ? total = ufo.Destroyed + ufo.Missed : total) > 0 && !ufo.gameObject.activeSelf);
 		Assert.Equal("Score 1/" + total + "\n\n+" + 1000 / total + " Points", NGuiHud.Instance.InfoLabel.text);
 		// A bonus taken in the next UFO world ends it (what the bonus pickup calls).
-		WaitFor(p, () => ufo.gameObject.activeSelf);
+		RunTests.WaitFor(p, () => ufo.gameObject.activeSelf);
 		GameManager.Instance.OnBonusLevelEnter();
-		WaitFor(p, () => GameManager.IsBonusLevel);
+		RunTests.WaitFor(p, () => GameManager.IsBonusLevel);
 		Assert.False(ufo.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
