@@ -1,6 +1,7 @@
 using Host;
 using UnityEngine;
 using Xunit;
+using static RunTests;
 
 // Rules of the player's contacts (CharacterCollision) on the running track: contacts while collisions are
 // off, the pieces the host's straight pieces lack (turns, crossings, way exits, spline blocks), laid in
@@ -17,39 +18,39 @@ public class CollisionTests
 	[Fact]
 	public void NothingCountsWhileCollisionsAreDisabled()
 	{
-		Player p = RunTests.Run();
-		RunTests.OnlyPiece(1);
-		RunTests.OnTrack(p);
+		Player p = Run();
+		OnlyPiece(1);
+		OnTrack(p);
 		// As the game has it while it fades in after a respawn or the bonus level.
 		CharacterCollision.Instance.IsCollisionEnabled = false;
 		p.Execute("swipe left");
-		RunTests.WaitFor(p, () => WorldManager.Instance.currentNode.RelatedNode.name == "ObstacleLeft" && PlayerMove.Instance.pos > 19f);
+		WaitFor(p, () => WorldManager.Instance.currentNode.RelatedNode.name == "ObstacleLeft" && PlayerMove.Instance.pos > 19f);
 		Assert.Equal(2, CharacterManager.Instance.Life);
 	}
 
 	[Fact]
 	public void TrackPiecesSetTheFlagsAndEventsTheMoveReads()
 	{
-		Player p = RunTests.Run();
-		RunTests.OnTrack(p);
+		Player p = Run();
+		OnTrack(p);
 		CharacterCollision collisions = CharacterCollision.Instance;
 		int crossed = 0, entered = 0, left = 0;
 		collisions.CrossEnterEvent += () => crossed++;
 		collisions.ExitTrigerEnterEvent += () => entered++;
 		collisions.ExitTrigerExitEvent += () => left++;
 		Ahead("SplineBlock");
-		RunTests.WaitFor(p, () => collisions.IsSplineBlocked);
-		RunTests.WaitFor(p, () => !collisions.IsSplineBlocked);
+		WaitFor(p, () => collisions.IsSplineBlocked);
+		WaitFor(p, () => !collisions.IsSplineBlocked);
 
 		Ahead("Cross");
 		Ahead("ExitTrigger");
-		RunTests.WaitFor(p, () => entered == 1);
+		WaitFor(p, () => entered == 1);
 		Assert.Equal(1, crossed);
 		Assert.Equal(0, left);
-		RunTests.WaitFor(p, () => left > 0);
+		WaitFor(p, () => left > 0);
 
 		Ahead("DangerZone", "TurnRight2");
-		RunTests.WaitFor(p, () => collisions.IsOffTrack);
+		WaitFor(p, () => collisions.IsOffTrack);
 		Assert.True(collisions.RightTurn);
 		Assert.Equal(2, collisions.DangerZoneLevel);
 	}
@@ -58,10 +59,10 @@ public class CollisionTests
 	[Fact]
 	public void PlacedMysteryBoxIsPickedUpAndAddsABox()
 	{
-		Player p = RunTests.Run();
-		RunTests.OnlyPiece(4);
+		Player p = Run();
+		OnlyPiece(4);
 		WorldManager.Instance.PowerUpManager.Probability = 1f;
-		WorldManager.Random = new RunTests.Draw(0.9);
-		RunTests.WaitFor(p, () => UserData.MysteryBoxes == 1);
+		WorldManager.Random = new Draw(0.9);
+		WaitFor(p, () => UserData.MysteryBoxes == 1);
 	}
 }

@@ -5,6 +5,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
+using static RunTests;
 
 // The fights through the host: the weapon (J06), grenades and rockets (J07), enemies and boss (J08),
 // the UFO (J30) and the shooting field (J31).
@@ -14,9 +15,9 @@ public class CombatTests
 	static Player Run(WorldManager.EWorldType next = WorldManager.EWorldType.Standard)
 	{
 		Player p = RunTests.Run();
-		RunTests.OnlyWorld(next);
+		OnlyWorld(next);
 		// The weapon fires once the menu piece is behind.
-		RunTests.WaitFor(p, () => WorldManager.Instance.currentWorldType != WorldManager.EWorldType.Menu);
+		WaitFor(p, () => WorldManager.Instance.currentWorldType != WorldManager.EWorldType.Menu);
 		return p;
 	}
 
@@ -103,7 +104,7 @@ public class CombatTests
 	{
 		Player p = Run();
 		EnemyBaseController enemy = Spawn("Zombie_Cop", 12f).GetComponent<EnemyBaseController>();
-		WorldManager.Random = new RunTests.Draw(draw);
+		WorldManager.Random = new Draw(draw);
 		p.Execute("tap");
 		Assert.Equal(hitPointsLeft, enemy.HitPoints);
 	}
@@ -119,7 +120,7 @@ public class CombatTests
 		p.Execute("wait 0.4");
 		Assert.Equal(4, UserData.GrenadesCount);
 		Assert.Equal("4", NGuiHud.Instance.GrenadesCountLabel.text);
-		RunTests.WaitFor(p, () => enemy.IsHit);
+		WaitFor(p, () => enemy.IsHit);
 		// The button's touch ended with the press: the next tap fires.
 		int axes = CharacterManager.Instance.AttackSystem.AxeCount;
 		p.Execute("tap");
@@ -130,7 +131,7 @@ public class CombatTests
 		Assert.Equal(4, UserData.RocketsCount);
 		Assert.Equal("4", NGuiHud.Instance.RocketsCountLabel.text);
 		Assert.Equal(3, Object.FindObjectsOfType<RocketBehaviour>().Length);
-		RunTests.WaitFor(p, () => enemy.IsHit);
+		WaitFor(p, () => enemy.IsHit);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -158,11 +159,11 @@ public class CombatTests
 		Assert.Equal(1, Counted("_totalKills"));
 
 		// Enemies left standing are counted as passed once they are behind.
-		RunTests.WaitFor(p, () => Counted("_totalEnemies") > 1);
+		WaitFor(p, () => Counted("_totalEnemies") > 1);
 		Assert.Equal(1, Counted("_totalKills"));
 		// Past 20 (below the scene's top speed) the spawn points draw from the last band, the Skeleton's.
 		PlayerMove.Instance.speed = 20f;
-		RunTests.WaitFor(p, () => Object.FindObjectsOfType<StairDismount>().Any(s => s.CacheName == "Zombie_Skeleton"));
+		WaitFor(p, () => Object.FindObjectsOfType<StairDismount>().Any(s => s.CacheName == "Zombie_Skeleton"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -175,7 +176,7 @@ public class CombatTests
 		Player p = Run();
 		int life = CharacterManager.Instance.Life;
 		StairDismount enemy = Spawn(name, 25f);
-		RunTests.WaitFor(p, () => CharacterManager.Instance.Life < life);
+		WaitFor(p, () => CharacterManager.Instance.Life < life);
 		Assert.True(Ahead(enemy) > 0f);
 		Assert.Equal(life - 1, CharacterManager.Instance.Life);
 		if (name == "Zombie_Girl")
@@ -189,12 +190,12 @@ public class CombatTests
 	{
 		Player p = Run(WorldManager.EWorldType.BossBattle);
 		GameObject boss = GameManager.Instance.BossCharacter;
-		RunTests.WaitFor(p, () => GameManager.Instance.IsBossBattle);
+		WaitFor(p, () => GameManager.Instance.IsBossBattle);
 		Assert.True(boss.activeSelf);
 		Assert.InRange(Ahead(boss.transform), 20f, 70f);
 
 		CharacterManager.Instance.AttackSystem.SetEnergyField(true);
-		RunTests.WaitFor(p, () => !boss.activeSelf);
+		WaitFor(p, () => !boss.activeSelf);
 		Assert.False(GameManager.Instance.IsBossBattle);
 		Assert.False(WorldManager.Instance.EndlessWorld);
 	}
@@ -205,20 +206,20 @@ public class CombatTests
 		Player p = Run(WorldManager.EWorldType.UfoField);
 		CharacterManager.Instance.Life = 20;
 		UfoController ufo = CharacterManager.Instance.UfoEvent;
-		RunTests.WaitFor(p, () => Object.FindObjectsOfType<UfoTargetController>().Any(t => t.IsMoving && Ahead(t) < 3f));
+		WaitFor(p, () => Object.FindObjectsOfType<UfoTargetController>().Any(t => t.IsMoving && Ahead(t) < 3f));
 		p.Execute("touch UfoTarget");
 		Assert.Equal(1, ufo.Destroyed);
 
-		RunTests.WaitFor(p, () => ufo.Missed > 0);
+		WaitFor(p, () => ufo.Missed > 0);
 		Assert.Equal(19, CharacterManager.Instance.Life);
 		int total = 0;
 		// The UFO counts until it leaves, then writes the share of targets destroyed out of 1000 points.
-		RunTests.WaitFor(p, () => (ufo.gameObject.activeSelf ? total = ufo.Destroyed + ufo.Missed : total) > 0 && !ufo.gameObject.activeSelf);
+		WaitFor(p, () => (ufo.gameObject.activeSelf ? total = ufo.Destroyed + ufo.Missed : total) > 0 && !ufo.gameObject.activeSelf);
 		Assert.Equal("Score 1/" + total + "\n\n+" + 1000 / total + " Points", NGuiHud.Instance.InfoLabel.text);
 		// A bonus taken in the next UFO world ends it (what the bonus pickup calls).
-		RunTests.WaitFor(p, () => ufo.gameObject.activeSelf);
+		WaitFor(p, () => ufo.gameObject.activeSelf);
 		GameManager.Instance.OnBonusLevelEnter();
-		RunTests.WaitFor(p, () => GameManager.IsBonusLevel);
+		WaitFor(p, () => GameManager.IsBonusLevel);
 		Assert.False(ufo.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
@@ -227,7 +228,7 @@ public class CombatTests
 	public void SwipesInTheShootingFieldShootTheMines()
 	{
 		Player p = Run(WorldManager.EWorldType.ShootingField);
-		RunTests.WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField);
+		WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField);
 		int score = NGuiHud.Score;
 		for (int i = 0; WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField; i++)
 			p.Execute(new[] { "swipe left", "swipe up", "swipe right" }[i % 3]);
@@ -240,7 +241,7 @@ public class CombatTests
 		p.Execute("wait 2.1");
 		Assert.False(NGuiHud.Instance.InfoLabel.gameObject.activeInHierarchy);
 		// A second field, on pieces taken again from the pool, has its mines again.
-		RunTests.WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField);
+		WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField);
 		Assert.True(Object.FindObjectsOfType<RoboMineController>().Count(m => Ahead(m) > 0) > 3);
 		Assert.Empty(Engine.Errors);
 	}

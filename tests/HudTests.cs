@@ -2,6 +2,7 @@ using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
+using static RunTests;
 
 // The in-run HUD through the host: revive (J10), score (J13), pause (J14), end-of-run summary (J15).
 public class HudTests
@@ -32,7 +33,7 @@ public class HudTests
 	[Fact]
 	public void ScoreTicksByThePointsAndMissionMultipliersAndCoinsAreCounted()
 	{
-		Player p = RunTests.Run();
+		Player p = Run();
 		NGuiHud hud = NGuiHud.Instance;
 		// As the missions list sets it: 2 for each mission set passed.
 		NGuiHud.AchievementsMultiplier = 2;
@@ -54,7 +55,7 @@ public class HudTests
 	[Fact]
 	public void CoinsRaiseTheCoinLevelMedalUpToTheLast()
 	{
-		RunTests.Run();
+		Run();
 		for (int i = 0; i < 600; i++) NGuiHud.AddCoin(1);
 
 		Assert.Equal(4, NGuiHud.CoinLevel);
@@ -66,7 +67,7 @@ public class HudTests
 	[Fact]
 	public void BonusPointsInQuickSuccessionShowACombo()
 	{
-		Player p = RunTests.Run();
+		Player p = Run();
 		NGuiHud hud = NGuiHud.Instance;
 		hud.AddBonusPoints(50);
 		Assert.Equal("+50", hud.AddPointsLabel.text);
@@ -85,7 +86,7 @@ public class HudTests
 	[Fact]
 	public void PauseStopsTheRunResumeGoesOnAndLeavingShowsTheSummary()
 	{
-		Player p = RunTests.Run();
+		Player p = Run();
 		NGuiHud hud = NGuiHud.Instance;
 		p.Execute("key Escape");
 		Assert.True(hud.IsPaused);
@@ -112,7 +113,7 @@ public class HudTests
 	[InlineData(1, "", false)]
 	public void DeathOffersARevive(int diamonds, string button, bool revived)
 	{
-		Player p = RunTests.Run();
+		Player p = Run();
 		UserData.upgradeLevel_diamonds = diamonds;
 		Die(p);
 		Assert.True(NGuiHud.Instance._deathCounter.gameObject.activeSelf);
@@ -149,7 +150,7 @@ public class HudTests
 	[InlineData(9999999, "Well done!")]
 	public void SummaryCountsUpTheRunSavesARecordAndAddsKillsToCoins(int best, string record)
 	{
-		Player p = RunTests.Run();
+		Player p = Run();
 		int coins = UserData.coins;
 		SummaryScreenMgr summary = Leave(p, best);
 		// The run's own enemies may add to the 3 kills and 1 passed.
@@ -177,7 +178,7 @@ public class HudTests
 	[InlineData("OnEnd", true)]
 	public void TapSkipsTheExperienceCountUpAndEndSkipsTheCoinsToo(string button, bool coinsSkipped)
 	{
-		Player p = RunTests.Run();
+		Player p = Run();
 		SummaryScreenMgr summary = Leave(p, 0);
 		p.Execute("press SummaryPanel " + button);
 		Assert.Equal(UserData.raceExperience, UserData.Experience);

@@ -333,8 +333,9 @@ public class MenuTests : IDisposable
 		Player p = Menu();
 		p.Execute("touch Play");
 		Assert.Equal("Buy AquaGear", MenuManager.Instance.InfoLabel.text);
-		foreach (string b in new[] { "MenuButtonSwitch", "MenuNextElement", "MenuPrevElement", "MenuPrevNextElement" }) p.Execute("touch " + b);
-		Assert.All(new[] { "MenuButtonSwitch", "MenuNextElement", "MenuPrevElement", "MenuPrevNextElement" }, b => Assert.True(GameObject.Find(b).GetComponent<MenuButton>().Marked));
+		string[] switches = { "MenuButtonSwitch", "MenuNextElement", "MenuPrevElement", "MenuPrevNextElement" };
+		foreach (string b in switches) p.Execute("touch " + b);
+		Assert.All(switches, b => Assert.True(GameObject.Find(b).GetComponent<MenuButton>().Marked));
 		p.Execute("type Robo");
 		p.Execute("touch SaveNewPlayer");
 		Assert.Equal("Robo", PlayerPrefs.GetString("playerName"));

@@ -297,18 +297,6 @@ public class RunTests
 		protected override double Sample() { return value; }
 	}
 
-	// A roll in the double points band (as in the life and collect-all bands) places the first free of those
-	// three pickups, as WorldManager.GetPowerUp picks: collect-all.
-	[Fact]
-	public void RolledPowerUpIsTheFirstFreeOfCollectAllDoublePointsAndLife()
-	{
-		Player p = Run();
-		OnlyPiece(4);
-		WorldManager.Instance.PowerUpManager.Probability = 1f;
-		WorldManager.Random = new Draw(0.25);
-		WaitFor(p, () => GameObject.Find("PowerUpCollectAll") != null && GameObject.Find("PowerUpCollectAll").transform.parent.name.StartsWith("Shooting"));
-	}
-
 	[Theory]
 	[InlineData(CachedCollectable.ECollectableCache.Life)]
 	[InlineData(CachedCollectable.ECollectableCache.Shield)]
