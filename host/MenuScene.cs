@@ -31,7 +31,7 @@ namespace Host
 			menu.MoreGamesVideoButton = Add<UISprite>("MoreGamesVideoButton", free);
 			menu.FacebookShareButton = Add<UISprite>("FacebookShareButton", free);
 
-			InfoBoard(menu.StaticMenuPanel.transform, menu.HeroPanel.transform);
+			InfoBoard(menuCamera.transform, menu.StaticMenuPanel.transform, menu.HeroPanel.transform);
 			Hero(menu.HeroPanel.transform);
 			Missions(menu.MissionsPanel.transform);
 			Daily(menu.DailyPanel.transform);
@@ -90,10 +90,10 @@ namespace Host
 			return root;
 		}
 
-		static void InfoBoard(Transform staticPanel, Transform heroPanel)
+		static void InfoBoard(Transform menuCamera, Transform staticPanel, Transform heroPanel)
 		{
 			// Under the menu camera, which a run hides, a step in front of the main camera's place on the menu node.
-			var board = Go("InfoBoard", GameObject.FindWithTag("MenuCamera").transform).AddComponent<InfoBoard>();
+			var board = Go("InfoBoard", menuCamera).AddComponent<InfoBoard>();
 			board.transform.position = new Vector3(0f, 1.33f, -1.98f);
 			board.transform.rotation = Quaternion.Euler(10f, 180f, 0f);
 			board.transform.localScale = Vector3.one * 0.2f;
