@@ -285,7 +285,7 @@ namespace Host
 				LowerCamera = Target(shadow, "LowerCamera", new Vector3(0, 1.2f, -4f), 5f),
 				MenuMaleCamera = Target(shadow, "MenuMaleCamera", new Vector3(0, 1.5f, 4f), 10f, 180f),
 				MenuFemaleCamera = Target(shadow, "MenuFemaleCamera", new Vector3(0, 1.5f, 4f), 10f, 180f),
-				MenuHeroCamera = Target(shadow, "MenuHeroCamera", new Vector3(0, 1.2f, 3f), 5f, 180f),
+				MenuHeroCamera = Target(shadow, "MenuHeroCamera", new Vector3(0, 1.2f, 5f), 5f, 180f),
 				HeightStandardCamera = Target(shadow, "HeightStandardCamera", new Vector3(0, 4f, -5f), 25f),
 			};
 			Fill(character);

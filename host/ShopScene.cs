@@ -1,9 +1,8 @@
 // Builds the menu's shop and hero parts: the item and upgrade shops (ItemController per item), the
 // upgrade tier buttons, the hero screen (MenuCharacters and its 3D buttons, labels, stat bars), the
 // chest manager, and the in-app store (ShopManager, ShopButtons). The menu part finds the panels by
-// name. The 3D buttons stand in the world beside the hero on the menu node (the world's origin), where
-// the menu camera looks; under the camera they would belong to the rigidbody it follows, and the
-// touch raycast would find that body instead of the button.
+// name. The 3D buttons stand in the world beside the hero on the menu node (the world's origin), under
+// the menu camera, which a run hides.
 using System;
 using UnityEngine;
 using static Host.RunScene;
@@ -25,7 +24,8 @@ namespace Host
 			HeroPanel = Obj("HeroPanel");
 			Unactive = new Material(null) { name = "Unactive" };
 			Active = new Material(null) { name = "Active" };
-			Transform front = Obj("MenuButtons3D", null, new Vector3(0f, 1.2f, -5f)).transform;
+			Transform front = Obj("MenuButtons3D", GameObject.FindWithTag("MenuCamera").transform).transform;
+			front.position = new Vector3(0f, 1.2f, -5f);
 
 			Item(ShopUpgradesPanel, "EnergyUpgrade", EItemType.EIT_ENERGY, 0, 6);
 			Item(ShopUpgradesPanel, "MultiplierUpgrade", EItemType.EIT_MULTIPLIER, 0, 6);

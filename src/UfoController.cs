@@ -65,6 +65,7 @@ public class UfoController : SingletonBehaviour<UfoController>
 	
 	public void OnUfoEnd()
 	{
+		if(!gameObject.activeSelf) return;
 		gameObject.SetActive(false);
 		Vector3 startPos = transform.localPosition;
 		startPos.y = 1.5f;

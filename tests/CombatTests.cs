@@ -204,8 +204,14 @@ public class CombatTests
 	public void TappedUfoTargetsAreDestroyedAndMissedOnesCostAHeart()
 	{
 		Player p = Run(WorldManager.EWorldType.UfoField);
-		CharacterManager.Instance.Life = 20;
 		UfoController ufo = CharacterManager.Instance.UfoEvent;
+		// A bonus taken on the first UFO world's first piece, before the UFO flies; the run goes on after it.
+		WaitFor(p, () => WorldManager.Instance.currentWorldType == WorldManager.EWorldType.UfoField);
+		Assert.False(ufo.gameObject.activeSelf);
+		GameManager.Instance.OnBonusLevelEnter();
+		WaitFor(p, () => GameManager.IsBonusLevel);
+		WaitFor(p, () => !GameManager.IsBonusLevel);
+		CharacterManager.Instance.Life = 20;
 		WaitFor(p, () => Object.FindObjectsOfType<UfoTargetController>().Any(t => t.IsMoving && Ahead(t) < 3f));
 		p.Execute("touch UfoTarget");
 		Assert.Equal(1, ufo.Destroyed);
