@@ -33,7 +33,7 @@ public class InputManager : SingletonBehaviour<InputManager>
 	// Update is called once per frame
 	void Update()
 	{
-        if( Input.GetKey( KeyCode.Escape ) )
+        if( Input.GetKeyDown( KeyCode.Escape ) )
         {
             if ( SingletonBehaviour<GameManager>.Instance.State == GameManager.EGameState.Run &&
                  !SingletonBehaviour<NGuiHud>.Instance.IsPaused )

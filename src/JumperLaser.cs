@@ -4,7 +4,7 @@ public class JumperLaser : MonoBehaviour
 	public GameObject missilePrefab;
 	public float laserRadius = 18f;
 	
-	private Transform currentTarget;
+	public Transform currentTarget;
 	
 	
 	// Use this for initialization

@@ -116,6 +116,7 @@ public class KleszczInputManager : MonoBehaviour
 			{
 				UpdateTouchEnd( touch.position );
 
+				if(touch.fingerId == 0)
 				UpdateSwipeEnd(touch.position);
 			}
 #endregion

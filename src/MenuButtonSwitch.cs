@@ -5,7 +5,11 @@ public class MenuButtonSwitch : MenuButton
 {
     void Start()
     {
-
+        if (activeMesh != null)
+        {
+            activeMesh.renderer.enabled = false;
+        }
+        Init();
     }
 
     public override void OnTouch()

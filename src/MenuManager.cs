@@ -228,7 +228,7 @@ public class MenuManager : SingletonBehaviour<MenuManager>
 	// Update is called once per frame
 	private void Update()
 	{
-		if (Input.GetKey(KeyCode.Escape) && SingletonBehaviour<GameManager>.Instance.State == GameManager.EGameState.MainMenu)
+		if (Input.GetKeyDown(KeyCode.Escape) && SingletonBehaviour<GameManager>.Instance.State == GameManager.EGameState.MainMenu)
 		{
 			if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WP8Player)
 			{

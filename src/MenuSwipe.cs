@@ -12,8 +12,13 @@ public abstract class MenuSwipe : MonoBehaviour
 			parentElement = gameObject.GetComponent<MenuElement>();
 		}
 		
-		parentElement.menuShowHide.onShowAtions.Add( "SubscribeSwipeEvent", SubscribeSwipeEvent );
-		parentElement.menuShowHide.onHideAtions.Add( "UnsubscribeSwipeEvent", UnsubscribeSwipeEvent );
+		parentElement.menuShowHide.onShowAtions.Add( "SubscribeSwipeEvent" + GetInstanceID(), SubscribeSwipeEvent );
+		parentElement.menuShowHide.onHideAtions.Add( "UnsubscribeSwipeEvent" + GetInstanceID(), UnsubscribeSwipeEvent );
+	}
+
+	private void OnDestroy()
+	{
+		KleszczInputManager.Swipe -= OnSwipe;
 	}
 	
 	private void SubscribeSwipeEvent()

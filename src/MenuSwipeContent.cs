@@ -85,7 +85,7 @@ public class MenuSwipeContent : Touchable {
         pos.z = Mathf.Clamp(pos.z, minOffset, maxOffset);
         SwipeTransform.localPosition = pos;
 
-        var val = pos.z / (maxOffset - minOffset);
+        var val = (pos.z - minOffset) / (maxOffset - minOffset);
 
         pos = BarTransform.localPosition;
         pos.z = barMinOffset + (barMaxOffset - barMinOffset) * (1 - val);

@@ -181,10 +181,10 @@ public class SmoothFollow : SingletonBehaviour<SmoothFollow>
 
 	void Start()
 	{
+		startRotation = Quaternion.Euler(OffsetRotation);
+
 		this.transform.localPosition = target.localPosition - Vector3.forward * currentSpeedUpDistance;
 		this.transform.localRotation = target.localRotation * startRotation * BonusRotation;
-
-		startRotation = Quaternion.Euler(OffsetRotation);
 
 		_prevPosition = this.transform.position;
 
@@ -323,7 +323,8 @@ public class SmoothFollow : SingletonBehaviour<SmoothFollow>
 				wantedPosition = Vector3.SmoothDamp(tpPosition, target.localPosition - Vector3.forward * (currentSpeedUpDistance), ref cameraVelocity, 0.3f);
 
 				tpPosition = wantedPosition;
-				currentVelocity = ((tpPosition - _prevPosition).magnitude) / Time.deltaTime;
+				if (Time.deltaTime > 0)
+					currentVelocity = ((tpPosition - _prevPosition).magnitude) / Time.deltaTime;
 				_prevPosition = tpPosition;
 				_velocity = (currentVelocity);
 				transform.localPosition = tpPosition + ShakeVector;

@@ -146,6 +146,7 @@ public class TargetDetector : SingletonBehaviour<TargetDetector> {
 						CurrentTarget.transform.parent.gameObject.SetActive (false);
 						CurrentTarget = null;
 			Destroyed ++;
+			return true;
 				}
 		return false;
 	}

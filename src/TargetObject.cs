@@ -4,7 +4,7 @@ public class TargetObject : TouchableObject {
 	private SkinnedMeshRenderer _renderer;
 	private MovingObstacle _moving;
 	private Material orginalMaterial;
-	private Material freezeMaterial;
+	public Material freezeMaterial;
 	// Use this for initialization
 	void Awake(){
 		_renderer = GetComponentInChildren<SkinnedMeshRenderer> ();

@@ -37,7 +37,7 @@ public class TouchManager
     
     /// <summary>
     /// Index of the next pool slot to hand out. It wraps modulo MAX_FINGERS, so slots are taken in
-    /// order rather than by which one is free.
+    /// order, passing over those a tracked finger still holds.
     /// </summary>
     private int fingerCounter = 0;
 
@@ -156,6 +156,7 @@ public class TouchManager
                 case TouchPhase.Began:
                     _beginTimer = _beginTime;
                     BeginTouchPosition = touchPosition;
+                    TouchPosition = touchPosition;
                     // Here touchPosition equals BeginTouchPosition, so the distance is zero and a
                     // press always classifies as Left or Right by which side of the screen centre
                     // it lands on.
@@ -631,8 +632,12 @@ public class TouchManager
 				}
 				if ( !fingerFound )
 				{
-				    // A new Id takes the next pool slot in rotation; its first update normally
-				    // carries Began, which sets the anchor position.
+				    // A new Id takes the next pool slot in rotation that no tracked finger holds;
+				    // its first update normally carries Began, which sets the anchor position.
+				    for ( int n = 1; n < MAX_FINGERS && Fingers.Contains( fingerPool[fingerCounter] ); n++ )
+				    {
+				        fingerCounter = ( fingerCounter + 1 ) % MAX_FINGERS;
+				    }
 				    FingerInfo finger = fingerPool[fingerCounter];
                     finger.Id = currentFingerId;
                     finger.IsDirty = true;

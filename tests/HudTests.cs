@@ -100,6 +100,11 @@ public class HudTests
 		Assert.False(hud.PauseMenuGroup.activeSelf);
 		p.Execute("wait 1");
 		Assert.True(PlayerMove.Instance.TotalDistance > distance);
+		// Escape held over a few frames pauses once; the next press resumes.
+		HoldKey(KeyCode.Escape, 2);
+		Assert.True(hud.IsPaused);
+		p.Execute("key Escape");
+		Assert.False(hud.IsPaused);
 
 		p.Execute("press NGuiHud OnPause");
 		p.Execute("press NGuiHud OnRestart");

@@ -59,6 +59,11 @@ public class MenuTests : IDisposable
 		p.Execute("key Escape");
 		Assert.False(Active("MorePanel"));
 		Assert.True(Active("StaticMenuPanel"));
+		// Escape held over a few frames closes the open panel and does not quit.
+		p.Execute("press MenuManager OnSettingsPanel");
+		RunTests.HoldKey(KeyCode.Escape, 2);
+		Assert.False(Active("SettingsPanel"));
+		Assert.False(Application.QuitRequested);
 		// With no panel open, Escape quits: the player ends as on quit.
 		GameObject menu = GameObject.Find("MenuManager");
 		Assert.False(p.Execute("key Escape"));
@@ -356,7 +361,8 @@ public class MenuTests : IDisposable
 		Transform content = GameObject.Find("ContentItems").transform;
 		p.Execute("swipe up");
 		Assert.True(content.localPosition.z > 0f);
-		Assert.True(GameObject.Find("ContentBar").transform.localPosition.z > 0f);
+		// The bar stands as far along its range (0 to 1) as the content along its own (-2 to 2), from the other end.
+		Assert.Equal((2f - content.localPosition.z) / 4f, GameObject.Find("ContentBar").transform.localPosition.z, 3);
 
 		GameObject menu = GameObject.Find("MenuManager");
 		p.Execute("touch runLevel");
@@ -365,6 +371,9 @@ public class MenuTests : IDisposable
 		p.Execute("wait 1");
 		Assert.True(menu == null);
 		Assert.Equal(1, Application.loadedLevel);
+		// The old board's drawer went with it: a swipe shows nothing and locks none of the new board's buttons.
+		p.Execute("swipe right");
+		Assert.False(GameObject.Find("Play").GetComponent<MenuButton>().Locked);
 		// The second Play button starts level 1's run.
 		p.Execute("touch Play#2");
 		Assert.Equal(GameManager.EGameState.Run, GameManager.Instance.State);

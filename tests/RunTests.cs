@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -34,6 +35,16 @@ public class RunTests
 		for (int i = 0; i < seconds * 30 && !done(); i++)
 			p.Execute("wait 0.0333");
 		Assert.True(done());
+	}
+
+	// A key held down for the given frames (the host's "key" holds it for one).
+	internal static void HoldKey(KeyCode key, int frames)
+	{
+		var held = (HashSet<KeyCode>)typeof(Input).GetField("keysDown", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		Input.PressKey(key);
+		held.Add(key);
+		for (int i = 0; i < frames; i++) Engine.Step();
+		held.Remove(key);
 	}
 
 	// Off the menu piece, where the moves are not enabled yet.
@@ -180,6 +191,32 @@ public class RunTests
 		Assert.False(move.isDoubleJump);
 		p.Execute("swipe up");
 		Assert.True(move.isDoubleJump);
+
+		// Two fingers held while a third taps and its double-tap time runs out; a new finger then comes
+		// down, and the first finger's swipe still changes lane.
+		p.Execute("wait 1.5");
+		Vector2 a = new Vector2(200, 240), b = new Vector2(600, 240), c = new Vector2(400, 100);
+		Fingers(Finger(0, TouchPhase.Began, a), Finger(1, TouchPhase.Began, b));
+		Fingers(Finger(0, TouchPhase.Stationary, a), Finger(1, TouchPhase.Stationary, b), Finger(2, TouchPhase.Began, c));
+		Fingers(Finger(0, TouchPhase.Stationary, a), Finger(1, TouchPhase.Stationary, b), Finger(2, TouchPhase.Ended, c));
+		for (int i = 0; i < 20; i++) Fingers(Finger(0, TouchPhase.Stationary, a), Finger(1, TouchPhase.Stationary, b));
+		Fingers(Finger(0, TouchPhase.Stationary, a), Finger(1, TouchPhase.Stationary, b), Finger(2, TouchPhase.Began, c));
+		for (int i = 0; i < 4; i++)
+			Fingers(Finger(0, TouchPhase.Moved, a += new Vector2(40, 0)), Finger(1, TouchPhase.Stationary, b), Finger(2, TouchPhase.Stationary, c));
+		Fingers(Finger(0, TouchPhase.Ended, a), Finger(1, TouchPhase.Ended, b), Finger(2, TouchPhase.Ended, c));
+		Fingers();
+		p.Execute("wait 0.3");
+		Assert.Equal(2, SplineMove.Instance.currentSpline);
+	}
+
+	static Touch Finger(int id, TouchPhase phase, Vector2 position) { return new Touch { fingerId = id, phase = phase, position = position, tapCount = 1 }; }
+
+	// One frame with the given fingers on the screen.
+	static void Fingers(params Touch[] touches)
+	{
+		Input.touches = touches;
+		Engine.Step();
+		Input.touches = new Touch[0];
 	}
 
 	[Fact]
