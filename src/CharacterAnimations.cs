@@ -144,8 +144,10 @@ public class CharacterAnimations : MonoBehaviour
     {
         if (ChangeEnabled)
         {
-            if (AnimationCallback != null)
-                AnimationCallback();
+            OnAnimationEnd ended = AnimationCallback;
+            AnimationCallback = null;
+            if (ended != null)
+                ended();
 
             StopCoroutine("PlayDefaultAnimation");
 
@@ -167,8 +169,10 @@ public class CharacterAnimations : MonoBehaviour
         string name = AnimationNames[(int)type];
         if (IsClipsAvailable(name) && ChangeEnabled)
         {
-            if (AnimationCallback != null)
-                AnimationCallback();
+            OnAnimationEnd ended = AnimationCallback;
+            AnimationCallback = null;
+            if (ended != null)
+                ended();
 
             StopCoroutine("PlayDefaultAnimation");
 
@@ -265,8 +269,10 @@ public class CharacterAnimations : MonoBehaviour
         if (!ChangeEnabled)
             ChangeEnabled = true;
 
-        if (AnimationCallback != null)
-            AnimationCallback();
+        OnAnimationEnd ended = AnimationCallback;
+        AnimationCallback = null;
+        if (ended != null)
+            ended();
     }
 
     int boostCounter = 0;
