@@ -169,6 +169,8 @@ public class RocketBehaviour : MonoBehaviour
         // no leftover explosion state.
         StopCoroutine("Init");
         _detonated = false;
+        thrust = false;
+        rotation = false;
         rigidbody.velocity = Vector3.zero;
         rigidbody.angularVelocity = Vector3.zero;
         CancelInvoke("ResetRadius");

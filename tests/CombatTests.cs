@@ -132,6 +132,12 @@ public class CombatTests
 		Assert.Equal("4", NGuiHud.Instance.RocketsCountLabel.text);
 		Assert.Equal(3, Object.FindObjectsOfType<RocketBehaviour>().Length);
 		WaitFor(p, () => enemy.IsHit);
+		// The next volley takes the same rockets from their pool: each is tossed again before its thrust.
+		WaitFor(p, () => Object.FindObjectsOfType<RocketBehaviour>().Length == 0);
+		p.Execute("wait 2");
+		p.Execute("press " + NGuiHud.Instance.name + " UseRocketsButton");
+		p.Execute("wait 0.2");
+		Assert.All(Object.FindObjectsOfType<RocketBehaviour>(), r => Assert.True(r.rigidbody.velocity.z < r.originVelocity));
 		Assert.Empty(Engine.Errors);
 	}
 
