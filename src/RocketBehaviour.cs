@@ -117,7 +117,7 @@ public class RocketBehaviour : MonoBehaviour
     {
         if (!_detonated)
         {
-            GameObject explode = ParticleManager.Spawn("RocketExplosion", new Vector3(other.transform.position.x, 0, other.transform.position.z), Quaternion.identity);
+            GameObject explode = ParticleManager.Spawn("RocketExplosion", new Vector3(transform.position.x, 0, transform.position.z), Quaternion.identity);
             explode.particleSystem.Play();
 
             _detonated = true;
