@@ -1225,7 +1225,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 						}
 						else
 						{
-							pos = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, 1);
+							pos = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, nextSpline);
 						}
 
 						_splineInfo.currentSpline = nextSpline;
