@@ -121,6 +121,8 @@ public class CharacterSkills : MonoBehaviour {
 
         if (enable) {
             CharacterManager.Instance.AddPowerUp(CollectableManager.PowerUpType.Immortality);
+        } else {
+            CharacterManager.Instance.RemoveImmortal();
         }
     }
 

@@ -115,6 +115,8 @@ public class MenuTests : IDisposable
 		Assert.Equal(skill == CharacterSkills.ECharacterSkills.JetPack ? 3f : 0f, PlayerMove.Instance.transform.position.y, 1);
 		p.Execute("wait " + seconds);
 		Assert.Equal(CharacterSkills.ECharacterSkills.None, CharacterSkills.CharacterState);
+		// Immortality ends with the skill.
+		Assert.False(CharacterManager.Instance.IsImmortal);
 		// One use of the immortal skill spends one charge.
 		Assert.Equal(skill == CharacterSkills.ECharacterSkills.Immortal ? 2 : 3, CharacterManager.Instance.ImmortalityNumber);
 		// A run left with the skill on is followed by one with none active.
