@@ -291,7 +291,7 @@ public class PlayerAttack : MonoBehaviour {
 	
 	void RecoverGranade() {
         UserData.GrenadesCount++;
-		SingletonBehaviour<NGuiHud>.Instance.SetAxeAmmo(UserData.GrenadesCount);
+		SingletonBehaviour<NGuiHud>.Instance.GrenadesCount = UserData.GrenadesCount;
 		
         if (UserData.GrenadesCount < MaxGranadeCount) {
             Invoke("RecoverGranade", GranadeRecoverTime);
@@ -302,8 +302,8 @@ public class PlayerAttack : MonoBehaviour {
 		AxeCount++;
 		if(AxeCount<MaxAxeCount) {
 			Invoke("RecoverAxe", AxeRecoverTime);
-			SingletonBehaviour<NGuiHud>.Instance.SetAmmoRatio((float)AxeCount/MaxAxeCount);
 		}	
+		SingletonBehaviour<NGuiHud>.Instance.SetAmmoRatio((float)AxeCount/MaxAxeCount);
 	}
 		
 	void StartAttack()
