@@ -46,7 +46,7 @@ public class CharacterController : SingletonBehaviour<CharacterController>
         {
             float desiredPos = 0f;
             float diffY = Mathf.Clamp(Mathf.Lerp(prevAccelerationX, desiredPos, Time.deltaTime * accelerationSpeed), -0.5f, 0.5f);
-            if(prevAccelerationX < 0.01f && prevAccelerationX > -0.01f)
+            if(diffY < 0.01f && diffY > -0.01f)
                 diffY = 0f;
             PlayerMove.Instance.SetSplineOffset(diffY);
             prevAccelerationX = diffY;
