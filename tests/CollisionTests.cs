@@ -55,6 +55,31 @@ public class CollisionTests
 		Assert.Equal(2, collisions.DangerZoneLevel);
 	}
 
+	// On a right turn the swipe corrects the player to the lane the danger zone names (here the next lane, the
+	// left one, which on this piece starts 2 further on): the player goes on from beside where it was.
+	[Fact]
+	public void TurnCorrectionKeepsThePlaceOnTheLaneItGoesTo()
+	{
+		Player p = Run();
+		OnlyPiece(4);
+		OnTrack(p);
+		WaitFor(p, () => PlayerMove.Instance.pos < 3f);
+		MapNode node = WorldManager.Instance.currentNode;
+		MeshFilter spline = node.RelatedNode.transform.Find("Spline").GetComponent<MeshFilter>();
+		Vector3[] lanes = (Vector3[])spline.sharedMesh.vertices.Clone();
+		for (int i = 0; i < 11; i++) lanes[i].z += 2f;
+		spline.sharedMesh = new Mesh { vertices = lanes };
+		SplineManager.I.Remove(node);
+		Ahead("DangerZone", "TurnRight2");
+		WaitFor(p, () => CharacterCollision.Instance.IsOffTrack);
+		Transform player = PlayerMove.Instance.transform;
+		float z = player.position.z, distance = PlayerMove.Instance.TotalDistance;
+		p.Execute("swipe right");
+		p.Execute("wait 0.7");
+		Assert.Equal(0, SplineMove.Instance.currentSpline);
+		Assert.InRange(player.position.z - z - (PlayerMove.Instance.TotalDistance - distance), -0.2f, 0.2f);
+	}
+
 	// A mystery box that the run's power-up roll places (a draw in its band) is picked up and adds a box.
 	[Fact]
 	public void PlacedMysteryBoxIsPickedUpAndAddsABox()
