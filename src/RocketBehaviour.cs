@@ -117,7 +117,7 @@ public class RocketBehaviour : MonoBehaviour
     {
         if (!_detonated)
         {
-            GameObject explode = ParticleManager.Spawn("RocketExplosion", new Vector3(other.transform.position.x, 0, other.transform.position.z), Quaternion.identity);
+            GameObject explode = ParticleManager.Spawn("RocketExplosion", new Vector3(transform.position.x, 0, transform.position.z), Quaternion.identity);
             explode.particleSystem.Play();
 
             _detonated = true;
@@ -169,6 +169,8 @@ public class RocketBehaviour : MonoBehaviour
         // no leftover explosion state.
         StopCoroutine("Init");
         _detonated = false;
+        thrust = false;
+        rotation = false;
         rigidbody.velocity = Vector3.zero;
         rigidbody.angularVelocity = Vector3.zero;
         CancelInvoke("ResetRadius");
