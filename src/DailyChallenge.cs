@@ -61,7 +61,7 @@ public class DailyChallenge : SingletonBehaviour<DailyChallenge>
 
     public void LoadChallenge()
     {
-        if (ChallengeId >= MaxChallengeId)
+        if (ChallengeId > MaxChallengeId)
         {
             IsChallengeFinished = true;
         }

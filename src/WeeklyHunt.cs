@@ -75,7 +75,12 @@ public class WeeklyHunt : MonoBehaviour
         ResetMaterial();
         SetMark();
 
-        if (UserData.HunTreasure >= Value[ChallengeId])
+        if (ChallengeId == HuntBackground.Length)
+        {
+            IsDone = true;
+            Left = 0;
+        }
+        else if (UserData.HunTreasure >= Value[ChallengeId])
         {
             IsDone = true;
             UserData.HunTreasure = Value[ChallengeId];

@@ -167,9 +167,13 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void DailyChallengePartsPlacedInRunsAreKeptAndFourGiveThePrizeOnce()
 	{
+		// The sixth day's four parts are in when its day is up: the panel goes on to the seventh, the last.
+		File.WriteAllText(prefs, "{\"Ints\":{\"ChallangeId\":5,\"ChallangePartNumber\":4},\"Floats\":{\"ChallangeTime\":86400}}");
 		Player p = RunTests.Menu(prefs);
+		MenuDailyChallange.currentDateTime = DateTime.Now.AddDays(-1);
 		p.Execute("press MenuManager OnDailyPanel");
 		Assert.StartsWith("23:59:", Text("DailyTimer"));
+		Assert.Equal(6, DailyChallenge.Instance.ChallengeId);
 		p.Execute("press MenuManager StartRun");
 		CollectPlaced(p);
 		Application.LoadLevel(1);
@@ -189,13 +193,13 @@ public class MenuTests : IDisposable
 		Assert.Equal(coins, UserData.coins);
 		CollectPlaced(p);
 		Assert.True(DailyChallenge.Instance.ChallangeDone);
-		Assert.Equal(coins + 500, UserData.coins);
+		Assert.Equal(coins + 5000, UserData.coins);
 		// The day's four are in: the rolls place no fifth part.
 		WorldManager.Instance.PowerUpManager.Probability = 1f;
 		p.Execute("wait 10");
 		Assert.False(WorldManager.Instance.PowerUpManager.PrefabChallange.activeInHierarchy);
 		Assert.Equal(4, DailyChallenge.Instance.PartNumber);
-		Assert.Equal(coins + 500, UserData.coins);
+		Assert.Equal(coins + 5000, UserData.coins);
 	}
 
 	// The saved week began a day ago; timeLeft is what was left of it then.
@@ -215,6 +219,23 @@ public class MenuTests : IDisposable
 		Assert.EndsWith(timer, Text("HuntTimer"));
 		Assert.Equal(first, Text("HuntCount0"));
 		Assert.Equal("0/25", Text("HuntCount1"));
+	}
+
+	// The last challenge is done in the week (no code adds treasure: set here), then the week is up.
+	[Fact]
+	public void WeeklyHuntEndsCompleteAfterTheLastChallenge()
+	{
+		File.WriteAllText(prefs, "{\"Ints\":{\"Level1unLocked\":1,\"HuntId\":3},\"Floats\":{\"HuntTime\":604800}}");
+		Player p = Menu(prefs);
+		p.Execute("press MenuManager OnDailyPanel");
+		UserData.HunTreasure = 100;
+		WeeklyHunt.currentDateTime = DateTime.Now.AddDays(-8);
+		p.Execute("wait 0.1");
+
+		Assert.Equal(4, PlayerPrefs.GetInt("HuntId"));
+		Assert.Equal("Hunting Complete", Text("HuntTimer"));
+		Assert.Equal("100/100", Text("HuntCount3"));
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
