@@ -50,6 +50,7 @@ public class DailyChallenge : SingletonBehaviour<DailyChallenge>
     {
         UpdateHudInfo();
         DailyInfo.SetActive(true);
+        CancelInvoke("HideDisplayElements");
         Invoke("HideDisplayElements", 2.0f);
     }
 

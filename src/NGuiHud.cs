@@ -77,6 +77,11 @@ public class NGuiHud : SingletonBehaviour<NGuiHud>
 		}
 	}
 
+	void OnDestroy()
+	{
+		UserData.OnDataChange -= InfoChanged;
+	}
+
 	public float MvZ_Ratio
 	{
 		set
@@ -195,6 +200,7 @@ public class NGuiHud : SingletonBehaviour<NGuiHud>
 	{
 		InfoLabel.text = text;
 		TextObject.SetActive(true);
+		CancelInvoke("HideInfoText");
 		Invoke("HideInfoText",2f);
 	}
 
