@@ -28,10 +28,10 @@ public static class GnatMisc
     /// </summary>
     public static int NextExcluding(this Random rand, int maxValue, System.Collections.Generic.IEnumerable<int> excluding)
     {
-        // Draws from a range shortened by the number of exclusions, then steps upward past
-        // excluded values: maxValue 5 and {1,2} draw 0..2, and 1 becomes 3.
+        // Draws from a range shortened by the number of exclusions, then steps upward once for each
+        // excluded value up to it: maxValue 5 and {1,2} draw 0..2, and 0, 1, 2 become 0, 3, 4.
         var val = random.Next(maxValue - excluding.Count());
-        for (; excluding.Contains(val); val++);
+        for (var i = 0; i <= val; i++) if (excluding.Contains(i)) val++;
 
         return val;
     }
@@ -44,9 +44,8 @@ public static class GnatMisc
         var array = sequence.ToArray();
         for (var i = 0; i < array.Length - 1; i++)
         {
-            // Swapping only with a later index means no element stays at its original position
-            // once there are two or more.
-            var swapIndex = random.Next(i + 1, array.Length);
+            // Swapping with this or a later index gives every order the same odds.
+            var swapIndex = random.Next(i, array.Length);
             T temp = array[i];
             array[i] = array[swapIndex];
             array[swapIndex] = temp;
