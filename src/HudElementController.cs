@@ -94,7 +94,7 @@ public class HudElementController : MonoBehaviour
 	
 	Vector3 PinToObject()
 	{
-		Vector3 objectRelativePosition = Vector3.zero;
+		Vector3 objectRelativePosition = ParentObject.position;
 		
 		if (ParentObject.renderer != null)
 		{

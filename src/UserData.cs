@@ -337,6 +337,10 @@ public class UserData : MonoBehaviour
 				PlayerPrefs.DeleteKey("owned_" + itemType + i);
 			}
 		}
+		for (int i = 0; i < 3; ++i)
+		{
+			owned_hat[i] = owned_assCovers[i] = owned_cover[i] = owned_roller[i] = false;
+		}
         Save();
         Load();
         Debug.Log("PlayerPrefs Reset: "+ SFXVolume);
