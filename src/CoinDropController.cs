@@ -101,6 +101,8 @@ public class CoinDropController : MonoBehaviour
 
 	public void Drop(int count)
 	{
+		if(ParticleList.Length < CoinParticleSystem.maxParticles)
+			ParticleList = new ParticleSystem.Particle[CoinParticleSystem.maxParticles];
 		CoinParticleSystem.Emit(count);
 		Invoke("TakeControll",TakeControllDelay);
 	}

@@ -157,6 +157,16 @@ public class CombatTests
 		Assert.Equal(0, drop.CoinParticleSystem.particleCount);
 		Assert.True(NGuiHud.Coins >= coins + dropped);
 		Assert.Equal(1, Counted("_totalKills"));
+		// The inspector's Play drops as many coins as the system holds, more than ten too, and all fly in.
+		drop = ObjectManager.Instance.FindCashe("CoinSpawner").GetElement().GetComponent<CoinDropController>();
+		drop.transform.position = PlayerMove.Instance.transform.position + PlayerMove.Instance.transform.forward * 2f;
+		drop.CoinParticleSystem.maxParticles = 12;
+		drop.gameObject.SetActive(true);
+		coins = NGuiHud.Coins;
+		drop.Play = true;
+		p.Execute("wait 3");
+		Assert.Equal(0, drop.CoinParticleSystem.particleCount);
+		Assert.True(NGuiHud.Coins >= coins + 12);
 
 		// Enemies left standing are counted as passed once they are behind.
 		WaitFor(p, () => Counted("_totalEnemies") > 1);
