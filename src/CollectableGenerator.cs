@@ -68,6 +68,8 @@ public class CollectableGenerator : MonoBehaviour
 	GameObject CreateCollectableGroup(int lineId, CollectableGroup.GroupPosition trackPosition)
 	{
 		GameObject preset = new GameObject();
+		// Inactive until its coins are parented, so the group's Awake finds them.
+		preset.SetActive(false);
 		CollectableGroup _collectableGroup = preset.AddComponent<CollectableGroup>();
 		_collectableGroup.LineId = lineId;
 		_collectableGroup.trackPosition = trackPosition;
@@ -89,9 +91,9 @@ public class CollectableGenerator : MonoBehaviour
 	{
 		int numberOfObject = GetNumberOfObjects();
 		float restDistance = (height - distanceBetween)%distanceBetween;
-		// Spreads the leftover over the gaps: height 3.5 gives 2 objects, a rest of 0.5 and a
-		// spacing of 1 + 0.5 / 1 = 1.5.
-		float realItemDistance = distanceBetween + restDistance / (numberOfObject-1);
+		// Spreads the leftover over the gaps between the numberOfObject + 1 coins: height 3.5 gives
+		// 2 objects, a rest of 0.5 and a spacing of 1 + 0.5 / 2 = 1.25.
+		float realItemDistance = distanceBetween + restDistance / numberOfObject;
 		return realItemDistance;
 	}
 	
@@ -188,6 +190,7 @@ public class CollectableGenerator : MonoBehaviour
 			it = it + 1;
 			lastHeight = (lastHeight+realCoinDistance);
 		}
+		preset.SetActive(true);
 		
 		
 	}
@@ -196,7 +199,10 @@ public class CollectableGenerator : MonoBehaviour
 	{
 		foreach(var group in BonusCollectableGroups)
 		{
-			Destroy(group);
+			if(Application.isPlaying)
+				Destroy(group);
+			else
+				DestroyImmediate(group);
 		}
 		BonusCollectableGroups.Clear();
 	}

@@ -332,12 +332,23 @@ public class RunTests
 		powerUps.Probability = 1f;
 		powerUps.LifeSpawnProbability = 0f;
 		powerUps.BonusLevelSpawnProbability = 1f;
+		// A trail as high as two coin spacings.
+		WorldManager.Instance.BonusSegment.Prefab.GetComponentsInChildren<CollectableGenerator>(true)[0].height = 2f;
 		WaitFor(p, () => GameManager.IsBonusLevel);
 		powerUps.Probability = 0f;
 		float start = Time.time;
 		Assert.Equal(1f, UnityEngine.Object.FindObjectOfType<CameraFade>().overlayColor.a, 1);
 		Assert.True(WorldManager.Instance.BonusLevelEnabled);
 		Assert.Same(WorldManager.Instance.BonusSegment, WorldManager.Instance.currentNode.NodePrefab);
+		// The bonus pieces' coin trail: two coins in place, in a group that hides and shows them.
+		CollectableGroup trail = UnityEngine.Object.FindObjectsOfType<CollectableGroup>().First(g => g.name == "preset");
+		Collectable[] trailCoins = trail.GetComponentsInChildren<Collectable>();
+		Assert.Equal(2, trailCoins.Length);
+		Assert.All(trailCoins, c => Assert.False(float.IsNaN(c.transform.position.z)));
+		trail.Hide();
+		Assert.All(trailCoins, c => Assert.False(c.gameObject.activeSelf));
+		trail.Show();
+		Assert.All(trailCoins, c => Assert.True(c.gameObject.activeSelf));
 		p.Execute("wait 1");
 		float distance = PlayerMove.Instance.TotalDistance;
 		p.Execute("wait 1");
