@@ -121,9 +121,9 @@ public class CollectableGroup : MonoBehaviour {
 					select = Instantiate(SingletonBehaviour<WorldManager>.Instance.PowerUpManager.PrefabTower,pos,Quaternion.identity) 
 						as GameObject;
 				}
-				// Other than the bonus, challenge and mystery-box pickups, the object placed is whatever GetPowerUp
+				// Other than the bonus, challenge, mystery-box and tower pickups, the object placed is whatever GetPowerUp
 				// returns; it is moved to the hidden coin's spot under the group's parent while inactive, then activated.
-				if(powerUp != CollectableManager.PowerUpType.BonusLevel && powerUp != CollectableManager.PowerUpType.DailyChallenge && powerUp != CollectableManager.PowerUpType.MysteryBox)
+				if(powerUp != CollectableManager.PowerUpType.BonusLevel && powerUp != CollectableManager.PowerUpType.DailyChallenge && powerUp != CollectableManager.PowerUpType.MysteryBox && powerUp != CollectableManager.PowerUpType.Tower)
 					select = SingletonBehaviour<WorldManager>.Instance.GetPowerUp();
 				if(select != null)
 				{
@@ -135,9 +135,11 @@ public class CollectableGroup : MonoBehaviour {
 					select.SetActive(true);
 				}
 			}
+			else
+				collect.gameObject.SetActive(true);
 			i--;
 		}
-		// Only this fallback activates the collectables, and Show reactivates the hidden one too.
+		// The other collectables are shown above; this fallback shows the hidden one too.
 		if(select == null)
 		{
 			//we didnt find a powerup collectable, show other collectables

@@ -284,9 +284,28 @@ public class RunTests
 		WaitFor(p, () => GameManager.Instance.PointMultiplier == 2);
 		Assert.Equal("x" + (NGuiHud.AchievementsMultiplier + 2), NGuiHud.Instance.MultiplierLabel.text);
 		WaitFor(p, () => character.Life == 2);
+		// A piece used again shows the other coins of the row it places a power-up in.
+		Func<Transform> ahead = () => WorldManager.Instance.currentNode.NodeExits[0].RelatedNode.transform;
+		WaitFor(p, () => ahead().GetComponentsInChildren<Collectable>().Any(c => c.type == Collectable.ECollectableType.PowerUp));
+		Assert.Equal(4, ahead().GetComponentsInChildren<Collectable>().Count(c => c.type == Collectable.ECollectableType.Coin));
 		powerUps.Probability = 0f;
 		WaitFor(p, () => GameManager.Instance.PointMultiplier == 1);
 		Assert.Equal("x" + NGuiHud.AchievementsMultiplier, NGuiHud.Instance.MultiplierLabel.text);
+	}
+
+	[Fact]
+	public void AnOpponentRowPlacesATowerOnItsPiece()
+	{
+		Player p = Run();
+		OnlyPiece(4);
+		WorldManager.Instance.PowerUpManager.IsTowerSpawn = WorldManager.Instance.forceTowerSpawn = true;
+		foreach (CollectableGroup row in UnityEngine.Object.FindObjectsOfType<CollectableGroup>().Concat(RunScene.Segments[4].GetComponentsInChildren<CollectableGroup>(true)))
+			row.OpponentSpawnPoint = true;
+		WaitFor(p, () => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Tower(Clone)"));
+		// The tower stands on the piece in the coin's place, and no power-up is put there instead.
+		Transform tower = UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == "Tower(Clone)");
+		Assert.NotNull(tower.parent);
+		Assert.False(WorldManager.Instance.PowerUpManager.PrefabCollectAll.activeSelf);
 	}
 
 	// A draw that always comes out at the given value: Sample() is what Random's other methods draw from.
