@@ -129,8 +129,8 @@ public class ObjectCache
 	
 	/// <summary>
 	/// Rotates through available objects without marking them in use: the front element moves to
-	/// the back and is returned. With none available, it returns the oldest in-use object and
-	/// appends another reference to it in inUseList.
+	/// the back and is returned. With none available, the oldest in-use object moves to the back of
+	/// inUseList and is returned.
 	/// </summary>
 	public GameObject GetNextElementInCache()
 	{
@@ -138,6 +138,7 @@ public class ObjectCache
 		if ( availableList.Count == 0 )
 		{
 			temp = inUseList[ 0 ];
+			inUseList.RemoveAt( 0 );
 			inUseList.Add( temp );
 		}
 		else

@@ -79,6 +79,7 @@ public class ParticleManager : SingletonBehaviour<ParticleManager> {
     /// <param name="rotation">World rotation</param>
     /// <function>
     /// Spawns cached particle of the prefab on transform.position and transform.rotation values
+    /// Released after the particle system's duration
     /// </function>
     public static void Spawn(GameObject prefab, Vector3 position, Quaternion rotation) {
         ObjectCache cashe = Instance.GetCashe(prefab);
@@ -87,6 +88,9 @@ public class ParticleManager : SingletonBehaviour<ParticleManager> {
             GameObject o = cashe.GetElement();
             o.transform.position = position;
             o.transform.rotation = rotation;
+
+            Instance.SpawnedParticlesCount++;
+            Instance.StartCoroutine(Release(o, cashe));
         } else {
             Debug.LogError("No Cache Found of Prefab: " + prefab.name);
         }
