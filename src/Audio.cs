@@ -272,7 +272,8 @@ public class Audio : MonoBehaviour
 		CoinSound.Play();
 		
 		// Each pickup less than 0.15 seconds after the last raises pitch by 0.1, up to 1, so the
-		// sound's pitch is 0.9 after the first quick pickup and at most 2.7.
+		// sound's pitch is 0.9 after the first quick pickup and at most 2.7; a slower pickup sets it
+		// back to 0.7.
 		if((Time.time - lastTimePickUp) < 0.15f)
 		{
 			pitch = Mathf.Clamp01(pitch + 0.1f);
@@ -281,6 +282,7 @@ public class Audio : MonoBehaviour
 		else
 		{
 			pitch = 0.0f;
+			CoinSound.pitch = 0.7f + pitch * 2;
 		}
 		
 		lastTimePickUp = Time.time;

@@ -73,6 +73,8 @@ public class CachedCollectable : MonoBehaviour
 
 	public void OnTriggerEnter(Collider other)
 	{
+		if(IsUsed)
+			return;
 		IsUsed = true;
 		Invoke("Release", 1);
 		if( TriggerParticle != null )

@@ -68,6 +68,7 @@ public class CameraTrigger : MonoBehaviour
 	}
 
     void OnTriggerExit(Collider other) {
+        if(other.name != "Player") return;
         if (ChangeCamera == SmoothFollow.ECameraType.HeightStandard)
         {
                 Camera.main.GetComponent<SmoothFollow>().SetCameraTarget(SmoothFollow.ECameraTarget.Standard);

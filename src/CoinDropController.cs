@@ -122,7 +122,7 @@ public class CoinDropController : MonoBehaviour
 				if (dist != 0) {
 					// Pull falls off with distance: with MaxMagnetForce 10, MaxMagnetRange 5 and
 					// dist 2.5 the force is 1 + (10 * 2.5 / 5)^2 = 26 units per second.
-					float magnetForce = MinMagnetForce + Mathf.Pow (MaxMagnetForce * (MaxMagnetRange - dist) / MaxMagnetRange, 2);
+					float magnetForce = MinMagnetForce + Mathf.Pow (MaxMagnetForce * Mathf.Max (MaxMagnetRange - dist, 0) / MaxMagnetRange, 2);
 					
 					ParticleList [i].velocity += VelocityModifier;
 					

@@ -61,6 +61,7 @@ public class ExplosionController : MonoBehaviour
 
 	public void Stop()
 	{
+		StopCoroutine("Explosion");
 		transform.localScale = new Vector3(0.0f,0.0f,0.0f);
 	}
 }

@@ -64,10 +64,10 @@ public class ImportSpline : MonoBehaviour
         Vector3[] verts = (Vector3[])mMesh.vertices.Clone();
         for (int i = 0; i < verts.Length; i++)
         {
-            verts[i] = transform.rotation * verts[i];
             verts[i].x *= transform.localScale.x;
             verts[i].y *= transform.localScale.y;
             verts[i].z *= transform.localScale.z;
+            verts[i] = transform.rotation * verts[i];
             verts[i] += transform.position + posmod;
             verts[i].y += yoffset;
         }

@@ -42,8 +42,8 @@ public class PartCollision : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        IsColliding = false;
 		CollectInfo(other);
+        IsColliding = false;
     }
 
 	void OnCollisionEnter(Collision collision)

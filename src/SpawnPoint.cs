@@ -133,6 +133,8 @@ public class SpawnPoint : MonoBehaviour
                     DisableEvent = stairs.SpawnPointDisabled;
                 }
             }
+            else
+                return;
         }
 
         _spawnedObject.transform.position = transform.position;

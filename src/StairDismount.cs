@@ -375,8 +375,8 @@ public class StairDismount : MonoBehaviour
     /// </summary>
 	public void ReleaseMe()
 	{
-        // The enemy goes back to the cache named by CacheName. The latches and the Eat bool are
-        // then reset so the next spawn starts fresh.
+        // The enemy goes back to the cache named by CacheName. The latches and the Eat and Run
+        // bools are then reset so the next spawn starts fresh.
         mainRRigidBody.gameObject.SetActive(false);
 
         SingletonBehaviour<ObjectManager>.Instance.FindCashe(CacheName).ReleaseElement(gameObject, false);
@@ -389,6 +389,7 @@ public class StairDismount : MonoBehaviour
         RageDone = false;
         IsEating = false;
         anim.SetBool("Eat", false);
+        anim.SetBool("Run", false);
 	}
 
 

@@ -51,7 +51,7 @@ public class UfoTargetController : MonoBehaviour {
 		DieEffect.Stop();
 		collider.enabled = true;
 		_Animation.Play("start");
-		float timetoStop = _Animation["start"].length * _Animation["start"].speed * 0.9f;
+		float timetoStop = _Animation["start"].length / _Animation["start"].speed * 0.9f;
 		Invoke("PlayIdle",timetoStop);
 		Vector3 tmpTargetPosition = new Vector3(0,2,distance*0.5f);
 		_targetPosition = tmpTargetPosition;
