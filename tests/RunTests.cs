@@ -321,9 +321,28 @@ public class RunTests
 		WaitFor(p, () => GameManager.Instance.PointMultiplier == 2);
 		Assert.Equal("x" + (NGuiHud.AchievementsMultiplier + 2), NGuiHud.Instance.MultiplierLabel.text);
 		WaitFor(p, () => character.Life == 2);
+		// A piece used again shows the other coins of the row it places a power-up in.
+		Func<Transform> ahead = () => WorldManager.Instance.currentNode.NodeExits[0].RelatedNode.transform;
+		WaitFor(p, () => ahead().GetComponentsInChildren<Collectable>().Any(c => c.type == Collectable.ECollectableType.PowerUp));
+		Assert.Equal(4, ahead().GetComponentsInChildren<Collectable>().Count(c => c.type == Collectable.ECollectableType.Coin));
 		powerUps.Probability = 0f;
 		WaitFor(p, () => GameManager.Instance.PointMultiplier == 1);
 		Assert.Equal("x" + NGuiHud.AchievementsMultiplier, NGuiHud.Instance.MultiplierLabel.text);
+	}
+
+	[Fact]
+	public void AnOpponentRowPlacesATowerOnItsPiece()
+	{
+		Player p = Run();
+		OnlyPiece(4);
+		WorldManager.Instance.PowerUpManager.IsTowerSpawn = WorldManager.Instance.forceTowerSpawn = true;
+		foreach (CollectableGroup row in UnityEngine.Object.FindObjectsOfType<CollectableGroup>().Concat(RunScene.Segments[4].GetComponentsInChildren<CollectableGroup>(true)))
+			row.OpponentSpawnPoint = true;
+		WaitFor(p, () => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Tower(Clone)"));
+		// The tower stands on the piece in the coin's place, and no power-up is put there instead.
+		Transform tower = UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == "Tower(Clone)");
+		Assert.NotNull(tower.parent);
+		Assert.False(WorldManager.Instance.PowerUpManager.PrefabCollectAll.activeSelf);
 	}
 
 	// A draw that always comes out at the given value: Sample() is what Random's other methods draw from.
@@ -369,12 +388,23 @@ public class RunTests
 		powerUps.Probability = 1f;
 		powerUps.LifeSpawnProbability = 0f;
 		powerUps.BonusLevelSpawnProbability = 1f;
+		// A trail as high as two coin spacings.
+		WorldManager.Instance.BonusSegment.Prefab.GetComponentsInChildren<CollectableGenerator>(true)[0].height = 2f;
 		WaitFor(p, () => GameManager.IsBonusLevel);
 		powerUps.Probability = 0f;
 		float start = Time.time;
 		Assert.Equal(1f, UnityEngine.Object.FindObjectOfType<CameraFade>().overlayColor.a, 1);
 		Assert.True(WorldManager.Instance.BonusLevelEnabled);
 		Assert.Same(WorldManager.Instance.BonusSegment, WorldManager.Instance.currentNode.NodePrefab);
+		// The bonus pieces' coin trail: two coins in place, in a group that hides and shows them.
+		CollectableGroup trail = UnityEngine.Object.FindObjectsOfType<CollectableGroup>().First(g => g.name == "preset");
+		Collectable[] trailCoins = trail.GetComponentsInChildren<Collectable>();
+		Assert.Equal(2, trailCoins.Length);
+		Assert.All(trailCoins, c => Assert.False(float.IsNaN(c.transform.position.z)));
+		trail.Hide();
+		Assert.All(trailCoins, c => Assert.False(c.gameObject.activeSelf));
+		trail.Show();
+		Assert.All(trailCoins, c => Assert.True(c.gameObject.activeSelf));
 		p.Execute("wait 1");
 		float distance = PlayerMove.Instance.TotalDistance;
 		p.Execute("wait 1");
