@@ -12,7 +12,7 @@ public abstract class MenuButton : Touchable
 	public Material normalMaterial;
 	public bool mark = true;
 
-	void Start()
+	protected void Start()
 	{
 		if(activeMesh != null) 
 		{

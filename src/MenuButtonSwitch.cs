@@ -5,11 +5,7 @@ public class MenuButtonSwitch : MenuButton
 {
     void Start()
     {
-        if (activeMesh != null)
-        {
-            activeMesh.renderer.enabled = false;
-        }
-        Init();
+        base.Start();
     }
 
     public override void OnTouch()
