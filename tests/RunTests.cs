@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -40,11 +39,10 @@ public class RunTests
 	// A key held down for the given frames (the host's "key" holds it for one).
 	internal static void HoldKey(KeyCode key, int frames)
 	{
-		var held = (HashSet<KeyCode>)typeof(Input).GetField("keysDown", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 		Input.PressKey(key);
-		held.Add(key);
+		Input.HoldKey(key, true);
 		for (int i = 0; i < frames; i++) Engine.Step();
-		held.Remove(key);
+		Input.HoldKey(key, false);
 	}
 
 	// Off the menu piece, where the moves are not enabled yet.

@@ -83,6 +83,8 @@ namespace UnityEngine
 
 		// A key pressed in the coming frame (down for that one frame).
 		public static void PressKey(KeyCode key) { keysPressed.Add(key); }
+		// A key held down, or let go, from the coming frame on.
+		public static void HoldKey(KeyCode key, bool down) { if (down) keysDown.Add(key); else keysDown.Remove(key); }
 
 		internal static void BeginFrame() { }
 
