@@ -124,7 +124,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
     private bool IsDistanceMeasure;
     private float _CurrentSpeed;
     public bool isHit;
-    private bool isHit2;
+    private bool isGroundHit;
     private bool CheckLower;
     private RaycastHit prevRay;
     private bool jumpOffset;
@@ -309,20 +309,20 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         SetShadowPosition(positionOnNode);
     }
 
-    RaycastHit RayInfo2;
+    RaycastHit RayInfo;
 
     private void OnDrawGizmos()
     {
         if (Application.isPlaying)
         {
             Gizmos.color = Color.red;
-            Gizmos.DrawLine(RayInfo2.point, RayInfo2.point + RayInfo2.normal * 2);
+            Gizmos.DrawLine(RayInfo.point, RayInfo.point + RayInfo.normal * 2);
             
 
             Gizmos.color = Color.green;
             Gizmos.DrawLine(transform.position + trackRotation * Vector3.up * 1, transform.position + trackRotation * Vector3.up * 1 - trackRotation * Vector3.up * FrontRayPosition.localPosition.y * 10);
             
-            Gizmos.DrawSphere(RayInfo2.point
+            Gizmos.DrawSphere(RayInfo.point
                 , 0.35f);            
 
 			Gizmos.color = Color.blue;
@@ -352,11 +352,11 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
         if (isHeightBinded)
         {
-            isHit2 = Physics.Raycast(position + startRaycastPoint, -(trackRotation * Vector3.up * FrontRayPosition.localPosition.y), out RayInfo2, 10, GroundLayer);
+            isGroundHit = Physics.Raycast(position + startRaycastPoint, -(trackRotation * Vector3.up * FrontRayPosition.localPosition.y), out RayInfo, 10, GroundLayer);
         }
 
         Shadow.rigidbody.MoveRotation(Quaternion.Slerp(Shadow.rigidbody.rotation, trackRotation, Time.deltaTime * 4.0f));
-        Vector3 shadowPos = RayInfo2.point + trackRotation * Vector3.up * 0.1f;
+        Vector3 shadowPos = RayInfo.point + trackRotation * Vector3.up * 0.1f;
         Vector3 worldPositionOnNode = SingletonBehaviour<WorldManager>.Instance.currentNode.Position + nextPositionOnNode;
         Vector3 targetPosition = Vector3.Lerp(Shadow.rigidbody.position, worldPositionOnNode, Time.deltaTime * 5.0f);
         Vector3 projectionOnX = ProjectOntoPlane(worldPositionOnNode, trackRotation * Vector3.right);
@@ -369,7 +369,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
         Vector3 shadowLocalPos = Vector3.Lerp(Shadow.Shadow.transform.localPosition, shadowPos - (SingletonBehaviour<WorldManager>.Instance.currentNode.Position + nextPositionOnNode), Time.deltaTime * 6);
 		Shadow.SetShadowLocalPosition(shadowPos);
-        Shadow.SetShadowScale(PlaneShadowScale - ((0.25f * PlaneShadowScale) * ((RayInfo2.point - rigidbody.position).magnitude)));
+        Shadow.SetShadowScale(PlaneShadowScale - ((0.25f * PlaneShadowScale) * ((RayInfo.point - rigidbody.position).magnitude)));
     }    
     
     Vector3 CheckVertical(Vector3 position)
@@ -381,19 +381,19 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         else
             startRaycastPoint = trackRotation * Vector3.up * 1.0f;
 
-        isHit2 = Physics.Raycast(position + startRaycastPoint, -(trackRotation * Vector3.up), out RayInfo2, 100, GroundLayer);
+        isGroundHit = Physics.Raycast(position + startRaycastPoint, -(trackRotation * Vector3.up), out RayInfo, 100, GroundLayer);
 
-        if (!isHit2)
+        if (!isGroundHit)
         {
-            RayInfo2 = prevRay;
+            RayInfo = prevRay;
         }
             
-        prevRay = RayInfo2;
+        prevRay = RayInfo;
         
-        float difference = (position - RayInfo2.point).magnitude;        
+        float difference = (position - RayInfo.point).magnitude;        
 
         positionTodraw = position;
-        if (Vector3.Angle(trackRotation * Vector3.up, (position- RayInfo2.point).normalized) >= 90)
+        if (Vector3.Angle(trackRotation * Vector3.up, (position- RayInfo.point).normalized) >= 90)
         {
             difference *= -1;            
             if(!isGrounded && verticalForce < 0)
