@@ -157,7 +157,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         FrontRayPosition = CharacterPosition.FindChild("FrontSurfaceRay");
         character = GameObject.Find("Player");
         Triggers = GameObject.Find("Triggers");
-        _splineInfo = GetComponent<SplineMove>();
+        _splineMove = GetComponent<SplineMove>();
         collisions = GetComponent<CharacterCollision>();
         _animation = GetComponent<MecanimController>();
         manager = SingletonBehaviour<WorldManager>.Instance;
@@ -565,7 +565,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
     public float DistanceInAir = 0f;
     private bool jumpStart;
     public float boostSpeed;
-    private SplineMove _splineInfo;
+    private SplineMove _splineMove;
 
     private float prevVerticalPosition;
 
@@ -745,14 +745,14 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
                 cameraLookAtPos = cl;
 
-                if(!collisions.IsOffTrack && !_splineInfo.IsOnVirtualSpline) {                 
+                if(!collisions.IsOffTrack && !_splineMove.IsOnVirtualSpline) {                 
                     Quaternion newRotation = SingletonBehaviour<SplineMove>.Instance.GetRotation(pos, nextSpline);                    
                     characterRotation = Quaternion.Slerp(rigidbody.rotation, newRotation, t);
                 }
 
-                if(_splineInfo.IsOnVirtualSpline)
+                if(_splineMove.IsOnVirtualSpline)
                 {
-                    sideMoveVector = positionOnSpline + transform.right * splineDistance * (virtualSplineNum + 1 - _splineInfo.virtualReferenceSpline + (int)changing * t);
+                    sideMoveVector = positionOnSpline + transform.right * splineDistance * (virtualSplineNum + 1 - _splineMove.virtualReferenceSpline + (int)changing * t);
                 }
                 else 
                 {
@@ -766,7 +766,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
             }
             else
             {
-                sideMoveVector = SingletonBehaviour<SplineMove>.Instance.GetPosition(pos, _splineInfo.currentSpline);             
+                sideMoveVector = SingletonBehaviour<SplineMove>.Instance.GetPosition(pos, _splineMove.currentSpline);             
                 positionOnNode = SingletonBehaviour<WorldManager>.Instance.currentNode.Position + sideMoveVector + transform.rotation * new Vector3(0, verticalPosition, 0);
 
                 rigidbody.MoveRotation(Quaternion.RotateTowards(transform.rotation, trackRotation, Time.fixedDeltaTime * speed * 90));
@@ -800,7 +800,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
                     _animation.SetAnimationSpeed(0.1f);
                 }
 
-                if (!_splineInfo.IsOnVirtualSpline)
+                if (!_splineMove.IsOnVirtualSpline)
                 {
                     pos = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, nextSpline);
                     cameraLookAtPos = pos;
@@ -815,11 +815,11 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
                 splineSwap = false;
                 if(changing == splineChangeDirection.left) {
                     virtualSplineNum--;
-                    _splineInfo.currentSpline = nextSpline;
+                    _splineMove.currentSpline = nextSpline;
                 }
                 else if(changing == splineChangeDirection.right) {
                     virtualSplineNum++;
-                    _splineInfo.currentSpline = nextSpline;
+                    _splineMove.currentSpline = nextSpline;
                 }
                 SetSplineOffset(0);
             }
@@ -838,9 +838,9 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
             }         
 
 			sideMoveVector = SingletonBehaviour<SplineMove>.Instance.GetPosition(pos);
-            if (_splineInfo.IsOnVirtualSpline)
+            if (_splineMove.IsOnVirtualSpline)
             {
-                sideMoveVector = positionOnSpline + transform.right * splineDistance * (virtualSplineNum + 1 - _splineInfo.virtualReferenceSpline);
+                sideMoveVector = positionOnSpline + transform.right * splineDistance * (virtualSplineNum + 1 - _splineMove.virtualReferenceSpline);
             }
 
             if (NextAction == Action.MoveLeft)
@@ -1052,7 +1052,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 				{
 					TrackCorrectionEnabled = true;
 
-					if (_splineInfo.currentSpline == 0)
+					if (_splineMove.currentSpline == 0)
 					{
 						if (collisions.DangerZoneLevel == 1)
 						{
@@ -1064,7 +1064,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 						}
 					}
 					
-					if (_splineInfo.currentSpline == 1)
+					if (_splineMove.currentSpline == 1)
 					{
 						if (collisions.DangerZoneLevel == 0)
 						{
@@ -1076,7 +1076,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 						}
 					}
 
-					if (_splineInfo.currentSpline == 2)
+					if (_splineMove.currentSpline == 2)
 					{
 						if (collisions.DangerZoneLevel == 0)
 						{
@@ -1088,11 +1088,11 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 						}
 					}
 
-					if (_splineInfo.currentSpline != nextSpline)
+					if (_splineMove.currentSpline != nextSpline)
 					{
-						if (Mathf.Abs(_splineInfo.currentSpline - nextSpline) == 2)
+						if (Mathf.Abs(_splineMove.currentSpline - nextSpline) == 2)
 						{
-							if (_splineInfo.currentSpline == 0)
+							if (_splineMove.currentSpline == 0)
 							{
 								pos = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, 1);
 							}
@@ -1102,7 +1102,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 							pos = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, nextSpline);
 						}
 
-						_splineInfo.currentSpline = nextSpline;
+						_splineMove.currentSpline = nextSpline;
 					}
 
 					CorrectionNode = SingletonBehaviour<WorldManager>.Instance.currentNode;
@@ -1120,7 +1120,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 							SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.AirChangeLine, true, 1);
 					}
 
-					nextSpline = Mathf.Clamp(_splineInfo.currentSpline - 1, 0, 2);
+					nextSpline = Mathf.Clamp(_splineMove.currentSpline - 1, 0, 2);
 					CameraLookAtSpline = nextSpline;
 					changing = splineChangeDirection.left;
 
@@ -1134,15 +1134,15 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 					}
 
 
-					if (_splineInfo.currentSpline == nextSpline)
+					if (_splineMove.currentSpline == nextSpline)
 					{
 						changingSplineTimeLeft = 0;
 					}
 
 					if (CanChangeWay && virtualSplineNum == -1)
 					{
-						_splineInfo.IsOnVirtualSpline = false;
-						_splineInfo.currentSpline = 0;
+						_splineMove.IsOnVirtualSpline = false;
+						_splineMove.currentSpline = 0;
 						CanChangeWay = false;
 
 						IsWayChanged = true;
@@ -1178,7 +1178,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 				{
 					TrackCorrectionEnabled = true;
 
-					if (_splineInfo.currentSpline == 0)
+					if (_splineMove.currentSpline == 0)
 					{
 						if (collisions.DangerZoneLevel == 0)
 						{
@@ -1190,7 +1190,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 						}
 					}
 
-					if (_splineInfo.currentSpline == 1)
+					if (_splineMove.currentSpline == 1)
 					{
 						if (collisions.DangerZoneLevel == 0)
 						{
@@ -1202,7 +1202,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 						}
 					}
 
-					if (_splineInfo.currentSpline == 2)
+					if (_splineMove.currentSpline == 2)
 					{
 						if (collisions.DangerZoneLevel == 1)
 						{
@@ -1214,11 +1214,11 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 						}
 					}
 
-					if (_splineInfo.currentSpline != nextSpline)
+					if (_splineMove.currentSpline != nextSpline)
 					{
-						if (Mathf.Abs(_splineInfo.currentSpline - nextSpline) == 2)
+						if (Mathf.Abs(_splineMove.currentSpline - nextSpline) == 2)
 						{
-							if (_splineInfo.currentSpline == 2)
+							if (_splineMove.currentSpline == 2)
 							{
 								pos = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, 1);
 							}
@@ -1228,7 +1228,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 							pos = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, nextSpline);
 						}
 
-						_splineInfo.currentSpline = nextSpline;
+						_splineMove.currentSpline = nextSpline;
 					}
 
 
@@ -1249,7 +1249,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
 					changingSplineTimeLeft = changingSplineTime;
 
-					nextSpline = Mathf.Clamp(_splineInfo.currentSpline + 1, 0, 2);
+					nextSpline = Mathf.Clamp(_splineMove.currentSpline + 1, 0, 2);
 					CameraLookAtSpline = nextSpline;
 					changing = splineChangeDirection.right;
 
@@ -1263,7 +1263,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 					}
 
 
-					if (_splineInfo.currentSpline == nextSpline)
+					if (_splineMove.currentSpline == nextSpline)
 					{
 						changingSplineTimeLeft = 0;
 					}
@@ -1271,8 +1271,8 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
 					if (CanChangeWay && virtualSplineNum == 1)
 					{
-						_splineInfo.IsOnVirtualSpline = false;
-						_splineInfo.currentSpline = 2;
+						_splineMove.IsOnVirtualSpline = false;
+						_splineMove.currentSpline = 2;
 						CanChangeWay = false;
 
 						IsWayChanged = true;
@@ -1489,7 +1489,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
     public void ResetPosition()
     {        
-        _splineInfo.currentSpline = 1;
+        _splineMove.currentSpline = 1;
         trackRotation = SingletonBehaviour<SplineMove>.Instance.GetRotation(pos);
         transform.rotation = trackRotation;
         positionOnSpline = SingletonBehaviour<SplineMove>.Instance.GetPosition(pos);
@@ -1508,21 +1508,21 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
     
     private void OnTrippleRoadCross()
     {             
-        _splineInfo.virtualReferenceSpline = _splineInfo.currentSpline;
-        _splineInfo.IsOnVirtualSpline = true;
+        _splineMove.virtualReferenceSpline = _splineMove.currentSpline;
+        _splineMove.IsOnVirtualSpline = true;
 
-        virtualSplineNum = _splineInfo.virtualReferenceSpline - 1;
+        virtualSplineNum = _splineMove.virtualReferenceSpline - 1;
     }
 
     private void OnNodeChange() {
-        if (_splineInfo.IsOnVirtualSpline)
+        if (_splineMove.IsOnVirtualSpline)
         {
-            _splineInfo.IsOnVirtualSpline = false;
+            _splineMove.IsOnVirtualSpline = false;
         }
 
         if (IsWayChanged)
         {
-            _splineInfo.currentSpline = 1;            
+            _splineMove.currentSpline = 1;            
         }
 
         IsWayChanged = false;      
@@ -1600,7 +1600,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
     public Vector3 GetPositionOnMiddle()
     {
-        return _splineInfo.CheckPosition(pos, 1);
+        return _splineMove.CheckPosition(pos, 1);
     }   
     public void Boost(float time)
     {
