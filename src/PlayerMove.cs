@@ -849,7 +849,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
             if (NextAction == Action.MoveRight)
                 GoRight();
 
-            if (NextAction == PlayerMove.Action.Roll)
+            if (NextAction == Action.Roll)
                 Down();
 
             if (NextAction == Action.Jump)
