@@ -424,14 +424,14 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
             SingletonBehaviour<NGuiHud>.Instance.OnHit();
 
         }
-        var isAlive = Life == 0 ? true : false;
+        var noLifeLeft = Life == 0 ? true : false;
 
-        if (isAlive)
+        if (noLifeLeft)
         {
             OnDeath();
         }
 
-        return !isAlive;
+        return !noLifeLeft;
 
     }
 
