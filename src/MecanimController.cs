@@ -220,8 +220,7 @@ public class MecanimController : MonoBehaviour {
         ClearParams();
         _isRollFinished = false;        
         
-        int t = 0;
-        _animator.SetInteger("RollType", t);
+        _animator.SetInteger("RollType", 0);
         IsAnimatorRoll = true;
     }
 

@@ -55,8 +55,7 @@ public class RagdollPartScript : MonoBehaviour
             {
                 // The score rises by 100 for each unit of rounded relative speed, so an impact at
                 // 7.4 adds 700. This step runs even after Explode is set.
-                int temp = 100 * Mathf.RoundToInt(collision.relativeVelocity.magnitude);
-                mainScript.score += temp;
+                mainScript.score += 100 * Mathf.RoundToInt(collision.relativeVelocity.magnitude);
             }
 	
 
