@@ -37,11 +37,11 @@ public class ImportSpline : MonoBehaviour
             throw new System.Exception("Waypoints do not divide by num param");
         }
         
-        int temp = moves.Length / num;
-        ret = new Vector3[num, temp];
+        int pointsPerSpline = moves.Length / num;
+        ret = new Vector3[num, pointsPerSpline];
         for (int i = 0; i < moves.Length; i++)
         {
-            ret[i / temp, i % temp] = moves[i];
+            ret[i / pointsPerSpline, i % pointsPerSpline] = moves[i];
         }
         return (Vector3[,])ret.Clone();
     }
@@ -75,7 +75,7 @@ public class ImportSpline : MonoBehaviour
         {
             int t = start;
             start = 0;
-            Debug.Log(string.Empty + mMesh.name + " " + verts.Length.ToString());
+            Debug.Log(mMesh.name + " " + verts.Length.ToString());
             throw new System.Exception("There is no Waypoint number " + t);
         }
         
