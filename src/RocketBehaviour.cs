@@ -137,8 +137,8 @@ public class RocketBehaviour : MonoBehaviour
             // + 4 = 12, distance 1 gives 10 and distance 2 gives 8.
             float k = 1 - distance / 2;
 
-            EnemyBaseController tmp = other.transform.root.GetComponent<EnemyBaseController>();
-            tmp.SetDamage(Power, 2*Power + k*4, PlayerMove.Instance.rigidbody.velocity, Vector3.zero, true);
+            EnemyBaseController enemy = other.transform.root.GetComponent<EnemyBaseController>();
+            enemy.SetDamage(Power, 2*Power + k*4, PlayerMove.Instance.rigidbody.velocity, Vector3.zero, true);
         }
     }
 
