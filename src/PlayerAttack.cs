@@ -144,12 +144,12 @@ public class PlayerAttack : MonoBehaviour {
         if (UserData.RocketsCount > 0 && !_rocketsLocked) {
             AdsController.FlurryLogEvent("Game Rocket Used Tap");
 			for(int i=-1; i<2; i++) {
-                GameObject grndCloneParent = _rocketCache.GetElement();
-				grndCloneParent.transform.position = new Vector3(2*i, 4, transform.position.z);
-				grndCloneParent.transform.rotation = transform.rotation;
-                grndCloneParent.SetActive(true);
+                GameObject rocket = _rocketCache.GetElement();
+				rocket.transform.position = new Vector3(2*i, 4, transform.position.z);
+				rocket.transform.rotation = transform.rotation;
+                rocket.SetActive(true);
 
-                RocketBehaviour script = grndCloneParent.GetComponent<RocketBehaviour>();
+                RocketBehaviour script = rocket.GetComponent<RocketBehaviour>();
                 script.originVelocity = PlayerMove.Instance.speed;
                 script.SetLifeTime(3f);
 			}
