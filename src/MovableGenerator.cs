@@ -26,7 +26,7 @@ public class MovableGenerator : MonoBehaviour
 	{
 		for ( int i = 0; i < GenerationDepth; i++ )
 		{
-			SpawnOrder.Add( new bool[ 3 ] );
+			SpawnOrder.Add( new bool[ linesCount ] );
 		}
 		Generate();
 	}
