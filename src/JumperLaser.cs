@@ -22,8 +22,6 @@ public class JumperLaser : MonoBehaviour
 	public void Fire(int numberOfJumps)
 	{
 		
-		Transform instantiatePosition = this.transform;
-
 		if (currentTarget != null)
 		{
 			GameObject missileObject = Instantiate(missilePrefab, transform.position, transform.rotation) as GameObject;
