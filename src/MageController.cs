@@ -42,14 +42,14 @@ public class MageController : EnemyBaseController {
                 float tl = Mathf.Sqrt(-2.0f * (BallThrowPoint.localPosition.y) / Physics.gravity.y);
                 float td = (PlayerMove.Instance.speed * tl);
                 float forward = magnitude - td;
-                float ob = forward / tl;
-                ob = Mathf.Min(ob, 16.0f);
+                float ballSpeed = forward / tl;
+                ballSpeed = Mathf.Min(ballSpeed, 16.0f);
 
                 GameObject ball = Cache.GetElement();
                 ball.transform.position = BallThrowPoint.position;
                 ball.transform.rotation = BallThrowPoint.rotation;
 
-                ball.rigidbody.velocity = transform.forward * ob;
+                ball.rigidbody.velocity = transform.forward * ballSpeed;
                 ball.GetComponent<MageBallController>().SetLifeTime(tl + 0.5f);
 
                 ball.SetActive(true);
