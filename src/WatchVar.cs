@@ -35,9 +35,8 @@ public class WatchFloat : WatchVar
 	}
 	
 	public override object GetValue()
-	{   // Change the typecast if the variable's type has changed
-		// Boxed as a float, so the console receives an object, not a typed value.
-		return (float)_value;
+	{   // Boxed as a float, so the console receives an object, not a typed value.
+		return _value;
 	}
 }
 public class WatchInt : WatchVar
@@ -54,8 +53,7 @@ public class WatchInt : WatchVar
 	}
 
 	public override object GetValue()
-	{   // Change the typecast if the variable's type has changed
-		return (int)_value;
+	{   return _value;
 	}
 }
 
@@ -72,7 +70,6 @@ public class WatchBool : WatchVar
 	}
 	
 	public override object GetValue()
-	{   // Change the typecast if the variable's type has changed
-		return (bool)_value;
+	{   return _value;
 	}
 }
