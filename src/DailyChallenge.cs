@@ -122,7 +122,7 @@ public class DailyChallenge : SingletonBehaviour<DailyChallenge>
     {
         SingletonBehaviour<DailyChallenge>.Instance.PartNumber = 0;
         SingletonBehaviour<DailyChallenge>.Instance.ChallengeId++;
-        if (SingletonBehaviour<DailyChallenge>.Instance.ChallengeId > 6)
+        if (SingletonBehaviour<DailyChallenge>.Instance.ChallengeId > MaxChallengeId)
         {
             SingletonBehaviour<DailyChallenge>.Instance.ChallengeId = 0;
         }
