@@ -50,11 +50,11 @@ public class WeeklyHunt : MonoBehaviour
                 ResetChallanges();
             }
             TimeSpan interval = TimeSpan.FromSeconds(timeleft);
-            int Minutes = (int)interval.TotalHours / 24;
-            if (Minutes == 0)
+            int days = (int)interval.TotalHours / 24;
+            if (days == 0)
                 TimerText.text = string.Format("{0:D2}:{1:D2}:{2:D2}", interval.Hours, interval.Minutes, interval.Seconds);
             else
-                TimerText.text = (Minutes+1).ToString() + " Days left";
+                TimerText.text = (days+1).ToString() + " Days left";
         }
         else
         {
