@@ -93,8 +93,7 @@ public class CollectableGenerator : MonoBehaviour
 		float restDistance = (height - distanceBetween)%distanceBetween;
 		// Spreads the leftover over the gaps between the numberOfObject + 1 coins: height 3.5 gives
 		// 2 objects, a rest of 0.5 and a spacing of 1 + 0.5 / 2 = 1.25.
-		float realItemDistance = distanceBetween + restDistance / numberOfObject;
-		return realItemDistance;
+		return distanceBetween + restDistance / numberOfObject;
 	}
 	
 	public void GenerateBonusLevel()

@@ -32,8 +32,7 @@ public class ParticleManager : SingletonBehaviour<ParticleManager> {
     }
 
     static IEnumerator Release(GameObject particleObject, ObjectCache cache) {
-        float _particleTime = particleObject.particleSystem.duration;
-        yield return new WaitForSeconds(_particleTime);
+        yield return new WaitForSeconds(particleObject.particleSystem.duration);
 
         particleObject.particleSystem.Stop();
         cache.ReleaseElement(particleObject, false);
@@ -97,8 +96,7 @@ public class ParticleManager : SingletonBehaviour<ParticleManager> {
     }
 
     public ObjectCache GetCashe(GameObject prefab) {
-        ObjectCache returnValue = CacheMap[prefab] as ObjectCache;
-        return returnValue;
+        return CacheMap[prefab] as ObjectCache;
     }
 
     public ObjectCache GetCashe(string prefabName) {

@@ -686,8 +686,7 @@ public class WorldManager : SingletonBehaviour<WorldManager>
 
     private Vector3 RelativePosition(MapNode First, MapNode Second, ConnectionPoint Exit)
     {
-        Vector3 Result = ConnectionPosition(First, Exit) - ConnectionPosition(Second, Second.NodePrefab.Entrance);
-        return Result;
+        return ConnectionPosition(First, Exit) - ConnectionPosition(Second, Second.NodePrefab.Entrance);
     }
 
     //Позиция грани сегмента в локальных координатах
