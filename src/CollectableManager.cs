@@ -35,7 +35,7 @@ public class CollectableManager : SingletonBehaviour<CollectableManager>
 		if(!IsInit)
 		{
 			NumberOfLines = GetComponent<CollectableGenerator>().NumberOfLines;
-			collectableGroups = transform.parent.GetComponentsInChildren<CollectableGroup>();;
+			collectableGroups = transform.parent.GetComponentsInChildren<CollectableGroup>();
 			IsInit = true;
 		}
 	}

@@ -205,7 +205,7 @@ public class WorldManager : SingletonBehaviour<WorldManager>
                         if (GeometryUtility.TestPlanesAABB(cameraPlanes, collider.bounds))
                         {
                             visible = true;
-                            n.isVisible = true; ;
+                            n.isVisible = true;
                         }
                     }
 
