@@ -74,11 +74,11 @@ public class CollectableManager : SingletonBehaviour<CollectableManager>
 			
 			toShow[item] = true;
 		}
-		int pp = 0;
+		int shownCount = 0;
 		for(int i = 0; i < collectableGroups.Length; i++)
 		{
 			if(toShow[i])
-				pp++;
+				shownCount++;
 		}
 	}
 	

@@ -58,9 +58,9 @@ public class Magnet : MonoBehaviour {
 				float magnetForce = maxMagnetForce / Mathf.Pow(maxRangeRadius/(maxRangeRadius - distance), 2);
 				
 				//vector operation:
-				Vector3 iterator = (this.transform.position - collectable.transform.position)*magnetForce;
+				Vector3 step = (this.transform.position - collectable.transform.position)*magnetForce;
 				
-				if (iterator.magnitude < distance)
+				if (step.magnitude < distance)
 				{
 					collectable.transform.position += (this.transform.position - collectable.transform.position) * magnetForce;
 				} 
