@@ -123,16 +123,16 @@ public class CachedCollectable : MonoBehaviour
 	{
 		// Each kind gets a quarter of [0, 1); for example, 0.6 falls in the third band and draws
 		// from the Grenade pool. The matching slot must have been filled by an Awake of that kind.
-		float i = (float)WorldManager.Random.NextDouble();
-		if(i < 0.25f)
+		float roll = (float)WorldManager.Random.NextDouble();
+		if(roll < 0.25f)
 		{
 			return Cache[0].GetElement();
 		}
-		else if(i < 0.5f)
+		else if(roll < 0.5f)
 		{
 			return Cache[1].GetElement();
 		}
-		else if(i < 0.75f)
+		else if(roll < 0.75f)
 		{
 			return Cache[2].GetElement();
 		}

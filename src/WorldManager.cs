@@ -480,7 +480,7 @@ public class WorldManager : SingletonBehaviour<WorldManager>
                     }
                     else
                     {
-                        double life = Random.NextDouble();
+                        double roll = Random.NextDouble();
                         bool isTowerColectableSpawn = false;
 
                         if (PowerUpManager.IsTowerSpawn)
@@ -498,31 +498,31 @@ public class WorldManager : SingletonBehaviour<WorldManager>
                             }
                         }
 
-                        if (life < PowerUpManager.Probability)
+                        if (roll < PowerUpManager.Probability)
                         {
-                            life = Random.NextDouble();
+                            roll = Random.NextDouble();
                             var spawnedPowerUp = CollectableManager.PowerUpType.None;
-                            if (life < PowerUpManager.LifeSpawnProbability)
+                            if (roll < PowerUpManager.LifeSpawnProbability)
                             {
                                 spawnedPowerUp = CollectableManager.PowerUpType.Life;
                             }
-                            else if (life < PowerUpManager.BonusLevelSpawnProbability)
+                            else if (roll < PowerUpManager.BonusLevelSpawnProbability)
                             {
                                 spawnedPowerUp = CollectableManager.PowerUpType.BonusLevel;
                             }
-                            else if (life < PowerUpManager.DoublePointsSpawnProbability)
+                            else if (roll < PowerUpManager.DoublePointsSpawnProbability)
                             {
                                 spawnedPowerUp = CollectableManager.PowerUpType.DoublePoints;
                             }
-                            else if (life < PowerUpManager.CollectAllSpawnProbability)
+                            else if (roll < PowerUpManager.CollectAllSpawnProbability)
                             {
                                 spawnedPowerUp = CollectableManager.PowerUpType.CollectAll;
                             }
-                            else if (life < PowerUpManager.DailyChallangeProbability)
+                            else if (roll < PowerUpManager.DailyChallangeProbability)
                             {
                                 spawnedPowerUp = CollectableManager.PowerUpType.DailyChallenge;
                             }
-                            else if (life < PowerUpManager.MysteryBoxProbability)
+                            else if (roll < PowerUpManager.MysteryBoxProbability)
                             {
                                 spawnedPowerUp = CollectableManager.PowerUpType.MysteryBox;
                             }
