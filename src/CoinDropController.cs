@@ -145,18 +145,18 @@ public class CoinDropController : MonoBehaviour
 						ParticleList [i].velocity = Vector3.zero;
 						
 					
-					Vector3 position = (playerLocalPosition - ParticleList [i].position).normalized * magnetForce * Time.deltaTime;
+					Vector3 step = (playerLocalPosition - ParticleList [i].position).normalized * magnetForce * Time.deltaTime;
 					
 					if (ParticleList [i].velocity != Vector3.zero) {
 						
-						Vector3 xVelocityProjection = PlayerMove.ProjectOntoPlane (position, Vector3.forward);
+						Vector3 xVelocityProjection = PlayerMove.ProjectOntoPlane (step, Vector3.forward);
 						Vector3 yVelocityProjection = PlayerMove.ProjectOntoPlane (playerRelativVelocity, Vector3.right);
 						
 						// When the pull points the same way as the player's motion in the local
 						// y-z plane, the player's speed is added so coins keep up with a moving
 						// player.
-						if (Vector3.Angle (position, yVelocityProjection) < 90f) {
-							position = (playerLocalPosition - ParticleList [i].position).normalized * (magnetForce + yVelocityProjection.magnitude) * Time.deltaTime;
+						if (Vector3.Angle (step, yVelocityProjection) < 90f) {
+							step = (playerLocalPosition - ParticleList [i].position).normalized * (magnetForce + yVelocityProjection.magnitude) * Time.deltaTime;
 						}
 						
 					}
@@ -166,7 +166,7 @@ public class CoinDropController : MonoBehaviour
 					if false go on with the next particle and update the posiion and the lifetime.
 					
 					*/
-					if (position.magnitude > dist) {
+					if (step.magnitude > dist) {
 						// A step longer than the remaining distance would overshoot, so the
 						// particle is collected instead: zero lifetime removes it, and it is
 						// counted once on the HUD with a sound.
@@ -175,7 +175,7 @@ public class CoinDropController : MonoBehaviour
 						Audio.Instance.PlayCoin();
 						NGuiHud.AddCoin(1);
 					} else {
-						ParticleList [i].position += position + ParticleList [i].velocity * Time.deltaTime;
+						ParticleList [i].position += step + ParticleList [i].velocity * Time.deltaTime;
 						//Set Lifetime to a high value so the particle are not going to disapear in the time that updating this
 						ParticleList [i].lifetime = 100;
 					}
