@@ -58,18 +58,17 @@ public class CollectableGroup : MonoBehaviour {
 			Wave.UpdatePositions();
 		}
 		float waveShift = 0;
-		AnimationState ani = collectable[0].idleAnimation;
 		// Each collectable starts its idle clip 20% of the first clip's length later than the one
 		// before, wrapping to 0 once past the length; a 1-second clip gives 0, 0.2, 0.4, 0.6, 0.8
 		// and so on. The group needs at least one child.
-		waveShift = ani.length*0.2f;
-		float flt = 0;
+		waveShift = collectable[0].idleAnimation.length*0.2f;
+		float startTime = 0;
 		foreach( var collect in collectable )
 		{
-			collect.idleAnimation.time = flt;
-			flt += waveShift;
-			if(flt > collectable[0].idleAnimation.length)
-				flt = 0;
+			collect.idleAnimation.time = startTime;
+			startTime += waveShift;
+			if(startTime > collectable[0].idleAnimation.length)
+				startTime = 0;
 			collect.gameObject.SetActive(true);
 		}
 	}
