@@ -310,7 +310,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
         int passed = _totalEnemies - _totalKills;
 
         int diff = _totalKills - passed;
-        float f = Mathf.Clamp((float)diff / 40.0f, -0.5f, 0.5f) + 0.5f;
+        float f = Mathf.Clamp(diff / 40.0f, -0.5f, 0.5f) + 0.5f;
     }
 
     private bool _damageZone = false;

@@ -45,7 +45,7 @@ public class InfoBoard : SingletonBehaviour<InfoBoard>
 		DiamondsText.text = UserData.upgradeLevel_diamonds.ToString();
 		GrenadesText.text = UserData.GrenadesCount.ToString();
 		RocketsText.text = UserData.RocketsCount.ToString();
-        LevelProgress.fillAmount = (float)UserData.Experience / (float)UserData.NextLevelExperience;
+        LevelProgress.fillAmount = (float)UserData.Experience / UserData.NextLevelExperience;
         LevelLabel.text = "Level " + UserData.Level;
 
 		if (UserData.removeAds)

@@ -25,7 +25,7 @@ public class StaticTextMenuGUI : MonoBehaviour
 		
 		UserData.Load ();
 		
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 		// Set for high res
 		if ( Screen.width <= 480 )

@@ -44,14 +44,14 @@ public class SummaryScreenMgr : MonoBehaviour
 	void Start () 
 	{
         UserData.Load();
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		PointsforCoin = GameManager.Instance.PointsForCoin;
 		PointsLabel.text = UserData.racePoints.ToString();
 		
 		coinsShown = 0f;
 		CoinsLabel.text = "0";
 		
-		TimeSpan ts = TimeSpan.FromSeconds((double)RaceTime);
+		TimeSpan ts = TimeSpan.FromSeconds(RaceTime);
 		TimeLabel.text = string.Format("{0:D1}:{1:D2}",
 		                               ts.Minutes, 
 		                               ts.Seconds);
@@ -148,7 +148,7 @@ public class SummaryScreenMgr : MonoBehaviour
 			// If canceled
 			if(_canceled)
 			{
-				coinsShown = (float)UserData.raceCoins;
+				coinsShown = UserData.raceCoins;
 				_canceled = false;
 			}
 			else

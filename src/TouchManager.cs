@@ -310,7 +310,7 @@ public class TouchManager
 			currentPosition.x = touchPosition.x / Screen.width;
 			currentPosition.y = touchPosition.y / Screen.height;
 
-            float aspectRatio = (float)( Screen.width ) / (float)( Screen.height );
+            float aspectRatio = (float)( Screen.width ) / Screen.height;
 		
 			flickVector = currentPosition - beginPosition;
             flickDistance = flickVector.magnitude;

@@ -24,7 +24,7 @@ public class playMenuTextInput : MonoBehaviour {
 
         UserData.Load();
 
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         if (Screen.width <= 480) {
             inputStyle.font = smallFontInput;
