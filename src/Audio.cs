@@ -67,22 +67,22 @@ public class Audio : MonoBehaviour
     // for control sfx
     public void MuteSFX(bool mute)
     {
-        int mutedFlag = mute == true ? 0 : 1;
-        NGUITools.soundVolume = mutedFlag;
+        int volume = mute == true ? 0 : 1;
+        NGUITools.soundVolume = volume;
         // The list also holds the weapon sources, so they get full volume here and the next loop
         // then scales them to 0.4.
         foreach (AudioSource sfx in _sfxList)
-            sfx.volume = mutedFlag;
+            sfx.volume = volume;
         foreach (AudioSource weaponSfx in WeaponsSfx)
-            weaponSfx.volume = mutedFlag * 0.4f;
+            weaponSfx.volume = volume * 0.4f;
     }
 
     // for controler bgs
     public void MuteBGS(bool mute)
     {
-        int mutedFlag = mute == true ? 0 : 1;
+        int volume = mute == true ? 0 : 1;
         // Only menu music is affected; the other music sources keep their volume.
-        MenuMusic.volume = mutedFlag * 0.4f;
+        MenuMusic.volume = volume * 0.4f;
     }
 	
 	/// <summary>
