@@ -50,10 +50,9 @@ public class ItemController : MonoBehaviour
     public void InfoChanged()
     {
         itemLevel = UserData.GetItemLevel(itemType);
-        UILabel[] counterText = CounterText;
-        foreach (UILabel uILabel in counterText)
+        foreach (UILabel label in CounterText)
         {
-            uILabel.text = itemLevel.ToString();
+            label.text = itemLevel.ToString();
         }
     }
 
@@ -243,10 +242,10 @@ public class ItemController : MonoBehaviour
     {
         if (diamondlvl)
         {
-            Transform transform = base.transform.FindChild("InfoPrice");
-            if (transform != null)
+            Transform infoPrice = transform.FindChild("InfoPrice");
+            if (infoPrice != null)
             {
-                PriceText = transform.GetComponent<UILabel>();
+                PriceText = infoPrice.GetComponent<UILabel>();
             }
             Prepare();
             SetItemlevel(itemLevel);
