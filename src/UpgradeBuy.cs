@@ -22,7 +22,7 @@ public class UpgradeBuy : MenuButton
             return;
         }
         useButton.active = true;
-        base.gameObject.active = false;
+        gameObject.active = false;
     }
 
     public override void OnTouch()

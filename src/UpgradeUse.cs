@@ -17,11 +17,11 @@ public class UpgradeUse : MenuButton
 		UserData.Load();
 		if (UserData.IsItemUsed(itemType, (int)itemLevel))
 		{
-			base.gameObject.renderer.material = activeMaterial;
+			gameObject.renderer.material = activeMaterial;
 		}
 		else
 		{
-			base.gameObject.renderer.material = UnactiveMaterial;
+			gameObject.renderer.material = UnactiveMaterial;
 		}
 		UpdateModel();
 	}
@@ -34,11 +34,11 @@ public class UpgradeUse : MenuButton
 	{
 		if (UserData.IsItemUsed(itemType, (int)itemLevel))
 		{
-			base.gameObject.renderer.material = activeMaterial;
+			gameObject.renderer.material = activeMaterial;
 		}
 		else
 		{
-			base.gameObject.renderer.material = UnactiveMaterial;
+			gameObject.renderer.material = UnactiveMaterial;
 		}
 	}
 
@@ -51,14 +51,13 @@ public class UpgradeUse : MenuButton
 		if (UserData.IsItemUsed(itemType, (int)itemLevel))
 		{
 			UserData.UseItem(itemType, 0);
-			base.gameObject.renderer.material = UnactiveMaterial;
+			gameObject.renderer.material = UnactiveMaterial;
 		}
 		else
 		{
 			UserData.UseItem(itemType, (int)itemLevel);
-			base.gameObject.renderer.material = activeMaterial;
-			UpgradeUse[] array = otherTierButton;
-			foreach (UpgradeUse upgradeUse in array)
+			gameObject.renderer.material = activeMaterial;
+			foreach (UpgradeUse upgradeUse in otherTierButton)
 			{
 				upgradeUse.gameObject.renderer.material = upgradeUse.UnactiveMaterial;
 			}
