@@ -50,7 +50,7 @@ public class UpgradeUse : MenuButton
 		}
 		if (UserData.IsItemUsed(itemType, (int)itemLevel))
 		{
-			UserData.UseItem(itemType, 0);
+			UserData.UseItem(itemType, (int)EItemUpgrade.EIU_NONE);
 			gameObject.renderer.material = UnactiveMaterial;
 		}
 		else
