@@ -104,7 +104,7 @@ public class MenuAchivments : SingletonBehaviour<MenuAchivments>
 
 				if(achievement.Global)
 				{
-					float value = (float)AchievementLibrary.dict[achievementsOfCurrentMission[i,0]].GlobalValue / (float)achievement.MaxValue;
+					float value = (float)AchievementLibrary.dict[achievementsOfCurrentMission[i,0]].GlobalValue / achievement.MaxValue;
 
 					int percentage = (int)Mathf.Clamp(value*100,0,100);
 
@@ -180,7 +180,7 @@ public class MenuAchivments : SingletonBehaviour<MenuAchivments>
 
 				if(achievement.Global)
 				{
-					float value = (float)sets[i].GlobalValue / (float)achievement.MaxValue;
+					float value = (float)sets[i].GlobalValue / achievement.MaxValue;
 					
 					int percentage = (int)Mathf.Clamp(value*100,0,100);
 					

@@ -278,7 +278,7 @@ public class MenuCharacters : SingletonBehaviour<MenuCharacters>
         else
         {
             FemaleMaterial.mainTexture = FemaleSkins[_femaleSkin];
-            SkinScroll.value = (float)_femaleSkin / (float)(FemaleSkins.Length - 1);
+            SkinScroll.value = (float)_femaleSkin / (FemaleSkins.Length - 1);
             SkinNameLabel.text = SkinName[_femaleSkin];
         }
 
