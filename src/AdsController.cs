@@ -278,7 +278,6 @@ public class AdsController : MonoBehaviour
 
     public static void ShowZenlebexMoreGames()
     {
-        int d = Screen.height / 20;
         Application.OpenURL("http://moregames.example/more-apps/index.php?id=android");
     }
 

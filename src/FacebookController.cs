@@ -98,8 +98,6 @@ public class FacebookController : SingletonBehaviour<FacebookController> {
     }
 
     private void OnInitComplete() {
-        var isLoggedIn = false;
-
         isInit = true;
         CallFBPublishInstall();
     }
@@ -154,7 +152,6 @@ public class FacebookController : SingletonBehaviour<FacebookController> {
     /// Always returns a new empty dictionary, whatever the response.
     /// </summary>
     public static Dictionary<string, string> DeserializeJSONProfile(string response) {
-        var scoreData = new Dictionary<string, string>();
-        return scoreData;
+        return new Dictionary<string, string>();
     }
 }

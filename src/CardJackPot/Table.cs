@@ -184,7 +184,6 @@ namespace CardJackPot
 			while(animationTime > 0.0f)
 			{
 				animationTime -= Time.deltaTime;
-				var ratio = 1.0f - animationTime;
 				yield return 0;
 			}
 
