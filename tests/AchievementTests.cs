@@ -1,7 +1,7 @@
 using Host;
 using Xunit;
 
-// Missions and achievements through the host (J21).
+// Missions and achievements through the host.
 public class AchievementTests
 {
 	// The first set's missions: 50 jumps and 50 rolls (counted over all runs), 100 coins in one run.

@@ -7,8 +7,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 using static RunTests;
 
-// The fights through the host: the weapon (J06), grenades and rockets (J07), enemies and boss (J08),
-// the UFO (J30) and the shooting field (J31).
+// The fights through the host: the weapon, grenades and rockets, enemies and boss, the UFO and the shooting field.
 public class CombatTests
 {
 	// A run started from the menu; the worlds after the first standard one are the given one.

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static RunTests;
 
-// The in-run HUD through the host: revive (J10), score (J13), pause (J14), end-of-run summary (J15).
+// The in-run HUD through the host: revive, score, pause, end-of-run summary.
 public class HudTests
 {
 	static int Gain(Player p, float seconds)

@@ -6,7 +6,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// The menu through the host (J01, J02, J16, J20-J24, J26, J28, J29, J34, J36).
+// The menu through the host.
 public class MenuTests : IDisposable
 {
 	readonly string prefs = Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid() + ".json");

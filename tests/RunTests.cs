@@ -5,8 +5,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// The run through the host: start (J03), the generated track (J04), swipes (J05), obstacles (J09),
-// pickups (J11), bonus level (J12), tutorials (J32).
+// The run through the host: start, the generated track, swipes, obstacles, pickups, bonus level, tutorials.
 public class RunTests
 {
 	// A fresh game past its first run (the menu saves that at once; the scene is loaded again), in the

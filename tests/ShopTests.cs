@@ -4,8 +4,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// The shop through the host: item shop (J17), upgrade tiers (J18), hero screen (J19), chests (J25),
-// in-app purchases (J27).
+// The shop through the host: item shop, upgrade tiers, hero screen, chests, in-app purchases.
 public class ShopTests
 {
 	// A game in the menu with these coins (and the first start's reset done), the panel opened.
