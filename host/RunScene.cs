@@ -75,11 +75,10 @@ namespace Host
 			Segments[segments.Length] = bonus.Prefab;
 
 			PrefabPrototype menuNode = Segment("Menu", 6, t => Row(t, 1, 4f), 5f, PrefabPrototype.ESegmentType.Menu);
-			GameObject menuSegment = (GameObject)Object.Instantiate(menuNode.Prefab);
+			GameObject menuSegment = Object.Instantiate(menuNode.Prefab);
 			menuSegment.name = "MenuSegment";
 
-			GameObject world = Obj("WorldManager");
-			WorldManager wm = Add<WorldManager>(world);
+			WorldManager wm = Add<WorldManager>(Obj("WorldManager"));
 			wm.Segments = segments;
 			wm.BonusSegment = bonus;
 			wm.MenuNode = menuNode;
@@ -209,8 +208,7 @@ namespace Host
 			CapsuleCollider capsule = Add<CapsuleCollider>(player);
 			capsule.radius = 0.3f;
 			Add<SplineMove>(player);
-			SplinePositioning start = Add<SplinePositioning>(player);
-			start.position = 10f;
+			Add<SplinePositioning>(player).position = 10f;
 			Add<CharacterCollision>(player);
 			Add<MecanimController>(player);
 
