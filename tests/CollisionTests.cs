@@ -66,7 +66,7 @@ public class CollisionTests
 		WaitFor(p, () => PlayerMove.Instance.pos < 3f);
 		MapNode node = WorldManager.Instance.currentNode;
 		MeshFilter spline = node.RelatedNode.transform.Find("Spline").GetComponent<MeshFilter>();
-		Vector3[] lanes = (Vector3[])spline.sharedMesh.vertices.Clone();
+		Vector3[] lanes = spline.sharedMesh.vertices;
 		for (int i = 0; i < 11; i++) lanes[i].z += 2f;
 		spline.sharedMesh = new Mesh { vertices = lanes };
 		SplineManager.I.Remove(node);

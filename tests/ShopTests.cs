@@ -210,8 +210,7 @@ public class ShopTests
 	public void StoreShowsConnectionErrorAndBillingRefuses()
 	{
 		Player p = Menu(0, "ShopCoins");
-		ShopButtons pack = Find("Shop_CoinPack_1").GetComponent<ShopButtons>();
-		Assert.Equal("Connection\nError", pack.PriceLabel.text);
+		Assert.Equal("Connection\nError", Find("Shop_CoinPack_1").GetComponent<ShopButtons>().PriceLabel.text);
 		p.Execute("press Shop_CoinPack_1 OnPress");
 		p.Execute("press Shop_NoAdvertisment OnPress");
 		p.Execute("press MenuManager OnRestorePurchases");
