@@ -37,7 +37,7 @@ namespace UnityEngine
 			stack.Push(routine);
 		}
 
-		// Runs the routine until its next yield; phase is the point of the frame the engine is at.
+		// Runs the routine until its next yield.
 		internal void MoveNext()
 		{
 			while (!done)
