@@ -4,8 +4,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// The shop through the host: item shop (J17), upgrade tiers (J18), hero screen (J19), chests (J25),
-// in-app purchases (J27).
+// The shop through the host: item shop, upgrade tiers, hero screen, chests, in-app purchases.
 public class ShopTests
 {
 	// A game in the menu with these coins (and the first start's reset done), the panel opened.
@@ -211,8 +210,7 @@ public class ShopTests
 	public void StoreShowsConnectionErrorAndBillingRefuses()
 	{
 		Player p = Menu(0, "ShopCoins");
-		ShopButtons pack = Find("Shop_CoinPack_1").GetComponent<ShopButtons>();
-		Assert.Equal("Connection\nError", pack.PriceLabel.text);
+		Assert.Equal("Connection\nError", Find("Shop_CoinPack_1").GetComponent<ShopButtons>().PriceLabel.text);
 		p.Execute("press Shop_CoinPack_1 OnPress");
 		p.Execute("press Shop_NoAdvertisment OnPress");
 		p.Execute("press MenuManager OnRestorePurchases");
