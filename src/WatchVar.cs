@@ -23,8 +23,7 @@ public abstract class WatchVar
 }
 
 public class WatchFloat : WatchVar
-{   // If you change the type of _value you'll also have to change types in
-	//     the T GetValue() method below
+{
 	private float _value;
 	
 	public WatchFloat(string name) : base(name) { }
@@ -40,8 +39,7 @@ public class WatchFloat : WatchVar
 	}
 }
 public class WatchInt : WatchVar
-{   // If you change the type of _value you'll also have to change types in
-	//     the T GetValue() method below
+{
 	private int _value;
 	
 	public WatchInt(string name)
@@ -58,8 +56,7 @@ public class WatchInt : WatchVar
 }
 
 public class WatchBool : WatchVar
-{   // If you change the type of _value you'll also have to change types in
-	//     the T GetValue() method below
+{
 	private bool _value;
 	
 	public WatchBool(string name) : base(name) { }
