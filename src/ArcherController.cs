@@ -13,7 +13,7 @@ public class ArcherController : EnemyBaseController {
         v = PlayerMove.ProjectOntoPlane(v, transform.up);
 
         if (v.magnitude < BlastRadius) {
-            SingletonBehaviour<CharacterManager>.Instance.UpdateLife(true);
+            CharacterManager.Instance.UpdateLife(true);
         }
     }
 }

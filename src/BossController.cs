@@ -4,6 +4,6 @@ public class BossController : MonoBehaviour {
 
     public void Kill() {
         Audio.Instance.BossDeathAudio.Play();
-        SingletonBehaviour<GameManager>.Instance.EndBossBattle();
+        GameManager.Instance.EndBossBattle();
     }
 }

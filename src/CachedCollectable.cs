@@ -39,7 +39,7 @@ public class CachedCollectable : MonoBehaviour
 		case ECollectableCache.Life:
 			if(!IsInit[0])
 			{
-				Cache[0] = SingletonBehaviour<ObjectManager>.Instance.FindCashe("Life");
+				Cache[0] = ObjectManager.Instance.FindCashe("Life");
 				IsInit[0] = true;
 			}
 			_myCache = Cache[0];
@@ -47,7 +47,7 @@ public class CachedCollectable : MonoBehaviour
 		case ECollectableCache.Shield:
 			if(!IsInit[1])
 			{
-				Cache[1] = SingletonBehaviour<ObjectManager>.Instance.FindCashe("PShield");
+				Cache[1] = ObjectManager.Instance.FindCashe("PShield");
 				IsInit[1] = true;
 			}
 			_myCache = Cache[1];
@@ -55,7 +55,7 @@ public class CachedCollectable : MonoBehaviour
 		case ECollectableCache.Grenade:
 			if(!IsInit[2])
 			{
-				Cache[2] = SingletonBehaviour<ObjectManager>.Instance.FindCashe("PGrenade");
+				Cache[2] = ObjectManager.Instance.FindCashe("PGrenade");
 				IsInit[2] = true;
 			}
 			_myCache = Cache[2];
@@ -63,7 +63,7 @@ public class CachedCollectable : MonoBehaviour
 		case ECollectableCache.Rockets:
 			if(!IsInit[3])
 			{
-				Cache[3] = SingletonBehaviour<ObjectManager>.Instance.FindCashe("PRockets");
+				Cache[3] = ObjectManager.Instance.FindCashe("PRockets");
 				IsInit[3] = true;
 			}
 			_myCache = Cache[3];

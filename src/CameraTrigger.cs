@@ -26,7 +26,7 @@ public class CameraTrigger : MonoBehaviour
 		if(other.name != "Player") return;
 		
 		if(playerJumper && Camera.main.GetComponent<SmoothFollow>().SpeedLevel > 1 )
-		  SingletonBehaviour<PlayerMove>.Instance.Jump(Camera.main.GetComponent<SmoothFollow>().SpeedLevel-1);
+		  PlayerMove.Instance.Jump(Camera.main.GetComponent<SmoothFollow>().SpeedLevel-1);
 		
 		if(ChangeCamera == SmoothFollow.ECameraType.LowerCamera)
 		{
@@ -52,7 +52,7 @@ public class CameraTrigger : MonoBehaviour
 				if(boostLevel > -1)
 					Camera.main.GetComponent<SmoothFollow>().SpeedLevel = boostLevel;
 				
-				SingletonBehaviour<TrailSonicEnd>.Instance.On();
+				TrailSonicEnd.Instance.On();
 				Camera.main.GetComponent<SmoothFollow>().SetCameraType(SmoothFollow.ECameraType.SonicEnd);
 			}
 		}

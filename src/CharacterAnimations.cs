@@ -51,7 +51,7 @@ public class CharacterAnimations : MonoBehaviour
 
     public void Init()
     {
-        Animations = SingletonBehaviour<CharacterManager>.Instance.chosenCharacter.GetComponent<Animation>();
+        Animations = CharacterManager.Instance.chosenCharacter.GetComponent<Animation>();
 
         foreach (AnimationState anim in Animations)
         {

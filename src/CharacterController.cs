@@ -67,7 +67,7 @@ public class CharacterController : SingletonBehaviour<CharacterController>
         if (PlayerMove.Instance.IsReseting || _character.IsDead || !PlayerMove.Instance.ControllEnabled)
             return;
 
-        if (!TutorialController.IsDone && !SingletonBehaviour<TutorialController>.Instance.OnSwipe(direction))
+        if (!TutorialController.IsDone && !TutorialController.Instance.OnSwipe(direction))
             return;
 
         if (VMoveEnabled)
@@ -96,21 +96,21 @@ public class CharacterController : SingletonBehaviour<CharacterController>
             }
         }
 
-        if (ShootingEnabled && SingletonBehaviour<WorldManager>.Instance.currentWorldType == WorldManager.EWorldType.ShootingField)
+        if (ShootingEnabled && WorldManager.Instance.currentWorldType == WorldManager.EWorldType.ShootingField)
         {
             if (direction == TouchManager.SwipeDirection.Left)
             {
-                SingletonBehaviour<TargetDetector>.Instance.TryShoot(TargetDetector.ESootDirection.Left);
+                TargetDetector.Instance.TryShoot(TargetDetector.ESootDirection.Left);
             }
 
             if (direction == TouchManager.SwipeDirection.Up)
             {
-                SingletonBehaviour<TargetDetector>.Instance.TryShoot(TargetDetector.ESootDirection.Forward);
+                TargetDetector.Instance.TryShoot(TargetDetector.ESootDirection.Forward);
             }
 
             if (direction == TouchManager.SwipeDirection.Right)
             {
-                SingletonBehaviour<TargetDetector>.Instance.TryShoot(TargetDetector.ESootDirection.Right);
+                TargetDetector.Instance.TryShoot(TargetDetector.ESootDirection.Right);
             }
         }
     }
@@ -120,7 +120,7 @@ public class CharacterController : SingletonBehaviour<CharacterController>
         if (PlayerMove.Instance.IsReseting || _character.IsDead || !PlayerMove.Instance.ControllEnabled || !SkillEnabled)
             return;
 
-        if (!TutorialController.IsDone && !SingletonBehaviour<TutorialController>.Instance.OnTouch())
+        if (!TutorialController.IsDone && !TutorialController.Instance.OnTouch())
             return;
 
         _character.ThrowAxe();

@@ -168,13 +168,13 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
     // Use this for initialization
     void Start()
     {
-        CharacterMovment = SingletonBehaviour<PlayerMove>.Instance;
+        CharacterMovment = PlayerMove.Instance;
 
         SetImmortalEffects(false);
 
         OnMenu(true);
 
-        SingletonBehaviour<NGuiHud>.Instance.SetHearts(this.Life);
+        NGuiHud.Instance.SetHearts(this.Life);
     }
 
     public float _addPointTimer;
@@ -196,8 +196,8 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
             _MultiplierTimer -= Time.deltaTime;
             if (_MultiplierTimer <= 0)
             {
-                SingletonBehaviour<GameManager>.Instance.PointMultiplier = 1;
-                SingletonBehaviour<NGuiHud>.Instance.MultiplierLabel.text = "x" + NGuiHud.AchievementsMultiplier;
+                GameManager.Instance.PointMultiplier = 1;
+                NGuiHud.Instance.MultiplierLabel.text = "x" + NGuiHud.AchievementsMultiplier;
             }
         }
 
@@ -214,7 +214,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
     void LateUpdate()
     {
 
-        if (IsDead || SingletonBehaviour<GameManager>.Instance.State != GameManager.EGameState.Run) return;
+        if (IsDead || GameManager.Instance.State != GameManager.EGameState.Run) return;
 
         if (_addPointTimer > 0)
         {
@@ -283,7 +283,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                     ChosenWeapon = 0;
                 }
 
-                SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuMale);
+                SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuMale);
 
             }
             else
@@ -297,7 +297,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                     t.gameObject.SetActive(false);
                 }
 
-                SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuFemale);
+                SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuFemale);
             }
 
             grenadeOrigins = chosenCharacter.GetComponentsInChildren<Transform>()
@@ -412,16 +412,16 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
         if (remove == false)
         {
             Life = Mathf.Min(Life + 1, this.MaxLife);
-            SingletonBehaviour<NGuiHud>.Instance.SetHearts(Life);
+            NGuiHud.Instance.SetHearts(Life);
 
         }
         else
         {
 
             Life = Mathf.Max(Life - 1, 0);
-            SingletonBehaviour<NGuiHud>.Instance.SetHearts(Life);
+            NGuiHud.Instance.SetHearts(Life);
 
-            SingletonBehaviour<NGuiHud>.Instance.OnHit();
+            NGuiHud.Instance.OnHit();
 
         }
         var noLifeLeft = Life == 0 ? true : false;
@@ -490,7 +490,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                     if (this.MagnetTimer <= 0)
                     {
 
-                        SingletonBehaviour<NGuiHud>.Instance.SetPowerUpTimer(powerUp, SingletonBehaviour<GameManager>.Instance.BonusLevelTime);
+                        NGuiHud.Instance.SetPowerUpTimer(powerUp, GameManager.Instance.BonusLevelTime);
                     }
 
                     break;
@@ -501,8 +501,8 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                     if (this.MagnetTimer <= 0)
                     {
 
-                        SingletonBehaviour<NGuiHud>.Instance.SetPowerUpTimer(powerUp, SingletonBehaviour<GameManager>.Instance.BonusLevelTime);
-                        this.MagnetTimer = SingletonBehaviour<GameManager>.Instance.BonusLevelTime;
+                        NGuiHud.Instance.SetPowerUpTimer(powerUp, GameManager.Instance.BonusLevelTime);
+                        this.MagnetTimer = GameManager.Instance.BonusLevelTime;
                         this.Magnet.SetActive(true);
                     }
                 }
@@ -513,13 +513,13 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                     if (this._MultiplierTimer <= 0)
                     {
 
-                        SingletonBehaviour<NGuiHud>.Instance.SetPowerUpTimer(powerUp, this.MultiplierTime);
+                        NGuiHud.Instance.SetPowerUpTimer(powerUp, this.MultiplierTime);
 
                     }
                     this._MultiplierTimer = this.MultiplierTime;
-                    SingletonBehaviour<GameManager>.Instance.PointMultiplier = 2;
+                    GameManager.Instance.PointMultiplier = 2;
 
-                    SingletonBehaviour<NGuiHud>.Instance.MultiplierLabel.text = "x" + (NGuiHud.AchievementsMultiplier + 2);
+                    NGuiHud.Instance.MultiplierLabel.text = "x" + (NGuiHud.AchievementsMultiplier + 2);
 
                     break;
                 }
@@ -531,7 +531,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
                         if (this._ImmortalTimer <= 0)
                         {
-                            SingletonBehaviour<NGuiHud>.Instance.SetPowerUpTimer(powerUp, this.ImmortalTime);
+                            NGuiHud.Instance.SetPowerUpTimer(powerUp, this.ImmortalTime);
                         }
 
                         this.ImmortalityNumber--;
@@ -595,7 +595,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
         Model.transform.parent = Ufo.transform.parent;
 
 
-        if (SingletonBehaviour<WorldManager>.Instance.DisableAnimations == false)
+        if (WorldManager.Instance.DisableAnimations == false)
         {
             Model.transform.localPosition = Vector3.zero;
         }
@@ -655,7 +655,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
             chosenTool = JetPackTool;
         }
         else
-         if (SingletonBehaviour<WorldManager>.Instance.DisableAnimations == true)
+         if (WorldManager.Instance.DisableAnimations == true)
         {
             JetPackTool.gameObject.SetActive(false);
             MotorTool.gameObject.SetActive(true);
@@ -775,7 +775,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
         Life = 2 + UserData.upgradeLevel_energy;
 
-        SingletonBehaviour<NGuiHud>.Instance.SetHearts(Life);
+        NGuiHud.Instance.SetHearts(Life);
     }
 
     #endregion
@@ -833,16 +833,16 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
     {
         if (firstSegment)
         {
-            SingletonBehaviour<CharacterController>.Instance.HMoveEnabled = true;
-            SingletonBehaviour<CharacterController>.Instance.VMoveEnabled = true;
-            SingletonBehaviour<CharacterController>.Instance.AccelerometrEnabled = false;
-            SingletonBehaviour<CharacterController>.Instance.SkillEnabled = true;
+            CharacterController.Instance.HMoveEnabled = true;
+            CharacterController.Instance.VMoveEnabled = true;
+            CharacterController.Instance.AccelerometrEnabled = false;
+            CharacterController.Instance.SkillEnabled = true;
 
-            SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Standard);
+            SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Standard);
 
             if (!TutorialController.IsDone)
             {
-                SingletonBehaviour<TutorialController>.Instance.StartTutorial();
+                TutorialController.Instance.StartTutorial();
             }
         }
 
@@ -853,26 +853,26 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
     {
         if (firstSegment)
         {
-            SingletonBehaviour<WorldManager>.Instance.SetReverWorld(true);
+            WorldManager.Instance.SetReverWorld(true);
 
             if (_skills.IsUsingSkill)
             {
                 _skills.Use();
             }
 
-            SingletonBehaviour<CharacterController>.Instance.AccelerometrEnabled = false;
-            SingletonBehaviour<CharacterController>.Instance.SkillEnabled = false;
+            CharacterController.Instance.AccelerometrEnabled = false;
+            CharacterController.Instance.SkillEnabled = false;
         }
         else
         {
-            SingletonBehaviour<CharacterController>.Instance.HMoveEnabled = false;
-            SingletonBehaviour<CharacterController>.Instance.VMoveEnabled = false;
+            CharacterController.Instance.HMoveEnabled = false;
+            CharacterController.Instance.VMoveEnabled = false;
 
-            SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Ufo);
+            SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Ufo);
 
             if (UserData.UfoTutorialDone == 0)
             {
-                SingletonBehaviour<NGuiHud>.Instance.OnUfoTutorial();
+                NGuiHud.Instance.OnUfoTutorial();
 
                 UserData.UfoTutorialDone = 1;
             }
@@ -887,13 +887,13 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
         {
             UfoEvent.OnUfoEnd();
 
-            SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Standard);
+            SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Standard);
 
-            SingletonBehaviour<CharacterController>.Instance.HMoveEnabled = true;
-            SingletonBehaviour<CharacterController>.Instance.VMoveEnabled = true;
-            SingletonBehaviour<CharacterController>.Instance.SkillEnabled = true;
+            CharacterController.Instance.HMoveEnabled = true;
+            CharacterController.Instance.VMoveEnabled = true;
+            CharacterController.Instance.SkillEnabled = true;
 
-            SingletonBehaviour<WorldManager>.Instance.SetReverWorld(false);
+            WorldManager.Instance.SetReverWorld(false);
         }
     }
 
@@ -901,13 +901,13 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
     {
         if (lastSegment)
         {
-            SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Standard);
+            SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Standard);
 
-            SingletonBehaviour<CharacterController>.Instance.HMoveEnabled = true;
-            SingletonBehaviour<CharacterController>.Instance.VMoveEnabled = true;
-            SingletonBehaviour<CharacterController>.Instance.SkillEnabled = true;
+            CharacterController.Instance.HMoveEnabled = true;
+            CharacterController.Instance.VMoveEnabled = true;
+            CharacterController.Instance.SkillEnabled = true;
 
-            SingletonBehaviour<TargetDetector>.Instance.OnDetecorEnd();
+            TargetDetector.Instance.OnDetecorEnd();
         }
     }
 
@@ -921,10 +921,10 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
         }
         else
         {
-            SingletonBehaviour<CharacterController>.Instance.HMoveEnabled = true;
-            SingletonBehaviour<CharacterController>.Instance.VMoveEnabled = true;
-            SingletonBehaviour<CharacterController>.Instance.AccelerometrEnabled = false;
-            SingletonBehaviour<CharacterController>.Instance.SkillEnabled = true;
+            CharacterController.Instance.HMoveEnabled = true;
+            CharacterController.Instance.VMoveEnabled = true;
+            CharacterController.Instance.AccelerometrEnabled = false;
+            CharacterController.Instance.SkillEnabled = true;
         }
     }
 
@@ -934,7 +934,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
         {
 
 
-            SingletonBehaviour<CharacterController>.Instance.SkillEnabled = false;
+            CharacterController.Instance.SkillEnabled = false;
 
 
             if (_skills.IsUsingSkill)
@@ -944,11 +944,11 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
         }
         else
         {
-            SingletonBehaviour<CharacterController>.Instance.HMoveEnabled = false;
-            SingletonBehaviour<CharacterController>.Instance.VMoveEnabled = true;
-            SingletonBehaviour<CharacterController>.Instance.AccelerometrEnabled = false;
+            CharacterController.Instance.HMoveEnabled = false;
+            CharacterController.Instance.VMoveEnabled = true;
+            CharacterController.Instance.AccelerometrEnabled = false;
 
-            SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Side);
+            SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Side);
 
         }
     }
@@ -960,7 +960,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
     {
         if (lastSegment)
         {
-            SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Standard);
+            SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Standard);
         }
     }
 
@@ -968,7 +968,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
     {
         if (firstSegment)
         {
-            SingletonBehaviour<CharacterController>.Instance.SkillEnabled = false;
+            CharacterController.Instance.SkillEnabled = false;
 
 
             if (_skills.IsUsingSkill)
@@ -979,19 +979,19 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
             if (UserData.BalanceTutorialDone == 0)
             {
-                SingletonBehaviour<NGuiHud>.Instance.OnBalanceTutorial();
+                NGuiHud.Instance.OnBalanceTutorial();
 
                 UserData.BalanceTutorialDone = 1;
             }
         }
         else
         {
-            SingletonBehaviour<CharacterController>.Instance.HMoveEnabled = false;
-            SingletonBehaviour<CharacterController>.Instance.VMoveEnabled = false;
+            CharacterController.Instance.HMoveEnabled = false;
+            CharacterController.Instance.VMoveEnabled = false;
 
-            SingletonBehaviour<CharacterController>.Instance.AccelerometrEnabled = true;
+            CharacterController.Instance.AccelerometrEnabled = true;
 
-            SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Standard);
+            SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Standard);
         }
     }
 
@@ -1000,15 +1000,15 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
         if (firstSegment)
         {
 
-            SingletonBehaviour<CharacterController>.Instance.HMoveEnabled = false;
+            CharacterController.Instance.HMoveEnabled = false;
 
-            SingletonBehaviour<CharacterController>.Instance.VMoveEnabled = false;
-            SingletonBehaviour<CharacterController>.Instance.AccelerometrEnabled = false;
+            CharacterController.Instance.VMoveEnabled = false;
+            CharacterController.Instance.AccelerometrEnabled = false;
 
 
-            SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Shoulder);
+            SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Shoulder);
 
-            SingletonBehaviour<CharacterController>.Instance.SkillEnabled = false;
+            CharacterController.Instance.SkillEnabled = false;
 
 
             if (_skills.IsUsingSkill)
@@ -1018,7 +1018,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
             if (UserData.ShootingTutorialDone == 0)
             {
-                SingletonBehaviour<NGuiHud>.Instance.OnShootingTutorial();
+                NGuiHud.Instance.OnShootingTutorial();
 
                 UserData.ShootingTutorialDone = 1;
             }
@@ -1038,7 +1038,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
             DisableBerserkerBoost();
 
-            SingletonBehaviour<GameManager>.Instance.StartBossBattle();
+            GameManager.Instance.StartBossBattle();
 
 
             Audio.Instance.BosEnterAudio.Play();
@@ -1056,7 +1056,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
         }
         else
         {
-            SingletonBehaviour<GameManager>.Instance.EndBossBattle();
+            GameManager.Instance.EndBossBattle();
         }
     }
 
@@ -1064,28 +1064,28 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
     {
         if (enable)
         {
-            SingletonBehaviour<CharacterController>.Instance.HMoveEnabled = false;
-            SingletonBehaviour<CharacterController>.Instance.VMoveEnabled = false;
-            SingletonBehaviour<CharacterController>.Instance.AccelerometrEnabled = false;
-            SingletonBehaviour<CharacterController>.Instance.SkillEnabled = false;
+            CharacterController.Instance.HMoveEnabled = false;
+            CharacterController.Instance.VMoveEnabled = false;
+            CharacterController.Instance.AccelerometrEnabled = false;
+            CharacterController.Instance.SkillEnabled = false;
 
             if (chosenCharacter.name == "Male")
             {
-                SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuMale);
+                SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuMale);
             }
             else
             {
-                SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuFemale);
+                SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuFemale);
             }
         }
         else
         {
-            SingletonBehaviour<CharacterController>.Instance.HMoveEnabled = true;
-            SingletonBehaviour<CharacterController>.Instance.VMoveEnabled = true;
-            SingletonBehaviour<CharacterController>.Instance.AccelerometrEnabled = false;
-            SingletonBehaviour<CharacterController>.Instance.SkillEnabled = true;
+            CharacterController.Instance.HMoveEnabled = true;
+            CharacterController.Instance.VMoveEnabled = true;
+            CharacterController.Instance.AccelerometrEnabled = false;
+            CharacterController.Instance.SkillEnabled = true;
 
-            SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Standard);
+            SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.Standard);
         }
 
     }
@@ -1127,7 +1127,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
         {
             Audio.Instance.PlayJump(0.8f);
 
-            SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.DoubleJump, true, 1);
+            ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.DoubleJump, true, 1);
 
             _animatorController.SetAttackZone(true);
 
@@ -1207,7 +1207,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
         UserData.GrenadesCount = Mathf.Min(UserData.GrenadesCount + 1, this.AttackSystem.MaxGranadeCount);
 
-        SingletonBehaviour<NGuiHud>.Instance.GrenadesCount = UserData.GrenadesCount;
+        NGuiHud.Instance.GrenadesCount = UserData.GrenadesCount;
     }
 
     void DisableDoubleDamage()
@@ -1219,7 +1219,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
     {
         UserData.RocketsCount = Mathf.Min(UserData.RocketsCount + 1, this.AttackSystem.MaxRocketsCount);
 
-        SingletonBehaviour<NGuiHud>.Instance.RocketsCount = UserData.RocketsCount;
+        NGuiHud.Instance.RocketsCount = UserData.RocketsCount;
     }
 
     void DisableBerserkerBoost()

@@ -202,17 +202,17 @@ public class ChestManager : SingletonBehaviour<ChestManager>
 
     public static void OnSave()
     {
-        SingletonBehaviour<ChestManager>.Instance.Save();
+        ChestManager.Instance.Save();
     }
     public static void OnLoad()
     {
-        SingletonBehaviour<ChestManager>.Instance.Load();
+        ChestManager.Instance.Load();
     }
 
     public static void OnReset()
     {
-        for (int i = 0; i < SingletonBehaviour<ChestManager>.Instance.Inventory.Length; i++)
-            SingletonBehaviour<ChestManager>.Instance.Inventory[i] = 0;
+        for (int i = 0; i < ChestManager.Instance.Inventory.Length; i++)
+            ChestManager.Instance.Inventory[i] = 0;
 
         OnSave();
     }

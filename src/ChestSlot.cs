@@ -7,7 +7,7 @@ public class ChestSlot : MonoBehaviour
 
     void Awake()
     {
-        _manager = SingletonBehaviour<ChestManager>.Instance;
+        _manager = ChestManager.Instance;
         var names = name.Split('_');
         _index = (int.Parse(names[1]) - 1)*4 + int.Parse(names[2]) - 1;
     }

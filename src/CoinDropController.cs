@@ -44,7 +44,7 @@ public class CoinDropController : MonoBehaviour
 	Vector3 playerLocalPrevPosition = Vector3.zero;
 	void Awake()
 	{
-		cache = SingletonBehaviour<ObjectManager>.Instance.FindCashe("CoinSpawner");
+		cache = ObjectManager.Instance.FindCashe("CoinSpawner");
 		ParticleList = new ParticleSystem.Particle[10];
 	}
 
@@ -76,7 +76,7 @@ public class CoinDropController : MonoBehaviour
 	void TakeControll()
 	{
 		CoinParticleSystem.GetParticles(ParticleList);
-		playerLocalPrevPosition = transform.InverseTransformPoint(SingletonBehaviour<PlayerMove>.Instance.transform.position + SingletonBehaviour<PlayerMove>.Instance.transform.up);
+		playerLocalPrevPosition = transform.InverseTransformPoint(PlayerMove.Instance.transform.position + PlayerMove.Instance.transform.up);
 		StartCoroutine("MagnetCoins");
 		// Fallback in case the particles never all vanish; GetParticles cancels it and releases at
 		// once when the particle count reaches zero.
@@ -113,7 +113,7 @@ public class CoinDropController : MonoBehaviour
 		bool isFinished = true;
 		CoinParticleSystem.GetParticles(ParticleList);
 		if (CoinParticleSystem.particleCount > 0) {
-			Vector3 playerLocalPosition = transform.InverseTransformPoint (SingletonBehaviour<PlayerMove>.Instance.transform.position + SingletonBehaviour<PlayerMove>.Instance.transform.up);
+			Vector3 playerLocalPosition = transform.InverseTransformPoint (PlayerMove.Instance.transform.position + PlayerMove.Instance.transform.up);
 			Vector3 playerRelativVelocity = (playerLocalPosition - playerLocalPrevPosition) / Time.deltaTime;
 			playerLocalPrevPosition = playerLocalPosition;
 			for (int i = 0; i < CoinParticleSystem.particleCount; i++) {

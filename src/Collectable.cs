@@ -34,20 +34,20 @@ public class Collectable : MonoBehaviour
 			break;
 		case ECollectableType.PowerUp:
 			if (powerUp == CollectableManager.PowerUpType.BonusLevel)
-				SingletonBehaviour<GameManager>.Instance.OnBonusLevelEnter();
+				GameManager.Instance.OnBonusLevelEnter();
 			else if (powerUp == CollectableManager.PowerUpType.Life)
-				SingletonBehaviour<CharacterManager>.Instance.UpdateLife(false, transform);
+				CharacterManager.Instance.UpdateLife(false, transform);
 			else
-				SingletonBehaviour<CharacterManager>.Instance.AddPowerUp(powerUp);
+				CharacterManager.Instance.AddPowerUp(powerUp);
 			break;
 		case ECollectableType.DailyChallenge:
 			DailyChallenge.CollectElement(transform);
 			break;
 		case ECollectableType.MysteryBox:
-			SingletonBehaviour<MysteryBoxManager>.Instance.AddMysteryBox();
+			MysteryBoxManager.Instance.AddMysteryBox();
 			break;
 		case ECollectableType.Pooled:
-			CharacterManager character = SingletonBehaviour<CharacterManager>.Instance;
+			CharacterManager character = CharacterManager.Instance;
 			switch (GetComponent<CachedCollectable>().CacheType)
 			{
 			case CachedCollectable.ECollectableCache.Life:

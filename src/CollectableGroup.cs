@@ -88,42 +88,42 @@ public class CollectableGroup : MonoBehaviour {
 				Vector3 pos = collect.transform.position;
 				collect.gameObject.SetActive(false);
 				if(powerUp == CollectableManager.PowerUpType.BonusLevel){
-					GameObject bonus = SingletonBehaviour<WorldManager>.Instance.PowerUpManager.PrefabPowerUpBonus;
+					GameObject bonus = WorldManager.Instance.PowerUpManager.PrefabPowerUpBonus;
 					if(!bonus.activeInHierarchy)
 						select = bonus;
 				}
 				else if(powerUp == CollectableManager.PowerUpType.Life)
 				{
 					
-					select = SingletonBehaviour<WorldManager>.Instance.PowerUpManager.PrefabPowerUpLife;
+					select = WorldManager.Instance.PowerUpManager.PrefabPowerUpLife;
 				}
 				else if(powerUp == CollectableManager.PowerUpType.CollectAll)
 				{
-					select = SingletonBehaviour<WorldManager>.Instance.PowerUpManager.PrefabCollectAll;
+					select = WorldManager.Instance.PowerUpManager.PrefabCollectAll;
 				}
 				else if(powerUp == CollectableManager.PowerUpType.DoublePoints)
 				{
-					select = SingletonBehaviour<WorldManager>.Instance.PowerUpManager.PrefabDoublePoints;
+					select = WorldManager.Instance.PowerUpManager.PrefabDoublePoints;
 				}
 				else if(powerUp == CollectableManager.PowerUpType.DailyChallenge)
 				{
-					select = SingletonBehaviour<DailyChallenge>.Instance.GetCollectable();
+					select = DailyChallenge.Instance.GetCollectable();
 				}
 				else if(powerUp == CollectableManager.PowerUpType.MysteryBox)
 				{
-					GameObject box = SingletonBehaviour<WorldManager>.Instance.PowerUpManager.PrefabMysteryBox;
+					GameObject box = WorldManager.Instance.PowerUpManager.PrefabMysteryBox;
 					if(!box.activeInHierarchy)
 						select = box;
 				}
 				else if(powerUp == CollectableManager.PowerUpType.Tower)
 				{
-					select = Instantiate(SingletonBehaviour<WorldManager>.Instance.PowerUpManager.PrefabTower,pos,Quaternion.identity) 
+					select = Instantiate(WorldManager.Instance.PowerUpManager.PrefabTower,pos,Quaternion.identity) 
 						as GameObject;
 				}
 				// Other than the bonus, challenge, mystery-box and tower pickups, the object placed is whatever GetPowerUp
 				// returns; it is moved to the hidden coin's spot under the group's parent while inactive, then activated.
 				if(powerUp != CollectableManager.PowerUpType.BonusLevel && powerUp != CollectableManager.PowerUpType.DailyChallenge && powerUp != CollectableManager.PowerUpType.MysteryBox && powerUp != CollectableManager.PowerUpType.Tower)
-					select = SingletonBehaviour<WorldManager>.Instance.GetPowerUp();
+					select = WorldManager.Instance.GetPowerUp();
 				if(select != null)
 				{
 					select.SetActive(false);

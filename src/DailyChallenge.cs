@@ -105,28 +105,28 @@ public class DailyChallenge : SingletonBehaviour<DailyChallenge>
 
     public static void CollectElement(Transform element, bool inPlace = false)
     {
-        SingletonBehaviour<DailyChallenge>.Instance.DisplayObjects.Add(element.GetComponent<Collectable>().displayObject.renderer);
-        SingletonBehaviour<DailyChallenge>.Instance.PartNumber++;
-        SingletonBehaviour<DailyChallenge>.Instance.ShowDisplayElements();
-        SingletonBehaviour<DailyChallenge>.Instance._activePart = null;
-        if (TotalParts == SingletonBehaviour<DailyChallenge>.Instance.PartNumber)
+        DailyChallenge.Instance.DisplayObjects.Add(element.GetComponent<Collectable>().displayObject.renderer);
+        DailyChallenge.Instance.PartNumber++;
+        DailyChallenge.Instance.ShowDisplayElements();
+        DailyChallenge.Instance._activePart = null;
+        if (TotalParts == DailyChallenge.Instance.PartNumber)
         {
-            SingletonBehaviour<DailyChallenge>.Instance.ChallangeDone = true;
-            SingletonBehaviour<NGuiHud>.Instance.WriteInfo("Challange Complete");
-            SingletonBehaviour<MenuDailyChallange>.Instance.GivePrize();
+            DailyChallenge.Instance.ChallangeDone = true;
+            NGuiHud.Instance.WriteInfo("Challange Complete");
+            MenuDailyChallange.Instance.GivePrize();
             MenuDailyChallange.AddChallangeCoins = true;
         }
-        SingletonBehaviour<DailyChallenge>.Instance.SetCollectableMaterial();
+        DailyChallenge.Instance.SetCollectableMaterial();
     }
     public void GoToNextChallange()
     {
-        SingletonBehaviour<DailyChallenge>.Instance.PartNumber = 0;
-        SingletonBehaviour<DailyChallenge>.Instance.ChallengeId++;
-        if (SingletonBehaviour<DailyChallenge>.Instance.ChallengeId > MaxChallengeId)
+        DailyChallenge.Instance.PartNumber = 0;
+        DailyChallenge.Instance.ChallengeId++;
+        if (DailyChallenge.Instance.ChallengeId > MaxChallengeId)
         {
-            SingletonBehaviour<DailyChallenge>.Instance.ChallengeId = 0;
+            DailyChallenge.Instance.ChallengeId = 0;
         }
-        SingletonBehaviour<DailyChallenge>.Instance.LoadChallenge();
+        DailyChallenge.Instance.LoadChallenge();
         ChallangeDone = false;
     }
 

@@ -26,6 +26,6 @@ public class DeathCounter : MonoBehaviour
 
 		_timer -= Time.deltaTime;
 		if (_timer <= 0)
-			SingletonBehaviour<NGuiHud>.Instance.StartEndAnimation();
+			NGuiHud.Instance.StartEndAnimation();
 	}
 }

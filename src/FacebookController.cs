@@ -119,7 +119,7 @@ public class FacebookController : SingletonBehaviour<FacebookController> {
     /// Needs at least one list entry whose parent carries a UITable, which re-lays out the rows.
     /// </summary>
     public static void RepositionPanel() {
-        SingletonBehaviour<FacebookController>.Instance.ListEntries[0].transform.parent.GetComponent<UITable>()
+        FacebookController.Instance.ListEntries[0].transform.parent.GetComponent<UITable>()
             .Reposition();
     }
 

@@ -27,7 +27,7 @@ public class InputManager : SingletonBehaviour<InputManager>
 	void Awake()
 	{
         TouchInfo = new TouchManager();
-		Controller = SingletonBehaviour<CharacterController>.Instance;
+		Controller = CharacterController.Instance;
 	}
 	
 	// Update is called once per frame
@@ -35,20 +35,20 @@ public class InputManager : SingletonBehaviour<InputManager>
 	{
         if( Input.GetKeyDown( KeyCode.Escape ) )
         {
-            if ( SingletonBehaviour<GameManager>.Instance.State == GameManager.EGameState.Run &&
-                 !SingletonBehaviour<NGuiHud>.Instance.IsPaused )
+            if ( GameManager.Instance.State == GameManager.EGameState.Run &&
+                 !NGuiHud.Instance.IsPaused )
             {
-                 SingletonBehaviour<NGuiHud>.Instance.OnPause();
+                 NGuiHud.Instance.OnPause();
             }
-           else if ( SingletonBehaviour<NGuiHud>.Instance.IsPaused )
+           else if ( NGuiHud.Instance.IsPaused )
             {
-                SingletonBehaviour<NGuiHud>.Instance.OnResume();
+                NGuiHud.Instance.OnResume();
             }            
         }
 
         // Returning before TouchInfo.Update freezes every finger's timers and state while the game
         // is paused.
-        if ( SingletonBehaviour<NGuiHud>.Instance.IsPaused )
+        if ( NGuiHud.Instance.IsPaused )
 		{
 			return;
 		}
@@ -73,7 +73,7 @@ public class InputManager : SingletonBehaviour<InputManager>
                 // A release with no swipe counts as a tap unless a HUD button took the press.
                 // Every other frame, including mid-swipe ones, calls OnSwipe, which receives None
                 // except on the single frame a swipe first registers.
-                if ( TouchInfo.Fingers[ 0 ].SwipeDirection == TouchManager.SwipeDirection.None && TouchInfo.Fingers[ 0 ].Phase == TouchPhase.Ended && !SingletonBehaviour<NGuiHud>.Instance.ButtonPressed )
+                if ( TouchInfo.Fingers[ 0 ].SwipeDirection == TouchManager.SwipeDirection.None && TouchInfo.Fingers[ 0 ].Phase == TouchPhase.Ended && !NGuiHud.Instance.ButtonPressed )
 				{
 					Controller.OnDoubleTap();
 				}
@@ -83,7 +83,7 @@ public class InputManager : SingletonBehaviour<InputManager>
 				}
                 if ( TouchInfo.Fingers[ 0 ].Phase == TouchPhase.Ended )
 				{
-					SingletonBehaviour<NGuiHud>.Instance.ButtonPressed = false;
+					NGuiHud.Instance.ButtonPressed = false;
 				}
 			}
 			if ( TouchManager.InputCounter.IsDoubleTap )

@@ -133,10 +133,10 @@ public class ItemController : MonoBehaviour
         if (itemType == EItemType.EIT_ENERGY || itemType == EItemType.EIT_MULTIPLIER || itemType == EItemType.EIT_ROCKETS_UPGRADE || itemType == EItemType.EIT_GRENADES_UPGRADE)
         {
             Debug.Log("Buying1: " + itemType.ToString());
-            SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.Upgrade, false, 1);
+            ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.Upgrade, false, 1);
             if (itemLevel + 1 == ItemMaxLevel)
             {
-                SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.FullUpgrade, false, 1);
+                ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.FullUpgrade, false, 1);
             }
             UserData.coins -= PriceTable[itemLevel];
             SetItemlevel(itemLevel + 1);
@@ -149,7 +149,7 @@ public class ItemController : MonoBehaviour
                     if (!AchievementLibrary.GetMissionStatus(0))
                     {
                         UserData.coins -= Cost;
-                        SingletonBehaviour<ScoreScript>.Instance.SkipMission(0);
+                        ScoreScript.Instance.SkipMission(0);
                     }
                     else
                     {
@@ -160,7 +160,7 @@ public class ItemController : MonoBehaviour
                     if (!AchievementLibrary.GetMissionStatus(1))
                     {
                         UserData.coins -= Cost;
-                        SingletonBehaviour<ScoreScript>.Instance.SkipMission(1);
+                        ScoreScript.Instance.SkipMission(1);
                     }
                     else
                     {
@@ -171,7 +171,7 @@ public class ItemController : MonoBehaviour
                     if (!AchievementLibrary.GetMissionStatus(2))
                     {
                         UserData.coins -= Cost;
-                        SingletonBehaviour<ScoreScript>.Instance.SkipMission(2);
+                        ScoreScript.Instance.SkipMission(2);
                     }
                     else
                     {
@@ -182,7 +182,7 @@ public class ItemController : MonoBehaviour
         }
         else if (itemType == EItemType.EIT_MYSTERYBOX)
         {
-            SingletonBehaviour<MysteryBoxManager>.Instance.AddMysteryBox();
+            MysteryBoxManager.Instance.AddMysteryBox();
             SetItemlevel(itemLevel + 1);
             UserData.coins -= Cost;
         }
@@ -191,19 +191,19 @@ public class ItemController : MonoBehaviour
             switch (itemType)
             {
                 case EItemType.EIT_CHEST_DAILY:
-                    SingletonBehaviour<ChestManager>.Instance.AddChest(ChestManager.EChestType.Daily);
+                    ChestManager.Instance.AddChest(ChestManager.EChestType.Daily);
                     break;
                 case EItemType.EIT_CHEST_STANDARD:
-                    SingletonBehaviour<ChestManager>.Instance.AddChest(ChestManager.EChestType.Standard);
+                    ChestManager.Instance.AddChest(ChestManager.EChestType.Standard);
                     break;
                 case EItemType.EIT_CHEST_RARE:
-                    SingletonBehaviour<ChestManager>.Instance.AddChest(ChestManager.EChestType.Rare);
+                    ChestManager.Instance.AddChest(ChestManager.EChestType.Rare);
                     break;
                 case EItemType.EIT_CHEST_EPIC:
-                    SingletonBehaviour<ChestManager>.Instance.AddChest(ChestManager.EChestType.Epic);
+                    ChestManager.Instance.AddChest(ChestManager.EChestType.Epic);
                     break;
                 case EItemType.EIT_CHEST_LEGENDARY:
-                    SingletonBehaviour<ChestManager>.Instance.AddChest(ChestManager.EChestType.Legendary);
+                    ChestManager.Instance.AddChest(ChestManager.EChestType.Legendary);
                     break;
             }
             UserData.coins -= Cost;
@@ -212,12 +212,12 @@ public class ItemController : MonoBehaviour
         {
             if (itemType == EItemType.EIT_GRENADES)
             {
-                if (SingletonBehaviour<CharacterManager>.Instance.RefillGrenades())
+                if (CharacterManager.Instance.RefillGrenades())
                 {
                     UserData.coins -= Cost;
                 }
             }
-            else if (SingletonBehaviour<CharacterManager>.Instance.RefillRockets())
+            else if (CharacterManager.Instance.RefillRockets())
             {
                 UserData.coins -= Cost;
             }

@@ -90,7 +90,7 @@ public class MenuAchivments : SingletonBehaviour<MenuAchivments>
 
 		NGuiHud.AchievementsMultiplier=AchievementLibrary.ActiveMission*2;
 		
-		SingletonBehaviour<NGuiHud>.Instance.MultiplierLabel.text = "x" +NGuiHud.AchievementsMultiplier;
+		NGuiHud.Instance.MultiplierLabel.text = "x" +NGuiHud.AchievementsMultiplier;
 		
 		if(!AchievementLibrary.IsComplete())
 		{

@@ -53,7 +53,7 @@ public class MenuDailyChallange : SingletonBehaviour<MenuDailyChallange>
 
 	public void GivePrize()
 	{
-		UserData.Coins += Prizes[SingletonBehaviour<DailyChallenge>.Instance.ChallengeId];
+		UserData.Coins += Prizes[DailyChallenge.Instance.ChallengeId];
 		UserData.Save();
 	}
 
@@ -93,13 +93,13 @@ public class MenuDailyChallange : SingletonBehaviour<MenuDailyChallange>
 		_timeLeft = MaxTime;
 		PlayerPrefs.SetFloat("ChallangeTime", _timeLeft);
 
-		if(SingletonBehaviour<DailyChallenge>.Instance.PartNumber < DailyChallenge.TotalParts)
+		if(DailyChallenge.Instance.PartNumber < DailyChallenge.TotalParts)
 		{
-			SingletonBehaviour<DailyChallenge>.Instance.Reset();
+			DailyChallenge.Instance.Reset();
 		}
 		else
 		{
-			SingletonBehaviour<DailyChallenge>.Instance.GoToNextChallange();
+			DailyChallenge.Instance.GoToNextChallange();
 		}
 
 		NextChallange();
@@ -117,14 +117,14 @@ public class MenuDailyChallange : SingletonBehaviour<MenuDailyChallange>
 		for(int	i = 0; i < DailyChallenge.TotalParts; i++)
 		{
 
-			if (i < SingletonBehaviour<DailyChallenge>.Instance.PartNumber)
+			if (i < DailyChallenge.Instance.PartNumber)
 			{
 				Rect uvRect = _uvStartRect;
 
 				uvRect.x += (i%2)*uvRect.width*0.5f;
 
 				uvRect.width /= 2;
-				uvRect.y = SingletonBehaviour<DailyChallenge>.Instance.ChallengeId*uvRect.height + (i/2) * (uvRect.height/2);
+				uvRect.y = DailyChallenge.Instance.ChallengeId*uvRect.height + (i/2) * (uvRect.height/2);
 				uvRect.height/=2;
 
 				PreviewTexture[i].uvRect = uvRect;
@@ -142,9 +142,9 @@ public class MenuDailyChallange : SingletonBehaviour<MenuDailyChallange>
 
 	void ResetMaterial()
 	{
-		for (int i = 0; i <= SingletonBehaviour<DailyChallenge>.Instance.ChallengeId; i++)
+		for (int i = 0; i <= DailyChallenge.Instance.ChallengeId; i++)
 		{
-			if( i == SingletonBehaviour<DailyChallenge>.Instance.ChallengeId && SingletonBehaviour<DailyChallenge>.Instance.PartNumber < DailyChallenge.TotalParts)
+			if( i == DailyChallenge.Instance.ChallengeId && DailyChallenge.Instance.PartNumber < DailyChallenge.TotalParts)
 			{
 				continue;
 			}
@@ -156,9 +156,9 @@ public class MenuDailyChallange : SingletonBehaviour<MenuDailyChallange>
 			DaysTextures[i].uvRect = uvRect;
 		}
 
-		for (int i = SingletonBehaviour<DailyChallenge>.Instance.ChallengeId; i <= DailyChallenge.MaxChallengeId; i++)
+		for (int i = DailyChallenge.Instance.ChallengeId; i <= DailyChallenge.MaxChallengeId; i++)
 		{
-			if( i == SingletonBehaviour<DailyChallenge>.Instance.ChallengeId && SingletonBehaviour<DailyChallenge>.Instance.PartNumber == DailyChallenge.TotalParts)
+			if( i == DailyChallenge.Instance.ChallengeId && DailyChallenge.Instance.PartNumber == DailyChallenge.TotalParts)
 			{
 				continue;
 			}
@@ -173,7 +173,7 @@ public class MenuDailyChallange : SingletonBehaviour<MenuDailyChallange>
 
 	void SetMark()
 	{
-		DayMark.transform.parent = DaysTextures[SingletonBehaviour<DailyChallenge>.Instance.ChallengeId].transform;
+		DayMark.transform.parent = DaysTextures[DailyChallenge.Instance.ChallengeId].transform;
 		DayMark.transform.localPosition = Vector3.zero;
 
 	}

@@ -228,11 +228,11 @@ public class MenuManager : SingletonBehaviour<MenuManager>
 	// Update is called once per frame
 	private void Update()
 	{
-		if (Input.GetKeyDown(KeyCode.Escape) && SingletonBehaviour<GameManager>.Instance.State == GameManager.EGameState.MainMenu)
+		if (Input.GetKeyDown(KeyCode.Escape) && GameManager.Instance.State == GameManager.EGameState.MainMenu)
 		{
 			if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WP8Player)
 			{
-				SingletonBehaviour<MenuManager>.Instance.OnBackButton();
+				MenuManager.Instance.OnBackButton();
 			}
 			
 		}
@@ -240,10 +240,10 @@ public class MenuManager : SingletonBehaviour<MenuManager>
 
 	public static void SetText(string text)
 	{
-		SingletonBehaviour<MenuManager>.Instance.InfoLabel.text = text;
-		SingletonBehaviour<MenuManager>.Instance.TextObject.SetActive(true);
+		MenuManager.Instance.InfoLabel.text = text;
+		MenuManager.Instance.TextObject.SetActive(true);
 		
-		SingletonBehaviour<MenuManager>.Instance.Invoke("HideInfoText", 1);
+		MenuManager.Instance.Invoke("HideInfoText", 1);
 	}
 
 	public void HideInfoText()
@@ -253,11 +253,11 @@ public class MenuManager : SingletonBehaviour<MenuManager>
 
 	public static GameObject GetPointsObject(Vector3 position)
 	{
-		GameObject go = Instantiate(SingletonBehaviour<MenuManager>.Instance.DynamiTexts, position, 
-			SingletonBehaviour<MenuManager>.Instance.DynamiTexts.transform.rotation) as GameObject;
-		go.transform.parent = SingletonBehaviour<MenuManager>.Instance.DynamiTexts.transform.parent;
+		GameObject go = Instantiate(MenuManager.Instance.DynamiTexts, position, 
+			MenuManager.Instance.DynamiTexts.transform.rotation) as GameObject;
+		go.transform.parent = MenuManager.Instance.DynamiTexts.transform.parent;
 		Vector3 offsetVector3 = go.transform.localPosition;
-		offsetVector3.z = SingletonBehaviour<MenuManager>.Instance.DynamiTexts.transform.localPosition.z;
+		offsetVector3.z = MenuManager.Instance.DynamiTexts.transform.localPosition.z;
 		go.transform.localPosition = offsetVector3;
 
 		return go;
@@ -265,12 +265,12 @@ public class MenuManager : SingletonBehaviour<MenuManager>
 
 	public void StartRun()
 	{
-		if (!SingletonBehaviour<MenuCharacters>.Instance.IsWeaponUnlocked)
+		if (!MenuCharacters.Instance.IsWeaponUnlocked)
 		{
 			AdsController.FlurryLogEvent("Menu Play Bad Weapon Tap");
 			SetText("You don't own this weapon");
 		}
-		else if (!SingletonBehaviour<MenuCharacters>.Instance.IsSkinUnlocked)
+		else if (!MenuCharacters.Instance.IsSkinUnlocked)
 		{
 			AdsController.FlurryLogEvent("Menu Play Bad Skin Tap");
 			SetText("You don't own this skin");
@@ -279,16 +279,16 @@ public class MenuManager : SingletonBehaviour<MenuManager>
 		{
 			AdsController.FlurryLogEvent("Menu Play Tap");
 
-			SingletonBehaviour<CharacterManager>.Instance.MaxLife = 2 + UserData.upgradeLevel_energy;
-			SingletonBehaviour<CharacterManager>.Instance.Life = SingletonBehaviour<CharacterManager>.Instance.MaxLife;
-			SingletonBehaviour<CharacterManager>.Instance.MultiplierTime = 
-				SingletonBehaviour<CharacterManager>.Instance.BaseMultiplierTime + 
-				SingletonBehaviour<CharacterManager>.Instance.BaseMultiplierPerLevel*UserData.upgradeLevel_multiplier;
+			CharacterManager.Instance.MaxLife = 2 + UserData.upgradeLevel_energy;
+			CharacterManager.Instance.Life = CharacterManager.Instance.MaxLife;
+			CharacterManager.Instance.MultiplierTime = 
+				CharacterManager.Instance.BaseMultiplierTime + 
+				CharacterManager.Instance.BaseMultiplierPerLevel*UserData.upgradeLevel_multiplier;
 
-			SingletonBehaviour<NGuiHud>.Instance.SetHearts(SingletonBehaviour<CharacterManager>.Instance.Life);
+			NGuiHud.Instance.SetHearts(CharacterManager.Instance.Life);
 
-			SingletonBehaviour<NGuiHud>.Instance.OnShowHud();
-			SingletonBehaviour<GameManager>.Instance.StartRun();
+			NGuiHud.Instance.OnShowHud();
+			GameManager.Instance.StartRun();
 
 			var details = new Dictionary<string, string>()
 			{
@@ -335,7 +335,7 @@ public class MenuManager : SingletonBehaviour<MenuManager>
 
 	public void OnMissionsPanel()
 	{
-		SingletonBehaviour<RoboSocial>.Instance.ShowLeaderBoards();
+		RoboSocial.Instance.ShowLeaderBoards();
 		AdsController.FlurryLogEvent("LeaderBoards Menu Tap");
 	}
 
@@ -402,7 +402,7 @@ public class MenuManager : SingletonBehaviour<MenuManager>
 			}
 			if (_activePanel == HeroPanel)
 			{
-				SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuMale);
+				SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuMale);
 			}
 
 		}
@@ -433,7 +433,7 @@ public class MenuManager : SingletonBehaviour<MenuManager>
 				}
 				else
 				{
-					SingletonBehaviour<SmoothFollow>.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuHero);
+					SmoothFollow.Instance.SetCameraTarget(SmoothFollow.ECameraTarget.MenuHero);
 					StaticMenuPanel.SetActive(false);
 					_activePanel = HeroPanel;
 				}
@@ -521,8 +521,8 @@ public class MenuManager : SingletonBehaviour<MenuManager>
 			case EPanelType.Close:
 				if (_activePanel == HeroPanel)
 				{
-					SingletonBehaviour<MenuCharacters>.Instance.ResetWeapon();
-					SingletonBehaviour<MenuCharacters>.Instance.ResetSkin();
+					MenuCharacters.Instance.ResetWeapon();
+					MenuCharacters.Instance.ResetSkin();
 				}
 
 				_activePanel = null;
@@ -629,7 +629,7 @@ public class MenuManager : SingletonBehaviour<MenuManager>
 
 	public void OnBackButton()
 	{
-		if (SingletonBehaviour<MenuManager>.Instance._activePanel != null) OnClosePanel();
+		if (MenuManager.Instance._activePanel != null) OnClosePanel();
 		else Application.Quit();
 	}
 

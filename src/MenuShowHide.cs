@@ -45,7 +45,7 @@ public class MenuShowHide : MonoBehaviour
 
 		if (!mainPanel)
 		{
-			MenuButton[] btns = SingletonBehaviour<InfoBoard>.Instance.transform.FindChild("Buttons").GetComponentsInChildren<MenuButton>();
+			MenuButton[] btns = InfoBoard.Instance.transform.FindChild("Buttons").GetComponentsInChildren<MenuButton>();
 			foreach (MenuButton btn in btns)
 				btn.Locked = true;
 		}
@@ -80,7 +80,7 @@ public class MenuShowHide : MonoBehaviour
 
 		if (!mainPanel)
 		{
-			MenuButton[] btns = SingletonBehaviour<InfoBoard>.Instance.transform.FindChild("Buttons").GetComponentsInChildren<MenuButton>();
+			MenuButton[] btns = InfoBoard.Instance.transform.FindChild("Buttons").GetComponentsInChildren<MenuButton>();
 			foreach (MenuButton btn in btns)
 				btn.Locked = false;
 		}

@@ -39,11 +39,11 @@ public class Play : MenuButton {
 			return;
 		}
 
-		SingletonBehaviour<GameManager>.Instance.State = GameManager.EGameState.Run;
+		GameManager.Instance.State = GameManager.EGameState.Run;
 		Camera.main.GetComponent<SmoothFollow>().SetStartCamera();
-		SingletonBehaviour<GameManager>.Instance.EnableMenu(false);
+		GameManager.Instance.EnableMenu(false);
 
-		SingletonBehaviour<PlayerMove>.Instance.PlayRunAnimation();
+		PlayerMove.Instance.PlayRunAnimation();
 	
 		// loading menu
 		if (Loading != null)

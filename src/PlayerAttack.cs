@@ -74,12 +74,12 @@ public class PlayerAttack : MonoBehaviour {
 
     private void Awake() {
         DetectorCollider = GetComponent<SphereCollider>();
-        cashe = SingletonBehaviour<ObjectManager>.Instance.FindCashe("Grenade");
-        _rocketCache = SingletonBehaviour<ObjectManager>.Instance.FindCashe("Rocket");
+        cashe = ObjectManager.Instance.FindCashe("Grenade");
+        _rocketCache = ObjectManager.Instance.FindCashe("Rocket");
 
         AxeCount = MaxAxeCount;
-        SingletonBehaviour<NGuiHud>.Instance.SetAxeAmmo(AxeCount);
-        SingletonBehaviour<NGuiHud>.Instance.RocketsDisplayEnabled = true;
+        NGuiHud.Instance.SetAxeAmmo(AxeCount);
+        NGuiHud.Instance.RocketsDisplayEnabled = true;
     }
 
     // Use this for initialization
@@ -155,27 +155,27 @@ public class PlayerAttack : MonoBehaviour {
 			}
 			
             UserData.RocketsCount--;
-			SingletonBehaviour<NGuiHud>.Instance.RocketsDisplayEnabled = false;
+			NGuiHud.Instance.RocketsDisplayEnabled = false;
 
 			_rocketsLocked = true;
 			Invoke("UnlockRockets", 2.0f);
 			
-	        SingletonBehaviour<NGuiHud>.Instance.RocketsCount = UserData.RocketsCount;
+	        NGuiHud.Instance.RocketsCount = UserData.RocketsCount;
 
-            SingletonBehaviour<NGuiHud>.Instance.ShowAirStrikeInfo();
+            NGuiHud.Instance.ShowAirStrikeInfo();
 
             Audio.Instance.RocketStartAduio.Stop();
 	        Audio.Instance.RocketStartAduio.Play();
 
-            SingletonBehaviour<SmoothFollow>.Instance.ShakeCamera(SmoothFollow.EShakeType.AirStrike);
+            SmoothFollow.Instance.ShakeCamera(SmoothFollow.EShakeType.AirStrike);
 
-            SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.ImmortalityUse, true, 1);
+            ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.ImmortalityUse, true, 1);
 		}
 	}
 	
 	void UnlockRockets() {
 		_rocketsLocked = false;
-		SingletonBehaviour<NGuiHud>.Instance.RocketsDisplayEnabled = true;
+		NGuiHud.Instance.RocketsDisplayEnabled = true;
 	}
 
 	public void ThrowGranade() {
@@ -190,11 +190,11 @@ public class PlayerAttack : MonoBehaviour {
             script.SetLifeTime(80f / (PlayerMove.Instance.speed + ThrowingAxeSpeed));
 
             UserData.GrenadesCount--;
-            SingletonBehaviour<NGuiHud>.Instance.GrenadesCount = UserData.GrenadesCount;
+            NGuiHud.Instance.GrenadesCount = UserData.GrenadesCount;
 
             Audio.Instance.AxeThrowAudio.Play();
 
-            SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.ImmortalityUse, true, 1);
+            ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.ImmortalityUse, true, 1);
         }
 	}	
 	
@@ -231,7 +231,7 @@ public class PlayerAttack : MonoBehaviour {
 				}
 				
 				AxeCount--;
-                SingletonBehaviour<NGuiHud>.Instance.SetAmmoRatio((float)AxeCount / MaxAxeCount);
+                NGuiHud.Instance.SetAmmoRatio((float)AxeCount / MaxAxeCount);
 
 				CharacterManager.Instance.WeaponShootEffect.SetActive(true);
                 Audio.Instance.PlayShoot(0.4f);
@@ -249,7 +249,7 @@ public class PlayerAttack : MonoBehaviour {
 			}
 			
 			CharacterController.Instance.touchTime = 0.0f;
-			SingletonBehaviour<NGuiHud>.Instance.SetAxeForce(0);
+			NGuiHud.Instance.SetAxeForce(0);
 		}
 	}
 	
@@ -265,7 +265,7 @@ public class PlayerAttack : MonoBehaviour {
 	
 	IEnumerator Reload() {
 		_reloadingLock=true;
-		SingletonBehaviour<NGuiHud>.Instance.ShowReloadingInfo(_ammoReloadTime);
+		NGuiHud.Instance.ShowReloadingInfo(_ammoReloadTime);
 		AxeCount=0;
 
 		float reloadTime=_ammoReloadTime;
@@ -274,7 +274,7 @@ public class PlayerAttack : MonoBehaviour {
 			reloadTime-=Time.deltaTime;
 			
 			float ratio=1.0f-reloadTime/_ammoReloadTime;
-			SingletonBehaviour<NGuiHud>.Instance.SetAmmoRatio(ratio);
+			NGuiHud.Instance.SetAmmoRatio(ratio);
 			yield return 0;
 		}
 		
@@ -291,7 +291,7 @@ public class PlayerAttack : MonoBehaviour {
 	
 	void RecoverGranade() {
         UserData.GrenadesCount++;
-		SingletonBehaviour<NGuiHud>.Instance.GrenadesCount = UserData.GrenadesCount;
+		NGuiHud.Instance.GrenadesCount = UserData.GrenadesCount;
 		
         if (UserData.GrenadesCount < MaxGranadeCount) {
             Invoke("RecoverGranade", GranadeRecoverTime);
@@ -303,7 +303,7 @@ public class PlayerAttack : MonoBehaviour {
 		if(AxeCount<MaxAxeCount) {
 			Invoke("RecoverAxe", AxeRecoverTime);
 		}	
-		SingletonBehaviour<NGuiHud>.Instance.SetAmmoRatio((float)AxeCount/MaxAxeCount);
+		NGuiHud.Instance.SetAmmoRatio((float)AxeCount/MaxAxeCount);
 	}
 		
 	void StartAttack()
@@ -373,7 +373,7 @@ public class PlayerAttack : MonoBehaviour {
 
     void DamagePlayer() {
 		if(!_isImmune) {
-            SingletonBehaviour<CharacterManager>.Instance.UpdateLife(true);
+            CharacterManager.Instance.UpdateLife(true);
 
             if (UserData.IsBlood == true) {
                 DamageParticle.Play();
@@ -389,12 +389,12 @@ public class PlayerAttack : MonoBehaviour {
 	
 	public void HitFreeze() {
 		Camera.main.GetComponent<SmoothFollow>().ShakeCamera(SmoothFollow.EShakeType.Hit);
-        SingletonBehaviour<TimeController>.Instance.SleepGame(0.25f);
+        TimeController.Instance.SleepGame(0.25f);
     }
 	
 	public void Smash(bool enable) {
 		if(enable) {
-            SingletonBehaviour<TimeController>.Instance.SleepGame(0.06f);
+            TimeController.Instance.SleepGame(0.06f);
 			_smashActive = true;
 		} else {
 			_smashActive = false;

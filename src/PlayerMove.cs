@@ -160,15 +160,15 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         _splineMove = GetComponent<SplineMove>();
         collisions = GetComponent<CharacterCollision>();
         _animation = GetComponent<MecanimController>();
-        manager = SingletonBehaviour<WorldManager>.Instance;
-        _character = SingletonBehaviour<CharacterManager>.Instance;
+        manager = WorldManager.Instance;
+        _character = CharacterManager.Instance;
 
         _animation.OnRollEnd += OnRollEnd;
         collisions.CrossEnterEvent += OnTrippleRoadCross;
         collisions.ExitTrigerEnterEvent += OnExitTriggerEnter;
         collisions.ExitTrigerExitEvent += OnExitTriggerExit;
 
-        SingletonBehaviour<WorldManager>.Instance.OnNodeEnd += OnNodeChange;
+        WorldManager.Instance.OnNodeEnd += OnNodeChange;
         GroundLayer = 257;
         _defaultSpeed = initSpeed[UserData.difficultyLevel];
 
@@ -179,12 +179,12 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
     // Use this for initialization
     private void Start() {
-        CharacterModelBox = SingletonBehaviour<CharacterManager>.Instance.chosenCharacter.transform.parent;
-        orginalRotation = SingletonBehaviour<CharacterManager>.Instance.chosenCharacter.transform.localRotation;        
+        CharacterModelBox = CharacterManager.Instance.chosenCharacter.transform.parent;
+        orginalRotation = CharacterManager.Instance.chosenCharacter.transform.localRotation;        
 		cameraDefaultRotation = Camera.main.transform.localRotation;
 
 		pos = GetComponent<SplinePositioning>().position;
-		SingletonBehaviour<SplineMove>.Instance.currentSpline = GetComponent<SplinePositioning>().currentSpline;
+		SplineMove.Instance.currentSpline = GetComponent<SplinePositioning>().currentSpline;
         _CurrentSpeed = _defaultSpeed;
         speed = 0;
     }
@@ -200,7 +200,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
     public float TotalDistance = 0;
     private void FixedUpdate()
     {
-        if (!_character.IsDead && SingletonBehaviour<GameManager>.Instance.State == GameManager.EGameState.Run)
+        if (!_character.IsDead && GameManager.Instance.State == GameManager.EGameState.Run)
         {
             PlayerDx = speed * Time.deltaTime;
             PlayerDx += boostSpeed * Time.deltaTime;
@@ -221,13 +221,13 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         
         cameraLookAtPos = pos;
 
-        trackRotation = SingletonBehaviour<SplineMove>.Instance.GetRotation(pos);
-        if (!collisions.IsOffTrack && SingletonBehaviour<GameManager>.Instance.State == GameManager.EGameState.Run)
+        trackRotation = SplineMove.Instance.GetRotation(pos);
+        if (!collisions.IsOffTrack && GameManager.Instance.State == GameManager.EGameState.Run)
         {
             rigidbody.MoveRotation(trackRotation);
         }
 
-        positionOnSpline = SingletonBehaviour<SplineMove>.Instance.GetPosition(pos);
+        positionOnSpline = SplineMove.Instance.GetPosition(pos);
 
         if (isHeightBinded)
         {
@@ -242,7 +242,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
 		UpdateChangeSpline();
 
-		worldPositionOnSpline = SingletonBehaviour<WorldManager>.Instance.currentNode.Position + sideMoveVector;
+		worldPositionOnSpline = WorldManager.Instance.currentNode.Position + sideMoveVector;
         movableTargetOnSpline = worldPositionOnSpline - transform.forward * movableTargetOffset;
         positionOnNode = worldPositionOnSpline + trackRotation * (new Vector3(0, verticalPosition, 0) + Offset * Vector3.right);
 
@@ -262,7 +262,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
                         nextPositionOnNode = nextPositionOnNode + PlayerDx * transform.forward;
                     }
 
-                    positionOnNode = SingletonBehaviour<WorldManager>.Instance.currentNode.Position + nextPositionOnNode + transform.rotation * new Vector3(0, verticalPosition, 0);
+                    positionOnNode = WorldManager.Instance.currentNode.Position + nextPositionOnNode + transform.rotation * new Vector3(0, verticalPosition, 0);
                     if (!isHeightBinded)
                     {
                         positionOnNode = CheckVertical(positionOnNode);
@@ -288,7 +288,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
             }
             else if(TrackCorrectionEnabled)
             {
-                positionOnNode = SingletonBehaviour<WorldManager>.Instance.currentNode.Position + nextPositionOnNode + transform.rotation * new Vector3(0, verticalPosition, 0);
+                positionOnNode = WorldManager.Instance.currentNode.Position + nextPositionOnNode + transform.rotation * new Vector3(0, verticalPosition, 0);
                 if (!isHeightBinded)
                 {
                     positionOnNode = CheckVertical(positionOnNode);
@@ -297,7 +297,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         }
         else
         {
-            positionOnNode = CheckVertical(SingletonBehaviour<WorldManager>.Instance.currentNode.Position + nextPositionOnNode + transform.rotation * new Vector3(0, verticalPosition, 0)); 
+            positionOnNode = CheckVertical(WorldManager.Instance.currentNode.Position + nextPositionOnNode + transform.rotation * new Vector3(0, verticalPosition, 0)); 
         }
 
         if (!collisions.IsOffTrack)
@@ -329,7 +329,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 			Gizmos.DrawSphere(positionTodraw, 0.25f);
 
             Gizmos.color = Color.black;
-            Gizmos.DrawSphere(SingletonBehaviour<WorldManager>.Instance.currentNode.Position + nextPositionOnNode, 0.15f);
+            Gizmos.DrawSphere(WorldManager.Instance.currentNode.Position + nextPositionOnNode, 0.15f);
 
 			Gizmos.color = Color.blue;
 
@@ -357,7 +357,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
         Shadow.rigidbody.MoveRotation(Quaternion.Slerp(Shadow.rigidbody.rotation, trackRotation, Time.deltaTime * 4.0f));
         Vector3 shadowPos = RayInfo.point + trackRotation * Vector3.up * 0.1f;
-        Vector3 worldPositionOnNode = SingletonBehaviour<WorldManager>.Instance.currentNode.Position + nextPositionOnNode;
+        Vector3 worldPositionOnNode = WorldManager.Instance.currentNode.Position + nextPositionOnNode;
         Vector3 targetPosition = Vector3.Lerp(Shadow.rigidbody.position, worldPositionOnNode, Time.deltaTime * 5.0f);
         Vector3 projectionOnX = ProjectOntoPlane(worldPositionOnNode, trackRotation * Vector3.right);
 
@@ -367,7 +367,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 		targetPosition = projectionOnX + projectionOnY;
         Shadow.rigidbody.MovePosition(targetPosition);
 
-        Vector3 shadowLocalPos = Vector3.Lerp(Shadow.Shadow.transform.localPosition, shadowPos - (SingletonBehaviour<WorldManager>.Instance.currentNode.Position + nextPositionOnNode), Time.deltaTime * 6);
+        Vector3 shadowLocalPos = Vector3.Lerp(Shadow.Shadow.transform.localPosition, shadowPos - (WorldManager.Instance.currentNode.Position + nextPositionOnNode), Time.deltaTime * 6);
 		Shadow.SetShadowLocalPosition(shadowPos);
         Shadow.SetShadowScale(PlaneShadowScale - ((0.25f * PlaneShadowScale) * ((RayInfo.point - rigidbody.position).magnitude)));
     }    
@@ -451,7 +451,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
     private void Update()
     {
         PlayerSpeed = speed;
-        if (!_character.IsDead && SingletonBehaviour<GameManager>.Instance.State == GameManager.EGameState.Run)
+        if (!_character.IsDead && GameManager.Instance.State == GameManager.EGameState.Run)
         {
             boostSpeed = Mathf.Lerp(boostSpeed, _currentBoost, Time.deltaTime * 5.0f);
             if (speed < _CurrentSpeed - 0.01f)
@@ -686,15 +686,15 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
                         t = changingSplineTimeLeft / changingSplineTime;
                     }
 
-                    if (!_character.IsDead && !SingletonBehaviour<WorldManager>.Instance.BonusLevelEnabled)
+                    if (!_character.IsDead && !WorldManager.Instance.BonusLevelEnabled)
                     {
                         float maxRotation = -45;
                         sinRotation = Mathf.Lerp(0, maxRotation, Mathf.Sin(Mathf.PI * t));
                     }
 
-                    cl = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, nextSpline);
+                    cl = SplineMove.Instance.CheckRelativeDistance(pos, nextSpline);
 
-                    Vector3 newSplinePos = SingletonBehaviour<SplineMove>.Instance.CheckPosition(cl, nextSpline);
+                    Vector3 newSplinePos = SplineMove.Instance.CheckPosition(cl, nextSpline);
 
                     t = Mathf.Sin(Mathf.PI * t * 0.5f);
 
@@ -722,7 +722,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
                     }
 
-					if (!_character.IsDead && !SingletonBehaviour<WorldManager>.Instance.BonusLevelEnabled)
+					if (!_character.IsDead && !WorldManager.Instance.BonusLevelEnabled)
 					{
 						//Hero rotate on movements
 						float maxRotation = 45;
@@ -730,10 +730,10 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 					}
                     
                     //Distance travalead on New Spline
-					cl = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, nextSpline);
+					cl = SplineMove.Instance.CheckRelativeDistance(pos, nextSpline);
 
 					//Position of the same Distance on New Spline
-					Vector3 newSplinePos = SingletonBehaviour<SplineMove>.Instance.CheckPosition(cl, nextSpline);
+					Vector3 newSplinePos = SplineMove.Instance.CheckPosition(cl, nextSpline);
 
                     //Progress in Changing Spline
                     //Sinus - for Softly position Changing (Beginning Slowly and the End - Slowly)
@@ -746,7 +746,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
                 cameraLookAtPos = cl;
 
                 if(!collisions.IsOffTrack && !_splineMove.IsOnVirtualSpline) {                 
-                    Quaternion newRotation = SingletonBehaviour<SplineMove>.Instance.GetRotation(pos, nextSpline);                    
+                    Quaternion newRotation = SplineMove.Instance.GetRotation(pos, nextSpline);                    
                     characterRotation = Quaternion.Slerp(rigidbody.rotation, newRotation, t);
                 }
 
@@ -766,12 +766,12 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
             }
             else
             {
-                sideMoveVector = SingletonBehaviour<SplineMove>.Instance.GetPosition(pos, _splineMove.currentSpline);             
-                positionOnNode = SingletonBehaviour<WorldManager>.Instance.currentNode.Position + sideMoveVector + transform.rotation * new Vector3(0, verticalPosition, 0);
+                sideMoveVector = SplineMove.Instance.GetPosition(pos, _splineMove.currentSpline);             
+                positionOnNode = WorldManager.Instance.currentNode.Position + sideMoveVector + transform.rotation * new Vector3(0, verticalPosition, 0);
 
                 rigidbody.MoveRotation(Quaternion.RotateTowards(transform.rotation, trackRotation, Time.fixedDeltaTime * speed * 90));
 
-                if (Time.fixedDeltaTime * speed * 1.5f < (sideMoveVector - nextPositionOnNode).magnitude && CorrectionNode == SingletonBehaviour<WorldManager>.Instance.currentNode)
+                if (Time.fixedDeltaTime * speed * 1.5f < (sideMoveVector - nextPositionOnNode).magnitude && CorrectionNode == WorldManager.Instance.currentNode)
                 {
                     nextPositionOnNode = Vector3.Lerp(nextPositionOnNode, nextPositionOnNode + (sideMoveVector - nextPositionOnNode).normalized, Time.fixedDeltaTime * speed * 1.5f);
                 }
@@ -802,12 +802,12 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
                 if (!_splineMove.IsOnVirtualSpline)
                 {
-                    pos = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, nextSpline);
+                    pos = SplineMove.Instance.CheckRelativeDistance(pos, nextSpline);
                     cameraLookAtPos = pos;
 
                     if (!collisions.IsOffTrack)
                     {                        
-                        transform.rotation = SingletonBehaviour<SplineMove>.Instance.GetRotation(pos, nextSpline);
+                        transform.rotation = SplineMove.Instance.GetRotation(pos, nextSpline);
                     }
                     
                 }
@@ -832,12 +832,12 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
                 _character.ChangeLineParticleRight.Stop();
             }
 
-            if (SingletonBehaviour<CharacterManager>.Instance.chosenCharacter.transform.localPosition != Vector3.zero)
+            if (CharacterManager.Instance.chosenCharacter.transform.localPosition != Vector3.zero)
             {
-                SingletonBehaviour<CharacterManager>.Instance.chosenCharacter.transform.localPosition = Vector3.zero;
+                CharacterManager.Instance.chosenCharacter.transform.localPosition = Vector3.zero;
             }         
 
-			sideMoveVector = SingletonBehaviour<SplineMove>.Instance.GetPosition(pos);
+			sideMoveVector = SplineMove.Instance.GetPosition(pos);
             if (_splineMove.IsOnVirtualSpline)
             {
                 sideMoveVector = positionOnSpline + transform.right * splineDistance * (virtualSplineNum + 1 - _splineMove.virtualReferenceSpline);
@@ -922,12 +922,12 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
                     if (!GameManager.IsBonusLevel)
                     {
                         Audio.Instance.PlayJump(1.0f);
-                        if (SingletonBehaviour<GameManager>.Instance.State == GameManager.EGameState.Run)
+                        if (GameManager.Instance.State == GameManager.EGameState.Run)
                         {
-                            SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.Jump, true, 1);
+                            ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.Jump, true, 1);
                         }
 
-                        if (!SingletonBehaviour<WorldManager>.Instance.DisableAnimations && !_animation.IsOnAlternateSurface)
+                        if (!WorldManager.Instance.DisableAnimations && !_animation.IsOnAlternateSurface)
                         {
                             _animation.PlayJump();
                             if (forceMultiplier > 1)
@@ -985,14 +985,14 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
                     if (!GameManager.IsBonusLevel)
                     {
-                        if (!SingletonBehaviour<WorldManager>.Instance.DisableAnimations)
+                        if (!WorldManager.Instance.DisableAnimations)
                             _animation.PlayRoll();
 
-                        if (!SingletonBehaviour<WorldManager>.Instance.DisableAnimations || isJetPack)
-                            SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.Roll, true, 1);
+                        if (!WorldManager.Instance.DisableAnimations || isJetPack)
+                            ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.Roll, true, 1);
 
                         if (transform.position.y > 0.3f)
-                            SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.RollFromAir, true, 1);
+                            ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.RollFromAir, true, 1);
 
                         if (CharacterSkills.CharacterState == CharacterSkills.ECharacterSkills.BulletTime)
                         {
@@ -1000,7 +1000,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
                         }
                     }
 
-                    if (!SingletonBehaviour<WorldManager>.Instance.DisableAnimations || isJetPack)
+                    if (!WorldManager.Instance.DisableAnimations || isJetPack)
                         ColliderHeight(true);
                    
                     isRolling = true;
@@ -1094,18 +1094,18 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 						{
 							if (_splineMove.currentSpline == 0)
 							{
-								pos = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, 1);
+								pos = SplineMove.Instance.CheckRelativeDistance(pos, 1);
 							}
 						}
 						else
 						{
-							pos = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, nextSpline);
+							pos = SplineMove.Instance.CheckRelativeDistance(pos, nextSpline);
 						}
 
 						_splineMove.currentSpline = nextSpline;
 					}
 
-					CorrectionNode = SingletonBehaviour<WorldManager>.Instance.currentNode;
+					CorrectionNode = WorldManager.Instance.currentNode;
 				}
 				else
 				{
@@ -1113,11 +1113,11 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
 					if (!GameManager.IsBonusLevel)
 					{
-						if (!SingletonBehaviour<WorldManager>.Instance.DisableAnimations && !isJumping)
+						if (!WorldManager.Instance.DisableAnimations && !isJumping)
 							_animation.PlayLeft();
 
 						if (transform.position.y > 0.3f)
-							SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.AirChangeLine, true, 1);
+							ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.AirChangeLine, true, 1);
 					}
 
 					nextSpline = Mathf.Clamp(_splineMove.currentSpline - 1, 0, 2);
@@ -1148,7 +1148,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 						IsWayChanged = true;
 						TrackCorrectionEnabled = true;
 
-						CorrectionNode = SingletonBehaviour<WorldManager>.Instance.currentNode;
+						CorrectionNode = WorldManager.Instance.currentNode;
 
 						changingSplineTimeLeft = changingSplineTime;
 					}
@@ -1220,19 +1220,19 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 						{
 							if (_splineMove.currentSpline == 2)
 							{
-								pos = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, 1);
+								pos = SplineMove.Instance.CheckRelativeDistance(pos, 1);
 							}
 						}
 						else
 						{
-							pos = SingletonBehaviour<SplineMove>.Instance.CheckRelativeDistance(pos, nextSpline);
+							pos = SplineMove.Instance.CheckRelativeDistance(pos, nextSpline);
 						}
 
 						_splineMove.currentSpline = nextSpline;
 					}
 
 
-					CorrectionNode = SingletonBehaviour<WorldManager>.Instance.currentNode;
+					CorrectionNode = WorldManager.Instance.currentNode;
 				}
 				else
 				{
@@ -1240,11 +1240,11 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 					
 					if (!GameManager.IsBonusLevel)
 					{
-						if (!SingletonBehaviour<WorldManager>.Instance.DisableAnimations && !isJumping)
+						if (!WorldManager.Instance.DisableAnimations && !isJumping)
 							_animation.PlayRight();
 
 						if (transform.position.y > 0.3f)
-							SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.AirChangeLine, true, 1);
+							ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.AirChangeLine, true, 1);
 					}
 
 					changingSplineTimeLeft = changingSplineTime;
@@ -1278,7 +1278,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 						IsWayChanged = true;
 						TrackCorrectionEnabled = true;
 
-						CorrectionNode = SingletonBehaviour<WorldManager>.Instance.currentNode;
+						CorrectionNode = WorldManager.Instance.currentNode;
 
 						changingSplineTimeLeft = changingSplineTime;
 					}
@@ -1369,18 +1369,18 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
         UserData.upgradeLevel_diamonds--;
         UserData.Save();
 
-        SingletonBehaviour<CharacterManager>.Instance.PlayRespawnEffect();
+        CharacterManager.Instance.PlayRespawnEffect();
         _CurrentSpeed = speed;
         Camera.main.GetComponent<SmoothFollow>().type = SmoothFollow.ECameraType.Standard;
         Respawn();
-        SingletonBehaviour<CharacterManager>.Instance.RemoveImmortal();
+        CharacterManager.Instance.RemoveImmortal();
         _animation.Revive();
         collisions.IsBlocked = false;
     }
 
     public void Restart()
     {
-		SingletonBehaviour<CharacterManager>.Instance.PlayOnDie();
+		CharacterManager.Instance.PlayOnDie();
 
         Shadow.Display(false);
         NextAction = Action.None;
@@ -1397,7 +1397,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
     public void QuickRestart()
     {
-        SingletonBehaviour<NGuiHud>.Instance.ShowDeathCOunter();
+        NGuiHud.Instance.ShowDeathCOunter();
     }
 
     public void Respawn()
@@ -1424,7 +1424,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
             if(hitColliders[i].tag == "Enemy")
             {
                 EnemyBaseController enemy = hitColliders[i].gameObject.GetComponent<EnemyBaseController>();
-                enemy.SetDamage(8, 12f, SingletonBehaviour<PlayerMove>.Instance.rigidbody.velocity, Vector3.zero, true);
+                enemy.SetDamage(8, 12f, PlayerMove.Instance.rigidbody.velocity, Vector3.zero, true);
             }
         }
     }
@@ -1490,9 +1490,9 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
     public void ResetPosition()
     {        
         _splineMove.currentSpline = 1;
-        trackRotation = SingletonBehaviour<SplineMove>.Instance.GetRotation(pos);
+        trackRotation = SplineMove.Instance.GetRotation(pos);
         transform.rotation = trackRotation;
-        positionOnSpline = SingletonBehaviour<SplineMove>.Instance.GetPosition(pos);
+        positionOnSpline = SplineMove.Instance.GetPosition(pos);
         verticalPosition = 0;
         verticalForce = 0;
         isRolling = false;
@@ -1582,7 +1582,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove> {
 
     public void SetMaxBoost(bool enable)
     {
-        SingletonBehaviour<SmoothFollow>.Instance.SetMaxBoost(enable);
+        SmoothFollow.Instance.SetMaxBoost(enable);
         _currentBoost = Camera.main.GetComponent<SmoothFollow>().SpeedLevel  * boostSpeedUp * 4;
     }
 

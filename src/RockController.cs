@@ -6,7 +6,7 @@ public class RockController : MonoBehaviour {
 	// Use this for initialization
 
 	void Awake(){
-		cashe = SingletonBehaviour<ObjectManager>.Instance.FindCashe("Rock");
+		cashe = ObjectManager.Instance.FindCashe("Rock");
 	}
 
 	public void SetLifeTime(float time){
@@ -22,7 +22,7 @@ public class RockController : MonoBehaviour {
 	public void OnCollisionEnter(Collision other){
 		groundparticle.transform.parent = null;
 		groundparticle.transform.position = other.contacts [0].point;
-		groundparticle.transform.rotation = SingletonBehaviour<PlayerMove>.Instance.transform.rotation*Quaternion.AngleAxis(90,SingletonBehaviour<PlayerMove>.Instance.transform.right);
+		groundparticle.transform.rotation = PlayerMove.Instance.transform.rotation*Quaternion.AngleAxis(90,PlayerMove.Instance.transform.right);
 		groundparticle.Play ();
 	}
 }

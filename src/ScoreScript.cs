@@ -59,7 +59,7 @@ public	void OnAchivment(Achievement.EAchivmentType type, bool ShowText = true, i
 
 	void ShowInfo(Achievement achievement)
 	{
-		SingletonBehaviour<NGuiHud>.Instance.WriteInfo("Achievement Complete!!!\n" + achievement.Description);
+		NGuiHud.Instance.WriteInfo("Achievement Complete!!!\n" + achievement.Description);
 	}
 	
 	void AddScore(string competition, int value = 1)
@@ -101,7 +101,7 @@ public	void OnAchivment(Achievement.EAchivmentType type, bool ShowText = true, i
 		AchievementLibrary.SkipMission (i);
 		UpdateMissions ();
 
-		SingletonBehaviour<MenuAchivments>.Instance.setAchivments ();
+		MenuAchivments.Instance.setAchivments ();
 	
 	}
 

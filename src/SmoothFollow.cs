@@ -358,7 +358,7 @@ public class SmoothFollow : SingletonBehaviour<SmoothFollow>
 		currentVelocity = 0;
 		_velocity = (currentVelocity);
 		transform.localPosition = tpPosition + ShakeVector;
-		transform.rotation = SingletonBehaviour<PlayerMove>.Instance.Shadow.transform.rotation;
+		transform.rotation = PlayerMove.Instance.Shadow.transform.rotation;
 	}
 
 	public void ShakeCamera(EShakeType shakeType)

@@ -32,15 +32,15 @@ public class SpawnPoint : MonoBehaviour
     {
         if (Application.isPlaying)
         {
-            _enemyCache[0] = SingletonBehaviour<ObjectManager>.Instance.FindCashe("Zombie_Yaku");
-            _enemyCache[1] = SingletonBehaviour<ObjectManager>.Instance.FindCashe("Zombie_Girl");
-            _enemyCache[2] = SingletonBehaviour<ObjectManager>.Instance.FindCashe("Zombie_Survivor");
-            _enemyCache[3] = SingletonBehaviour<ObjectManager>.Instance.FindCashe("Zombie_War");
-            _enemyCache[4] = SingletonBehaviour<ObjectManager>.Instance.FindCashe("Zombie_Cop");
-            _enemyCache[5] = SingletonBehaviour<ObjectManager>.Instance.FindCashe("Zombie_Hulk");
-            _enemyCache[6] = SingletonBehaviour<ObjectManager>.Instance.FindCashe("Zombie_Skeleton");
+            _enemyCache[0] = ObjectManager.Instance.FindCashe("Zombie_Yaku");
+            _enemyCache[1] = ObjectManager.Instance.FindCashe("Zombie_Girl");
+            _enemyCache[2] = ObjectManager.Instance.FindCashe("Zombie_Survivor");
+            _enemyCache[3] = ObjectManager.Instance.FindCashe("Zombie_War");
+            _enemyCache[4] = ObjectManager.Instance.FindCashe("Zombie_Cop");
+            _enemyCache[5] = ObjectManager.Instance.FindCashe("Zombie_Hulk");
+            _enemyCache[6] = ObjectManager.Instance.FindCashe("Zombie_Skeleton");
 
-            _coinWaveCache = SingletonBehaviour<ObjectManager>.Instance.FindCashe("CoinWave");
+            _coinWaveCache = ObjectManager.Instance.FindCashe("CoinWave");
         }
 
         _isAwake = true;
@@ -55,7 +55,7 @@ public class SpawnPoint : MonoBehaviour
 
     public void Set()
     {
-        if (SingletonBehaviour<GameManager>.Instance.IsBossBattle)
+        if (GameManager.Instance.IsBossBattle)
             return;
 
         float rand = (float) WorldManager.Random.NextDouble();
@@ -71,7 +71,7 @@ public class SpawnPoint : MonoBehaviour
 
     private void EditorSet()
     {
-        _enemyCache[0] = SingletonBehaviour<ObjectManager>.Instance.FindCashe(Name);
+        _enemyCache[0] = ObjectManager.Instance.FindCashe(Name);
 
         GameObject go = Instantiate(_enemyCache[0].Prefab) as GameObject;
         go.transform.parent = transform;
@@ -82,7 +82,7 @@ public class SpawnPoint : MonoBehaviour
 
     private void GameSet()
     {
-        if (!SingletonBehaviour<WorldManager>.Instance.SpawnActive || !TutorialController.IsDone)
+        if (!WorldManager.Instance.SpawnActive || !TutorialController.IsDone)
             return;
 
         float rand = (float) WorldManager.Random.NextDouble();
@@ -104,7 +104,7 @@ public class SpawnPoint : MonoBehaviour
         }
         else
         {
-            if (!SingletonBehaviour<GameManager>.Instance.DebugSpawn)
+            if (!GameManager.Instance.DebugSpawn)
             {
                 if (WorldManager.Random.NextDouble() < 0.025f)
                 {
@@ -115,11 +115,11 @@ public class SpawnPoint : MonoBehaviour
                 {
                     int rnd = 0;
 
-                    if (SingletonBehaviour<PlayerMove>.Instance.speed > 13f)
+                    if (PlayerMove.Instance.speed > 13f)
                     {
-                        if (SingletonBehaviour<PlayerMove>.Instance.speed > 20f)
+                        if (PlayerMove.Instance.speed > 20f)
                             rnd = 3 + WorldManager.Random.Next()%(_enemyCache.Length - 3);
-                        else if (SingletonBehaviour<PlayerMove>.Instance.speed > 17f)
+                        else if (PlayerMove.Instance.speed > 17f)
                             rnd = 3 + WorldManager.Random.Next()%(_enemyCache.Length - 4);
                         else
                             rnd = WorldManager.Random.Next()%(_enemyCache.Length - 2);

@@ -36,7 +36,7 @@ public class Spawner : SingletonBehaviour<Spawner>
 		//temp reference of cache
 		ObjectCache reqCache = null;
 
-		if (SingletonBehaviour<Spawner>.Instance)
+		if (Spawner.Instance)
 		{
 			for (int i = 0; i < Spawner.Instance.caches.Length; i++)
 			{
@@ -53,7 +53,7 @@ public class Spawner : SingletonBehaviour<Spawner>
 			//get the next cached object and return that
 			GameObject cachedObject = reqCache.GetNextElementInCache();
 			cachedObject.transform.position = position;
-			SingletonBehaviour<Spawner>.Instance.activeCachedObjects[cachedObject] = true;
+			Spawner.Instance.activeCachedObjects[cachedObject] = true;
 			return cachedObject;
 		}
 
@@ -68,9 +68,9 @@ public class Spawner : SingletonBehaviour<Spawner>
 	public static void Destroy(GameObject objectToDestroy)
 	{
 		//safety condition - check if this is a cached object then prevent destroy by marking it as inactive.
-		if (SingletonBehaviour<Spawner>.Instance && SingletonBehaviour<Spawner>.Instance.activeCachedObjects.ContainsKey(objectToDestroy))
+		if (Spawner.Instance && Spawner.Instance.activeCachedObjects.ContainsKey(objectToDestroy))
 		{
-			SingletonBehaviour<Spawner>.Instance.activeCachedObjects[objectToDestroy] = false;
+			Spawner.Instance.activeCachedObjects[objectToDestroy] = false;
 		}
 		else
 		{//this is not a cached object, so go for the default implementation -> destroy the object

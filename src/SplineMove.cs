@@ -9,7 +9,7 @@ public class SplineMove : SingletonBehaviour<SplineMove> {
 	WorldManager _world;
 
 	void Awake(){
-		_world = SingletonBehaviour<WorldManager>.Instance;
+		_world = WorldManager.Instance;
 	}
 
 
@@ -97,7 +97,7 @@ public class SplineMove : SingletonBehaviour<SplineMove> {
 			
 				mn = _world.currentNode;
 				distance -= data.lengths [selectedGeometry]  [actualSpline];
-				SingletonBehaviour<PlayerMove>.Instance.pos = distance;
+				PlayerMove.Instance.pos = distance;
 				waitingForDelete = true;
 			}
 			

@@ -99,7 +99,7 @@ public class StairDismount : MonoBehaviour
     void Awake()
     {
         // DropCoins takes its coin emitters from this cache.
-        cache = SingletonBehaviour<ObjectManager>.Instance.FindCashe("CoinSpawner");
+        cache = ObjectManager.Instance.FindCashe("CoinSpawner");
 
         // Populate list of ragdoll parts:
         // Find the RigidBody components attached to the children of the enemy.
@@ -133,9 +133,9 @@ public class StairDismount : MonoBehaviour
                 // Distance divided by player speed gives the seconds until the player arrives, so
                 // 15 units at speed 10 gives 1.5 s. A speed of zero makes the time infinite, and
                 // no trigger fires.
-                Vector3 dir = transform.position - SingletonBehaviour<PlayerMove>.Instance.worldPositionOnSpline;
+                Vector3 dir = transform.position - PlayerMove.Instance.worldPositionOnSpline;
                 var dist = dir.magnitude;
-                var moveTime = dist / SingletonBehaviour<PlayerMove>.Instance.speed;
+                var moveTime = dist / PlayerMove.Instance.speed;
 
                 // Within 1.5 s the enemy runs on a 50% roll. RageDone is set either way, so the
                 // roll happens only once.
@@ -157,7 +157,7 @@ public class StairDismount : MonoBehaviour
 
                     // Seconds needed to cover the length of right at player speed. Only type 4
                     // uses this value.
-                    float time = right.magnitude / SingletonBehaviour<PlayerMove>.Instance.speed;
+                    float time = right.magnitude / PlayerMove.Instance.speed;
 
                     // Type 3 triggers from a wider band (fwd under 2, within 0.6 s). Types 1, 2
                     // and 5 need fwd under 1 and within 0.5, 0.7 and 3 seconds respectively.
@@ -192,10 +192,10 @@ public class StairDismount : MonoBehaviour
         }
 
 
-        if (SingletonBehaviour<CharacterManager>.Instance.IsDead && !IsEating)
+        if (CharacterManager.Instance.IsDead && !IsEating)
         {
             // The target point is 1.5 units in front of the dead player.
-            Vector3 dir = SingletonBehaviour<PlayerMove>.Instance.transform.position + SingletonBehaviour<PlayerMove>.Instance.transform.forward * 1.5f - transform.position;
+            Vector3 dir = PlayerMove.Instance.transform.position + PlayerMove.Instance.transform.forward * 1.5f - transform.position;
             var dist = dir.magnitude;
             // Speed comes from the animator's root motion in this frame. Without root motion, such
             // as in a ragdoll with the animator off, the time becomes infinite and nothing
@@ -221,7 +221,7 @@ public class StairDismount : MonoBehaviour
         {
             if (isAirHit)
             {
-                if (Vector3.Angle(SingletonBehaviour<PlayerMove>.Instance.transform.up, spineRig.velocity.normalized) > 90)
+                if (Vector3.Angle(PlayerMove.Instance.transform.up, spineRig.velocity.normalized) > 90)
                 {
                     foreach (Rigidbody rigidBody in rigidBodies)
                     {
@@ -234,7 +234,7 @@ public class StairDismount : MonoBehaviour
                 // quarter of the squared speed) settles here. For example, at player speed 20 the
                 // main body must drop below 10. All limbs except main and spine sleep and the
                 // ragdoll collider is turned off.
-                if (mainRRigidBody.velocity.sqrMagnitude < SingletonBehaviour<PlayerMove>.Instance.rigidbody.velocity.sqrMagnitude / 4f)
+                if (mainRRigidBody.velocity.sqrMagnitude < PlayerMove.Instance.rigidbody.velocity.sqrMagnitude / 4f)
                 {
                     foreach (Rigidbody rigidBody in rigidBodies)
                     {
@@ -255,7 +255,7 @@ public class StairDismount : MonoBehaviour
     /// </summary>
     private IEnumerator EatAligment()
     {
-        Vector3 dir = SingletonBehaviour<PlayerMove>.Instance.transform.position + SingletonBehaviour<PlayerMove>.Instance.transform.forward * 1.5f - transform.position;
+        Vector3 dir = PlayerMove.Instance.transform.position + PlayerMove.Instance.transform.forward * 1.5f - transform.position;
         bool aligment = true;
         bool rotated = true;
         while (aligment || rotated)
@@ -276,7 +276,7 @@ public class StairDismount : MonoBehaviour
                 aligment = false;
             }
 
-            dir = SingletonBehaviour<PlayerMove>.Instance.transform.position + SingletonBehaviour<PlayerMove>.Instance.transform.forward * 1.5f - transform.position;
+            dir = PlayerMove.Instance.transform.position + PlayerMove.Instance.transform.forward * 1.5f - transform.position;
             // Turning is capped at 2.5 degrees per frame, half the rate used while approaching.
             transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(dir.normalized, Vector3.up), 2.5f);
 
@@ -317,7 +317,7 @@ public class StairDismount : MonoBehaviour
     {
         // Release needs both SpawnPointDisabled and the spine collider leaving the camera frustum,
         // so the reset happens off screen.
-        if (Hide && !GeometryUtility.TestPlanesAABB(SingletonBehaviour<WorldManager>.Instance.cameraPlanes, spineRig.collider.bounds))
+        if (Hide && !GeometryUtility.TestPlanesAABB(WorldManager.Instance.cameraPlanes, spineRig.collider.bounds))
         {
             // The animator and kinematic, sleeping bodies are restored, so a reused enemy starts
             // posed rather than as a loose ragdoll.
@@ -336,7 +336,7 @@ public class StairDismount : MonoBehaviour
             // An enemy that leaves without being hit reports AddPoint(false). A hit enemy already
             // reported AddPoint(true) in OnHit, so each life reports once.
             if (!IsHit)
-                SingletonBehaviour<GameManager>.Instance.AddPoint(false);
+                GameManager.Instance.AddPoint(false);
             else
             {
                 IsHit = false;
@@ -379,7 +379,7 @@ public class StairDismount : MonoBehaviour
         // bools are then reset so the next spawn starts fresh.
         mainRRigidBody.gameObject.SetActive(false);
 
-        SingletonBehaviour<ObjectManager>.Instance.FindCashe(CacheName).ReleaseElement(gameObject, false);
+        ObjectManager.Instance.FindCashe(CacheName).ReleaseElement(gameObject, false);
 		
 		Hide = false;
         if (OnReleaseEvent != null)
@@ -486,13 +486,13 @@ public class StairDismount : MonoBehaviour
             CanEmit = player;
 
             anim.enabled = false;
-            SingletonBehaviour<GameManager>.Instance.AddPoint(true);
+            GameManager.Instance.AddPoint(true);
 
             if (player)
             {
                 //Определение проекции удара игрока на плоскость удара
-                var proj = PlayerMove.ProjectOntoPlane(velocity, SingletonBehaviour<PlayerMove>.Instance.transform.up);
-                var proj_fwd = PlayerMove.ProjectOntoPlane(proj, SingletonBehaviour<PlayerMove>.Instance.transform.forward);
+                var proj = PlayerMove.ProjectOntoPlane(velocity, PlayerMove.Instance.transform.up);
+                var proj_fwd = PlayerMove.ProjectOntoPlane(proj, PlayerMove.Instance.transform.forward);
                 proj -= proj_fwd;
                 // vel1 is proj's direction times 6 times force, plus proj, plus an upward kick of
                 // 1 + (Next % 70)/10. For example, force 1 and a proj of length 2 give 8 along
@@ -590,7 +590,7 @@ public class StairDismount : MonoBehaviour
         //Поворот именно так
         position.y = 0.4f;
         obj.transform.position = position;
-        obj.transform.rotation = SingletonBehaviour<WorldManager>.Instance.currentNode.TotalRotation;
+        obj.transform.rotation = WorldManager.Instance.currentNode.TotalRotation;
         obj.transform.Rotate(270, 0, 0, Space.Self);
 
         CoinDropController controller = obj.GetComponent<CoinDropController>();

@@ -5,7 +5,7 @@ public class SwitchSkill : MonoBehaviour {
 	public UILabel SkillText;
 		// Use this for initialization
 		void Start () {
-		_character = SingletonBehaviour<CharacterManager>.Instance;
+		_character = CharacterManager.Instance;
 			SkillText.text = _character.ChosenSkill.ToString ();
 		}
 	

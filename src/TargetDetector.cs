@@ -153,7 +153,7 @@ public class TargetDetector : SingletonBehaviour<TargetDetector> {
 
 	public void OnDetecorEnd()
 	{
-		SingletonBehaviour<NGuiHud>.Instance.WriteInfo ("Total Mines Destroyed: " + Destroyed + "\n\n+" + Destroyed * 100 + " Points");
+		NGuiHud.Instance.WriteInfo ("Total Mines Destroyed: " + Destroyed + "\n\n+" + Destroyed * 100 + " Points");
 		NGuiHud.UpdateScore(Destroyed * 100);
 		Destroyed = 0;
 	}

@@ -8,19 +8,19 @@ public class ThrowingAxeController : MonoBehaviour {
 	public int chosenWeapon = -1;
 
 	void Awake(){
-		cashe = SingletonBehaviour<ObjectManager>.Instance.FindCashe("ThrowAxe");
+		cashe = ObjectManager.Instance.FindCashe("ThrowAxe");
 		foreach(Transform child in Weapons)
 		{
 			child.gameObject.SetActive(false);
 		}
-		chosenWeapon = SingletonBehaviour<CharacterManager>.Instance.ChosenWeapon;
+		chosenWeapon = CharacterManager.Instance.ChosenWeapon;
 		Weapons.GetChild(chosenWeapon).gameObject.SetActive(true);
 	}
 
 	public void OnCollisionEnter(Collision other){
 		if(other.transform.root.tag=="Enemy"){
 			EnemyBaseController enemy = other.transform.root.GetComponent<EnemyBaseController>();
-			enemy.SetDamage(Power,2*Power,SingletonBehaviour<PlayerMove>.Instance.rigidbody.velocity,Vector3.zero,true);
+			enemy.SetDamage(Power,2*Power,PlayerMove.Instance.rigidbody.velocity,Vector3.zero,true);
 			Audio.Instance.AxeHitAudio.time = 0;
 			if(Power == 1) Audio.Instance.AxeHitAudio.Play();
 			else Audio.Instance.AxePowerHitAudio.Play();
@@ -37,10 +37,10 @@ public class ThrowingAxeController : MonoBehaviour {
 
 	public void SetLifeTime(float time){
 		Invoke("ReleaseMe",time);
-		if(chosenWeapon != SingletonBehaviour<CharacterManager>.Instance.ChosenWeapon)
+		if(chosenWeapon != CharacterManager.Instance.ChosenWeapon)
 		{
 			Weapons.GetChild(chosenWeapon).gameObject.SetActive(false);
-			chosenWeapon = SingletonBehaviour<CharacterManager>.Instance.ChosenWeapon;
+			chosenWeapon = CharacterManager.Instance.ChosenWeapon;
 			Weapons.GetChild(chosenWeapon).gameObject.SetActive(true);
 		}
 	}

@@ -9,7 +9,7 @@ public class ThrowingGrenadeController : MonoBehaviour {
 	// Use this for initialization
 
 	void Awake(){
-		cashe = SingletonBehaviour<ObjectManager>.Instance.FindCashe("Grenade");
+		cashe = ObjectManager.Instance.FindCashe("Grenade");
 	}
 
 	public void OnCollisionEnter(Collision other){
@@ -31,7 +31,7 @@ public class ThrowingGrenadeController : MonoBehaviour {
 			float dist = (transform.position - other.contacts[0].point).magnitude;
 			float distrel = 1 - dist / 2;
 			EnemyBaseController enemy = other.transform.root.GetComponent<EnemyBaseController>();
-			enemy.SetDamage(Power,2*Power+distrel * 4,SingletonBehaviour<PlayerMove>.Instance.rigidbody.velocity,Vector3.zero,true);
+			enemy.SetDamage(Power,2*Power+distrel * 4,PlayerMove.Instance.rigidbody.velocity,Vector3.zero,true);
 		}
 	 }
 

@@ -18,10 +18,10 @@ public class TowerController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if((animation["Take 001"].time>animation["Take 001"].length*animationLength) || SingletonBehaviour<CharacterManager>.Instance.IsDead){
+		if((animation["Take 001"].time>animation["Take 001"].length*animationLength) || CharacterManager.Instance.IsDead){
 			animation.Stop();
 		}
-		if(!animation.isPlaying && !SingletonBehaviour<CharacterManager>.Instance.IsDead){
+		if(!animation.isPlaying && !CharacterManager.Instance.IsDead){
 			if(restart){
 				bullet.collider.enabled = true;
 				bullet.renderer.enabled = true;

@@ -19,7 +19,7 @@ public class TutorialController : SingletonBehaviour<TutorialController> {
 
 	// Use this for initialization
 	void Awake(){
-		_mobCache = SingletonBehaviour<ObjectManager>.Instance.FindCashe("Swordsman");
+		_mobCache = ObjectManager.Instance.FindCashe("Swordsman");
 	}
 	void Start () {
 
@@ -39,8 +39,8 @@ public class TutorialController : SingletonBehaviour<TutorialController> {
 
 	public void StartTutorial(){
 
-		_splineOffset = (SingletonBehaviour<SplineMove>.Instance.CheckPosition(19.9f,0)  -SingletonBehaviour<SplineMove>.Instance.CheckPosition(19.9f,1)).magnitude;
-		_playerTransform = SingletonBehaviour<PlayerMove>.Instance.transform;
+		_splineOffset = (SplineMove.Instance.CheckPosition(19.9f,0)  -SplineMove.Instance.CheckPosition(19.9f,1)).magnitude;
+		_playerTransform = PlayerMove.Instance.transform;
 		ActivePart = -1;
 		OnPartComplete();
 		_started = true;
@@ -157,7 +157,7 @@ public class TutorialController : SingletonBehaviour<TutorialController> {
 	}
 
 	void Spawn(float distance,int track){
-		int playerSpline = SingletonBehaviour<SplineMove>.Instance.currentSpline;
+		int playerSpline = SplineMove.Instance.currentSpline;
 		int side = 0;
 		if(track < playerSpline){
 			side = -1;
@@ -166,7 +166,7 @@ public class TutorialController : SingletonBehaviour<TutorialController> {
 		}
 		_playerMobOffset = _playerTransform.right*_splineOffset*side;
 		_spawnedMob = _mobCache.GetElement();
-		_spawnedMob.transform.position = SingletonBehaviour<PlayerMove>.Instance.worldPositionOnSpline +  SingletonBehaviour<WorldManager>.Instance.currentNode.RelatedNode.transform.forward  * distance + _playerMobOffset;
+		_spawnedMob.transform.position = PlayerMove.Instance.worldPositionOnSpline +  WorldManager.Instance.currentNode.RelatedNode.transform.forward  * distance + _playerMobOffset;
 		_spawnedMob.transform.rotation = Quaternion.Euler(0,180,0);
 		_spawnedMob.SetActive(true);
 	}

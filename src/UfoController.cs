@@ -73,7 +73,7 @@ public class UfoController : SingletonBehaviour<UfoController>
 		UfoTargets.ReleaseAll();
 		int total = Missed + Destroyed;
 		int points = total > 0 ? (int)(((float)Destroyed / total) * 1000) : 0;
-		SingletonBehaviour<NGuiHud>.Instance.WriteInfo ("Score " + Destroyed + "/" + (Missed + Destroyed) + "\n\n+" + points + " Points");
+		NGuiHud.Instance.WriteInfo ("Score " + Destroyed + "/" + (Missed + Destroyed) + "\n\n+" + points + " Points");
 		NGuiHud.UpdateScore(points);
 		Missed = Destroyed = 0;
 	}

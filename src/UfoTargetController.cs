@@ -39,8 +39,8 @@ public class UfoTargetController : MonoBehaviour {
 			if((_targetPosition - transform.localPosition).magnitude < 0.1f)
 			{
 				Destroy();
-				SingletonBehaviour<CharacterManager>.Instance.UpdateLife(true);
-				SingletonBehaviour<CharacterManager>.Instance.HitParticles.Play();
+				CharacterManager.Instance.UpdateLife(true);
+				CharacterManager.Instance.HitParticles.Play();
 				_ufoManager.Missed++;
 			}
 		}

@@ -75,7 +75,7 @@ public class WorldManager : SingletonBehaviour<WorldManager>
     {
         if (Application.isPlaying)
         {
-            SingletonBehaviour<PlayerMove>.Instance.isJetPack = IsJetpackEnabled;
+            PlayerMove.Instance.isJetPack = IsJetpackEnabled;
             PowerUpManager.Normalize();
             SegmentsPool = new ObjectCache[Segments.Length];
             for (int i = 0; i < Segments.Length; i++)
@@ -136,7 +136,7 @@ public class WorldManager : SingletonBehaviour<WorldManager>
 
     private void Start()
     {
-        _character = SingletonBehaviour<CharacterManager>.Instance;
+        _character = CharacterManager.Instance;
     }
 
     public bool Debug_ResetMap = false;
@@ -317,7 +317,7 @@ public class WorldManager : SingletonBehaviour<WorldManager>
             int counter = 0;
             foreach (ConnectionPoint connection in currentNode.NodePrefab.Exits)
             {
-                if (connection.splineConnection == SingletonBehaviour<SplineMove>.Instance.GetCurrentSpline())
+                if (connection.splineConnection == SplineMove.Instance.GetCurrentSpline())
                 {
                     navMeshNum = counter;
                 }
@@ -947,27 +947,27 @@ public class WorldManager : SingletonBehaviour<WorldManager>
 
         if (BonusLevelEnabled)
         {
-            SingletonBehaviour<CurvatureManager>.Instance.Restart();
+            CurvatureManager.Instance.Restart();
         }
-        SingletonBehaviour<PlayerMove>.Instance.ResetPosition();
+        PlayerMove.Instance.ResetPosition();
     }
 
     public void OnBonusLevel()
     {
         BonusLevelEnabled = true;
-        SingletonBehaviour<PlayerMove>.Instance.StartFly();
+        PlayerMove.Instance.StartFly();
         ResetMap();
     }
 
     public void OnNormalLevel(bool wasBonusLevel)
     {
         BonusLevelEnabled = false;
-        SingletonBehaviour<PlayerMove>.Instance.StartRun(!wasBonusLevel);
+        PlayerMove.Instance.StartRun(!wasBonusLevel);
         ResetMap();
     }
 
     public void CloseBonusLevel()
     {
-        SingletonBehaviour<GameManager>.Instance.OnBonusLevelExit();
+        GameManager.Instance.OnBonusLevelExit();
     }
 }

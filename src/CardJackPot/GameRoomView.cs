@@ -15,7 +15,7 @@ namespace CardJackPot
 
 		void Start()
 		{
-			_table = SingletonBehaviour<Table>.Instance;
+			_table = Table.Instance;
 			_table.RankChoiceEvent += OnRankChoice;
 			_table.TableReadyEvent += OnTableReady;
 		}

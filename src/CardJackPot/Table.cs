@@ -43,7 +43,7 @@ namespace CardJackPot
 		void Awake()
 		{
 			_deck = GetComponentInChildren<Deck>();
-			_view = SingletonBehaviour<GameRoomView>.Instance;
+			_view = GameRoomView.Instance;
 		}
 		// Use this for initialization
 		void Start()
