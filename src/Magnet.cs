@@ -62,7 +62,7 @@ public class Magnet : MonoBehaviour {
 				
 				if (step.magnitude < distance)
 				{
-					collectable.transform.position += (this.transform.position - collectable.transform.position) * magnetForce;
+					collectable.transform.position += step;
 				} 
 				else
 				{
