@@ -179,6 +179,10 @@ public class MenuTests : IDisposable
 		Player p = RunTests.Menu(prefs);
 		MenuDailyChallange.currentDateTime = DateTime.Now.AddDays(-1);
 		p.Execute("press MenuManager OnDailyPanel");
+		// The timer restarted in the frame that ended the day; under 4 ms later its float rounds back to a
+		// whole day, which reads 00:00:00, so a frame after some real time shows it.
+		System.Threading.Thread.Sleep(20);
+		p.Execute("wait 0.04");
 		Assert.StartsWith("23:59:", Text("DailyTimer"));
 		Assert.Equal(6, DailyChallenge.Instance.ChallengeId);
 		p.Execute("press MenuManager StartRun");
